@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DORLABEX.UI
+{
+    public class UIInterceptor
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+interface IBuff
+{
+    void Enter(bool isOverlay = true);
+    void Refresh();
+    void Update();
+    void Exit();
+}

@@ -1,0 +1,81 @@
+using DL;
+using DORLABEX.Util;
+using JalriDor.ScriptTables;
+using UnityEngine;
+
+namespace JalriDor.Managers
+{
+    public class DataManager : MBSingleton<DataManager>
+    {
+        public TableManager m_TableMgr;
+        public PanelConfig m_PanelConfig;
+        public GameSettingConfig m_GameSetting;
+        private BuffInfo[] buffInfos;
+        private AdBuffPointInfo[] adBuffPointInfos;
+        protected override void SingletonAwake()
+        {
+            base.SingletonAwake();
+            m_PanelConfig = Resources.Load<PanelConfig>("Config/PanelConfig");
+            m_GameSetting = Resources.Load<GameSettingConfig>("Config/GameSettingConfig");
+
+        }
+
+        void Start()
+        {
+            DontDestroyOnLoad(this.gameObject);
+        }
+
+
+        public void InitData(string abcTestValue)
+        {
+            m_TableMgr = new TableManager(abcTestValue);
+            buffInfos = m_TableMgr.m_BuffTable.infos;
+            adBuffPointInfos = m_TableMgr.m_AdBuffPointTable.infos;
+        }
+
+
+
+
+        public AdBuffPointInfo GetAdPointData(AdPointType type)
+        {
+            AdBuffPointInfo table = null;
+            for (int i = 0; i < adBuffPointInfos.Length; i++)
+            {
+                if (adBuffPointInfos[i].AdType == type)
+                {
+                    table = adBuffPointInfos[i];
+                    break;
+                }
+            }
+            return table;
+        }
+        public BuffInfo GetBuffData(int id)
+        {
+            BuffInfo table = null;
+            for (int i = 0; i < buffInfos.Length; i++)
+            {
+                if (buffInfos[i].buffId == id)
+                {
+                    table = buffInfos[i].Clone();
+                    break;
+                }
+            }
+            return table;
+        }
+        public BuffInfo GetBuffData(BuffType type)
+        {
+            BuffInfo table = null;
+            for (int i = 0; i < buffInfos.Length; i++)
+            {
+                if (buffInfos[i].BuffType == type)
+                {
+                    table = buffInfos[i].Clone();
+                    break;
+                }
+            }
+            return table;
+        }
+
+    }
+
+}

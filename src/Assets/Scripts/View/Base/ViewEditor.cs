@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace DORLABEX.View
+{
+    [DisallowMultipleComponent]
+    [ExecuteAlways]
+    public class ViewEditor : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DORLABEX.View
+{
+    public class ViewGuard
+    {
+    }
+}

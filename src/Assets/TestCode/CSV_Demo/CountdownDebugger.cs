@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DORLABEX.Util
+{
+    public class CountdownDebugger : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace DORLABEX.Util
+{
+    public static class StringUtil
+    {
+        public static bool ToBoolean(string s)
+        {
+            if(!string.IsNullOrEmpty(s))
+            {
+                s = s.Trim();
+                if(string.Empty != s)
+                {
+                    var liwc = s.ToLower();
+                    if ("false" == liwc || "no" == liwc)
+                    {
+                        return false;
+                    }
+
+                    return true;
+                }
+            }
+            return false;
+        }
+        
+        public static short ToInt16(string s, short fallback = 0)
+        {
+            if (null != s)
+            {
+                if (short.TryParse(s, out short value))
+                {
+                    return value;
+                }
+                else if(float.TryParse(s,out float fvalue))
+                {
+                    return (short)fvalue;
+                }
+            }
+            return fallback;
+        }
+        
+        public static ushort ToUInt16(string s, ushort fallback = 0)
+        {
+            if (null != s)
+            {
+                if (ushort.TryParse(s, out ushort value))
+                {
+                    return value;
+                }
+                else if(float.TryParse(s,out float fvalue))
+                {
+                    return (ushort)fvalue;
+                }
+            }
+            return fallback; 
+        }
+
+        public static int ToInt(string s, int fallback = 0)
+        {
+            if(null != s)
+            {
+                if (int.TryParse(s.Trim(), out int value))
+                {
+                    return value;
+                }
+                else if(float.TryParse(s,out float fvalue))
+                {
+                    return (int)fvalue;
+                }
+            }
+            return fallback;
+        }
+        
+        public static uint ToUInt(string s, uint fallback = 0)
+        {
+            if (!string.IsNullOrEmpty(s))
+            {
+                if (uint.TryParse(s.Trim(), out uint value))
+                {
+                    return value;
+                }
+                else if(float.TryParse(s,out float fvalue))
+                {
+                    return (uint)fvalue;
+                }
+            }
+            return fallback;
+        }
+
+        public static long ToLong(string s, long fallback = 0)
+        {
+            if(null != s)
+            {
+                if (long.TryParse(s.Trim(), out long value))
+                {
+                    return value;
+                }
+                else if(double.TryParse(s,out double ddvalue))
+                {
+                    return (long)ddvalue;
+                }
+            }
+            return fallback; 
+        }
+        
+        public static ulong ToULong(string s, ulong fallback = 0)
+        {
+            if(null != s)
+            {
+                if (ulong.TryParse(s.Trim(), out ulong value))
+                {
+                    return value;
+                }
+                else if(double.TryParse(s,out double ddvalue))
+                {
+                    return (ulong)ddvalue;
+                }
+            }
+            return fallback; 
+        }
+
+        public static float ToFloat(string s,float fallback = 0.0f)
+        {
+            if(null != s && float.TryParse(s.Trim(), out float value))
+            {
+                return value;
+            }
+            return fallback;
+        }
+
+        public static double ToDouble(string s, double fallback = 0.0)
+        {
+            if(null != s && double.TryParse(s.Trim(), out double value))
+            {
+                return value;
+            }
+            return fallback;
+        }
+        
+        public static byte[] ToUTF8Bytes(string s)
+        {
+            return Encoding.UTF8.GetBytes(s);
+        }
+
+        public static Vector3 ToVector3(this string s, Vector3 defaultValue)
+        {
+            try
+            {
+                string[] values = s.Split(',');
+                Vector3 ret = Vector3.zero ;
+                ret.x = float.Parse(values[0]);
+                ret.y = float.Parse(values[1]);
+                ret.z = float.Parse(values[2]);
+
+                return ret;
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
+        }
+        
+        public static bool ToVector3(this string s, out Vector3 result)
+        {
+            try
+            {
+                string[] values = s.Split(',');
+                result = Vector3.zero ;
+                result.x = float.Parse(values[0]);
+                result.y = float.Parse(values[1]);
+                result.z = float.Parse(values[2]);
+
+                return true;
+            }
+            catch (Exception)
+            {
+                result = Vector3.zero;
+                return false;
+            }
+        }
+        
+        
+        public static string BytesToHexString(byte [] bytes)
+        {
+            int numOfBtyes = bytes.Length;
+            StringBuilder sb = new StringBuilder(numOfBtyes*2);
+            for ( int i = 0 ; i < numOfBtyes ; ++i)
+            {
+                sb.AppendFormat("{0:x2}", bytes[i]);
+            }
+            
+            return sb.ToString();
+        }
+ 
+        public static byte [] HexStringToBytes(string hex)
+        {
+            int numOfChars = hex.Length;
+            byte[] bytes = new byte[numOfChars/2];
+            for ( int i = 0 ; i < numOfChars ; i += 2)
+            {
+                bytes[i/2] = Convert.ToByte(hex.Substring(i,2),16);
+            }
+            return bytes;
+        }
+
+        public static string Stringify<T>(this IEnumerable<T> source)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("[");
+            int count = 0;
+            foreach (var val in source)
+            {
+                sb.Append(val.ToString());
+                sb.Append(", ");
+                count++;
+            }
+
+            if (count > 0)
+            {
+                sb.Remove(sb.Length-2,2);
+            }
+            sb.Append("]");
+            return sb.ToString();
+        }
+        
+        
+        public static string Stringify<K,V>(this IDictionary<K,V> source)
+        {
+            if(null == source) return "<null>";
+            StringBuilder sb = new StringBuilder();
+            sb.Append("{ ");
+            if(source != null && source.Count > 0)
+            {
+                foreach (var kv in source)
+                {
+                    sb.Append(kv.Key.ToString());
+                    sb.Append("=");
+                    sb.Append(kv.Value.ToString());
+                    sb.Append(", ");
+                }
+                sb.Remove(sb.Length-2,2);
+            }
+
+            sb.Append(" }");
+            return sb.ToString();
+        }
+
+        public static string Stringify(this object obj)
+        {            
+            StringBuilder sb = new StringBuilder();
+            sb.Append("{ ");
+
+            var fields = obj.GetType().GetFields(BindingFlags.Public|BindingFlags.NonPublic | BindingFlags.Instance);
+            if (null != fields)
+            {
+                foreach (var fieldInfo in fields)
+                {
+                    sb.Append(fieldInfo.Name);
+                    sb.Append("=");
+                    var val = fieldInfo.GetValue(obj);
+
+                    if (val.GetType() == typeof(string))
+                    {
+                        sb.Append("\"");
+                        sb.Append(val);
+                        sb.Append("\"");
+                    }
+                    else
+                    {
+                        sb.Append(val.ToString());
+                    }
+
+                    sb.Append(", ");
+                }
+                sb.Remove(sb.Length-2,2);
+            }
+            sb.Append(" }");
+            return sb.ToString();
+        }
+        
+        public static string SubstringAfter(this string s, char target)
+        {
+            var index = s.IndexOf(target);
+            if(index >= 0)
+            {
+                if(index == s.Length-1) return string.Empty;
+                return s.Substring(index+1);
+            }
+            return s;
+        }
+        
+        public static string SubstringAfterLast(this string s, char target)
+        {
+            var index = s.LastIndexOf(target);
+            if(index >= 0)
+            {
+                if(index == s.Length-1) return string.Empty;
+                return s.Substring(index+1);
+            }
+            return s;
+        }
+        
+        public static string SubstringBefore(this string s, char target)
+        {
+            var index = s.IndexOf(target);
+            if(index >= 0)
+            {
+                return s.Substring(0,index);
+            }
+            return s;
+        }
+        
+        public static string SubstringBeforeLast(this string s,char target)
+        {
+            var index = s.LastIndexOf(target);
+            if(index >= 0)
+            {
+                return s.Substring(0,index);
+            }
+            return s;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace DORLABEX.EventDispacher
+{
+    public class SignalInterruptor : Exception
+    {
+    
+    }
+}

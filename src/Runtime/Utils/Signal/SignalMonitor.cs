@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DORLABEX.EventDispacher
+{
+    public class SignalMonitor : MonoBehaviour
+    {
+        void Awake ()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DORLABEX.View {
+
+	[DisallowMultipleComponent]
+	public class GarbageStamp : MonoBehaviour {
+	}
+}

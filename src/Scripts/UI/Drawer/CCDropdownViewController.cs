@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DORLABEX.Cheating.UI
+{
+    public class CCDropdownViewController : CCUIViewBase
+    {
+    }
+}
