@@ -1,0 +1,227 @@
+// Stand-in for UnityEngine (Unity engine): Resources (files under the output's Resources/, JSON-built assets, blank placeholders) and TextAsset.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    public static partial class Resources
+    {
+        static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
+        static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+        static List<ScriptableObject> s_Created;
+
+        static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        public static Object Load(string path, Type type)
+        {
+            if (s_Cache.TryGetValue((path, type), out Object cached) && cached)
+                return cached;
+            var created = s_Created = new List<ScriptableObject>();
+            Object result;
+            Host.buildingAsset++;
+            try
+            {
+                result = Build(path, type);
+            }
+            finally
+            {
+                Host.buildingAsset--;
+                s_Created = null;
+            }
+            foreach (ScriptableObject so in created)
+                so.SendCreated();
+            return s_Cache[(path, type)] = result;
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            return new ResourceRequest { asset = Load(path, typeof(T)) };
+        }
+
+        public static void UnloadAsset(Object asset)
+        {
+            foreach (var key in s_Cache.Where(p => p.Value == asset).Select(p => p.Key).ToList())
+                s_Cache.Remove(key);
+        }
+
+        internal static void ClearCache() => s_Cache.Clear();
+
+        static Object Build(string path, Type type)
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            string json = Path.Combine(Root, path + ".json");
+            if (typeof(TextAsset).IsAssignableFrom(type))
+            {
+                string dir = Path.GetDirectoryName(Path.Combine(Root, path));
+                string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault() : null;
+                return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
+            }
+            if (type.IsAbstract)
+                return null;
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                ScriptableObject so = NewScriptableObject(type, name);
+                if (File.Exists(json))
+                    Serialization.ApplyJson(so, JObject.Parse(File.ReadAllText(json)), (n, t) => Reference(n, t, null));
+                Placeholders(so, null, 0, new List<Type> { type });
+                return so;
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                if (File.Exists(json))
+                {
+                    GameObject prefab = type == typeof(GameObject) ? BuildPrefab(name, JObject.Parse(File.ReadAllText(json))) : (GameObject)Load(path, typeof(GameObject));
+                    return type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
+                }
+                GameObject go = new GameObject(name);
+                if (type == typeof(GameObject))
+                    return go;
+                Component c = go.AddComponent(type);
+                foreach (Component each in go.m_Components.ToArray())
+                    Placeholders(each, go, 0, new List<Type> { each.GetType() });
+                return c;
+            }
+            Object blank = (Object)Activator.CreateInstance(type, true);
+            blank.name = name;
+            return blank;
+        }
+
+        static ScriptableObject NewScriptableObject(Type type, string name)
+        {
+            ScriptableObject so = ScriptableObject.Create(type);
+            so.name = name;
+            s_Created?.Add(so);
+            return so;
+        }
+
+        // 预制体 JSON：{"components": [{"type": ..., "fields": {...}}], "children": [{"name": ..., ...}]}
+        static GameObject BuildPrefab(string name, JObject json)
+        {
+            GameObject root = new GameObject(name);
+            var fields = new List<(Component, JObject)>();
+            BuildNode(root, json, fields);
+            foreach (var (c, f) in fields)
+                Serialization.ApplyJson(c, f, (n, t) => Reference(n, t, c.gameObject));
+            foreach (Component c in root.InChildren<Component>(true).ToList())
+                Placeholders(c, c.gameObject, 0, new List<Type> { c.GetType() });
+            return root;
+        }
+
+        static void BuildNode(GameObject go, JObject node, List<(Component, JObject)> fields)
+        {
+            foreach (JObject entry in node["components"] ?? new JArray())
+            {
+                Type t = FindType((string)entry["type"]);
+                if (t == null)
+                {
+                    Debug.LogError("Resources: unknown component type " + entry["type"]);
+                    continue;
+                }
+                Component c = go.GetComponent(t) ?? go.AddComponent(t);
+                if (entry["fields"] is JObject f)
+                    fields.Add((c, f));
+            }
+            foreach (JObject child in node["children"] ?? new JArray())
+            {
+                GameObject cg = new GameObject((string)child["name"]);
+                cg.m_Transform.SetParentRaw(go.m_Transform);
+                BuildNode(cg, child, fields);
+            }
+        }
+
+        static Type FindType(string name)
+        {
+            if (s_Types.TryGetValue(name, out Type t))
+                return t;
+            var all = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a =>
+            {
+                try
+                {
+                    return a.GetTypes();
+                }
+                catch (System.Reflection.ReflectionTypeLoadException e)
+                {
+                    return e.Types.Where(x => x != null).ToArray();
+                }
+            }).Where(x => typeof(Component).IsAssignableFrom(x)).ToList();
+            t = all.FirstOrDefault(x => x.FullName == name) ?? all.FirstOrDefault(x => x.Name == name);
+            return s_Types[name] = t;
+        }
+
+        // JSON 中按名字引用的对象：资源树中同名的 GameObject，否则新建空白占位
+        static Object Reference(string name, Type type, GameObject owner)
+        {
+            if (name == null)
+                return null;
+            if (owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+            {
+                GameObject found = owner.m_Transform.root.gameObject.InChildren<Transform>(true).FirstOrDefault(t => t.name == name)?.gameObject;
+                if (found != null)
+                    return type == typeof(GameObject) ? found : found.GetComponent(type) ?? found.AddComponent(type);
+            }
+            return Placeholder(type, name, owner, 0, new List<Type>());
+        }
+
+        // 空白占位：null 的 UnityEngine.Object 字段各得一个按字段名命名的空白对象
+        static void Placeholders(Object target, GameObject owner, int depth, List<Type> path)
+        {
+            foreach (var f in Serialization.Fields(target.GetType()))
+            {
+                if (typeof(Object).IsAssignableFrom(f.FieldType) && !(Object)f.GetValue(target))
+                    f.SetValue(target, Placeholder(f.FieldType, f.Name, owner, depth + 1, path));
+            }
+        }
+
+        static Object Placeholder(Type type, string name, GameObject owner, int depth, List<Type> path)
+        {
+            if (type.IsAbstract || type == typeof(Object))
+                return null;
+            Object made;
+            GameObject go = null;
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                go = new GameObject(name);
+                if (owner != null)
+                    go.m_Transform.SetParentRaw(owner.m_Transform);
+                made = type == typeof(GameObject) ? go : (Object)go.AddComponent(type);
+            }
+            else if (typeof(ScriptableObject).IsAssignableFrom(type))
+                made = NewScriptableObject(type, name);
+            else
+            {
+                made = (Object)Activator.CreateInstance(type, true);
+                made.name = name;
+            }
+            if (made is GameObject || depth >= 3 || path.Contains(type))
+                return made;
+            var sub = new List<Type>(path) { type };
+            if (go != null)
+            {
+                foreach (Component c in go.m_Components.ToArray())
+                    Placeholders(c, go, depth, sub);
+            }
+            else
+                Placeholders(made, null, depth, sub);
+            return made;
+        }
+    }
+
+    public partial class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+
+        public TextAsset() : this("") { }
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
+        internal TextAsset(byte[] bytes) => m_Bytes = bytes;
+
+        public byte[] bytes => m_Bytes;
+        public string text => Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
+        public override string ToString() => text;
+    }
+}
