@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using ChefOfJalriDor.UI;
-using DL;
 using DORLABEX.Math;
 using DORLABEX.UI;
 using DORLABEX.Util;
@@ -9,7 +8,6 @@ using JalriDor.DataTemplates;
 using JalriDor.Controllers;
 using JalriDor.Managers;
 using JalriDor.ScriptTables;
-using Tutorial;
 using UnityEngine;
 
 namespace JalriDor.Games

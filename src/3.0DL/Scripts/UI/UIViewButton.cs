@@ -1,4 +1,3 @@
-using DORLABEX.Event;
 using DORLABEX.EventDispacher;
 using DORLABEX.Logging;
 using DORLABEX.UnityExtensions;

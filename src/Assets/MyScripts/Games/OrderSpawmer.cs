@@ -7,7 +7,6 @@ using DORLABEX.Util;
 using JalriDor.Managers;
 using System.Linq;
 using JalriDor.Controllers;
-using JalriDor.Datas;
 
 namespace JalriDor.Games
 {

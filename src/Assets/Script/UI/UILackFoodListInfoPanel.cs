@@ -2,7 +2,6 @@ namespace ChefOfJalriDor.UI
 {
     using System;
     using System.Collections.Generic;
-    using DL;
     using DORLABEX.EventDispacher;
     using DORLABEX.UI;
     using DORLABEX.Util;
@@ -16,7 +15,6 @@ namespace ChefOfJalriDor.UI
     using JalriDor.DataTemplates;
     using DORLABEX.Advertisement;
     using JalriDor;
-    using JalriDor.UI;
 
     [DisallowMultipleComponent]
     public class UILackFoodListInfoPanel : ViewScriptBase

@@ -1,11 +1,9 @@
 namespace ChefOfJalriDor.UI
 {
-    using DL;
     using DORLABEX.View;
     using UnityEngine;
     using UnityEngine.UI;
     using JalriDor.DataTemplates;
-    using JalriDor.UI;
     using JalriDor.Controllers;
 
     [DisallowMultipleComponent]

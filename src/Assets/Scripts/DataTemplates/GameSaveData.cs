@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DORLABEX.Math;
 using DORLABEX.Saving;
+using JalriDor.ScriptTables;
 
 namespace JalriDor.DataTemplates
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cinemachine;
-using DL;
 using DORLABEX.Util;
 using DORLABEX.UI;
 using ChefOfJalriDor.UI;

@@ -1,4 +1,3 @@
-using DL;
 using DORLABEX.Util;
 using JalriDor.ScriptTables;
 using UnityEngine;

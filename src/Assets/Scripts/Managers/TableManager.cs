@@ -79,7 +79,10 @@ namespace JalriDor.Managers
 
         private void CheckModify()
         {
-
+            foreach (var table in _allTable)
+            {
+                table.Read();
+            }
         }
 
 

@@ -1,14 +1,8 @@
-using DG.Tweening.Core.Easing;
-using DL;
-using DL.Controller;
-using DL.Core;
 using DORLABEX.EventDispacher;
-using DL.Events;
 using DORLABEX.UI;
 using DORLABEX.Util;
 using DORLABEX.View;
 using JalriDor.Controllers;
-using JalriDor.Data;
 using JalriDor.Managers;
 using JalriDor.ScriptTables;
 using TMPro;

@@ -1,7 +1,6 @@
 using DORLABEX.Util;
 using JalriDor.Controllers;
 using JalriDor.Managers;
-using JalriDor.NPCs;
 using JalriDor.ScriptTables;
 using System.Collections.Generic;
 using UnityEngine;

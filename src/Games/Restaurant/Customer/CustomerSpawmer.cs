@@ -1,8 +1,6 @@
-using DL;
 using DORLABEX.Util;
 using JalriDor.Controllers;
 using JalriDor.Managers;
-using JalriDor.NPCs;
 using JalriDor.ScriptTables;
 using JalriDor.UIs;
 using System;

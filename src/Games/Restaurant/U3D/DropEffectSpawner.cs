@@ -1,9 +1,7 @@
-using DL;
 using DORLABEX.Math;
 using DORLABEX.Util;
 using JalriDor.Controllers;
 using JalriDor.Managers;
-using JalriDor.Services;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

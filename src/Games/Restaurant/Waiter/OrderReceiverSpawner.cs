@@ -1,7 +1,6 @@
 using DORLABEX.Util;
 using JalriDor.Managers;
 using JalriDor.ScriptTables;
-using JalriDor.Services;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,13 +1,10 @@
 using DG.Tweening;
-using DL;
 using DORLABEX.Math;
-using MelsaVia.Client.GamePlay.BusinessLogic;
 using JalriDor.ScriptTables;
 using JalriDor.UIs;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LitJson;
 using JalriDor.Games;
 using JalriDor.Utils;
 using System.Linq;
@@ -234,7 +231,7 @@ public static class ExtentionFun
     /// <summary>
     /// 将传入的时间转化成字符串型如：10:43:21
     /// </summary>
-    public static string ToFormatTimeString(this DateTime time, TimerType timeType)
+    public static string ToFormatTimeString(this DateTime time, TimerType timeType = TimerType.t_mm_ss)
     {
         return time.ToString(Getformat(timeType));
     }

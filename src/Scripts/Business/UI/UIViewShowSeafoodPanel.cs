@@ -4,7 +4,6 @@ using DORLABEX.EventDispacher;
 using DORLABEX.UI;
 using DORLABEX.View;
 using JalriDor;
-using JalriDor.Bridges;
 using JalriDor.Controllers;
 using JalriDor.Games;
 using TMPro;

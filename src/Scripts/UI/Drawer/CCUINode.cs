@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DORLABEX.UnityExtensions;
 using UnityEngine;
 using UnityEngine.UI;
-using static CCUIBuilder;
+using static DORLABEX.Cheating.CCUIBuilder;
 
 namespace DORLABEX.Cheating.UI
 {
@@ -750,7 +750,7 @@ namespace DORLABEX.Cheating.UI
             return this;
         }
 
-        public CCUINode TextAlignAll(TextAnchor anchor, bool includeInactive = false)
+        public CCUINode TextAlignAll(TextAnchor anchor = TextAnchor.UpperLeft, bool includeInactive = false)
         {
             go.ExecuteMany<Text>(includeInactive, tc => tc.alignment = anchor);
             return this;

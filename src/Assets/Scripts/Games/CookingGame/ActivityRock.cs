@@ -1,5 +1,4 @@
 using DG.Tweening;
-using JalriDor.Rules;
 using UnityEngine;
 using UnityEngine.UI;
 

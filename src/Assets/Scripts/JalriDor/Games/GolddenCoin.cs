@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using DL;
 using DORLABEX.Util;
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;

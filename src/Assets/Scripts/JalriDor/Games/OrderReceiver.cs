@@ -1,21 +1,14 @@
-using DL.Log;
 using UnityEngine;
 using UnityEngine.AI;
 using DORLABEX.Util;
-using DL;
 using DG.Tweening;
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;
 using JalriDor.ScriptTables;
 using JalriDor.UIs;
 using TMPro;
-using MyFrame.Binding;
 using JalriDor.Managers;
-using JalriDor.UI;
-using FYFramework.UIModule;
-using FYFramework.AudioModule;
 using DORLABEX.UI;
-using static JalriDor.Games.StateMachine.SMEvents;
 
 namespace JalriDor.Games
 {

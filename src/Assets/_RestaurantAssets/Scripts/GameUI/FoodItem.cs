@@ -1,10 +1,8 @@
 using ChefOfJalriDor.UI;
 using DG.Tweening;
-using DL;
 using DORLABEX.Cache;
 using DORLABEX.EventDispacher;
 using DORLABEX.UI;
-using DORLABEX.UI.UIPanel;
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;
 using JalriDor.Games;

@@ -2,7 +2,6 @@ using DG.Tweening;
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;
 using JalriDor.ScriptTables;
-using JalriDor.TempDatas;
 using JalriDor.Utils.FSM;
 using UnityEngine;
 

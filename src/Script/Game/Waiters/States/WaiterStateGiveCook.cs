@@ -1,11 +1,9 @@
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;
 using JalriDor.ScriptTables;
-using JalriDor.TempDatas;
 using JalriDor.Utils.FSM;
 using UnityEngine;
 using DG.Tweening;
-using Cinemachine.PostFX;
 
 namespace JalriDor.Games
 {

@@ -1,12 +1,9 @@
-using DL;
 using DORLABEX.EventDispacher;
 using DORLABEX.Math;
 using DORLABEX.Util;
 using JalriDor.Controllers;
 using JalriDor.Managers;
 using JalriDor.ScriptTables;
-using JalriDor.Terrains;
-using JalriDor.Times;
 using JalriDor.UIs;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using DL;
 using JalriDor.Controllers;
 using JalriDor.Managers;
 using System.Collections.Generic;

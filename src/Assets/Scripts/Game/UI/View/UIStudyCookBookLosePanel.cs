@@ -1,13 +1,10 @@
-using DL;
 using DORLABEX.Util;
 using UnityEngine;
-using JalriDor.Configs;
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;
 using JalriDor.Games;
 using JalriDor.Managers;
 using JalriDor.ScriptTables;
-using JalriDor.Tools;
 using DORLABEX.View;
 using DORLABEX.UI;
 using TMPro;

@@ -9,17 +9,17 @@ public class TouchHitUIManger : MonoBehaviour
 
     private void OnEnable()
     {
-        Signal_ActiveFaultIcon.Add(ActiveFaultIcon, 1000);
+        GlobalEvent.Signal_ActiveFaultIcon.Add(ActiveFaultIcon, 1000);
     }
 
 
     private void OnDestroy()
     {
-        Signal_ActiveFaultIcon.Remove(ActiveFaultIcon);
+        GlobalEvent.Signal_ActiveFaultIcon.Remove(ActiveFaultIcon);
     }
-    void ActiveFaultIcon(Transform trans)
+    void ActiveFaultIcon(Transform trans, bool isFault)
     {
         m_floatingFault.SetTarget(trans);
-        m_floatingFault.Init(true);
+        m_floatingFault.Init(isFault);
     }
 }

@@ -3,7 +3,6 @@ using DG.Tweening;
 using DORLABEX.Math;
 using DORLABEX.UI;
 using DORLABEX.Util;
-using JalriDor.Assets.Scripts.DL_JalriDor.ClientScripts.Core.EventDispacher;
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;
 using TMPro;

@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using DORLABEX.EventDispacher;
 using DORLABEX.UI;
-using JalriDor.Assets.Scripts.DL_JalriDor.ClientScripts.Core.Tools.Timer;
 using JalriDor.Controllers;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using DORLABEX.Debugging;
 using UnityEngine;
 
 namespace DORLABEX.Codeless.Control

@@ -22,13 +22,15 @@ namespace JalriDor.ScriptTables
             }
         }
 
-        public string iconPath = "Assets/000_SeaFoodGame/2D/Images/Icons/CookbookIcons/{0}.png";
-        public string dishPath = "Assets/000_SeaFoodGame/Prefabs/CookbookModels/CookbookModel_{0}.prefab";
+        public string iconPath = "Prefabs/CookbookIcons/{0}";
+        public string dishPath = "Prefabs/CookbookModels/CookbookModel_{0}";
         public override void AfterRead()
         {
             base.AfterRead();
             for (int i = 0; i < infos.Length; i++)
             {
+                infos[i].recipeIconSprite = Resources.Load<Sprite>(string.Format(iconPath, infos[i].recipeIcon));
+                infos[i].recipeModelPrefab = Resources.Load<GameObject>(string.Format(dishPath, infos[i].recipeModel));
             }
         }
 

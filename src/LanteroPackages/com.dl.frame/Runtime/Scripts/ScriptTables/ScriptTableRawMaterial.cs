@@ -15,8 +15,8 @@ namespace JalriDor.ScriptTables
                 this.fileName = "rawMaterial";
             }
         }
-        public string modelPath = "Assets/000_SeaFoodGame/Prefabs/SeafoodModels/{0}.prefab";
-        public string iconPath = "Assets/000_SeaFoodGame/2D/Images/Icons/SeaFoodIcons/{0}.png";
+        public string modelPath = "Prefabs/SeafoodModels/{0}";
+        public string iconPath = "Prefabs/SeaFoodIcons/{0}";
 
         public override void AfterRead()
         {
@@ -24,6 +24,8 @@ namespace JalriDor.ScriptTables
 
             for (int i = 0; i < infos.Length; i++)
             {
+                infos[i].modelPrefab = Resources.Load<GameObject>(string.Format(modelPath, infos[i].model));
+                infos[i].modelIcon = Resources.Load<Sprite>(string.Format(iconPath, infos[i].icon));
             }
         }
 
