@@ -12,7 +12,19 @@ namespace DORLABEX.Cheating
 
         public Color colorValue;
         
+        public override T Get<T>()
+        {
+            return (T) (object) colorValue;
+        }
 
+        public override void Set<T>(T newValue)
+        {
+            colorValue = (Color) (object) newValue;
+            if (null != rValCtrl) rValCtrl.Set(colorValue.r);
+            if (null != gValCtrl) gValCtrl.Set(colorValue.g);
+            if (null != bValCtrl) bValCtrl.Set(colorValue.b);
+            if (null != aValCtrl) aValCtrl.Set(colorValue.a);
+        }
         
         void Start()
         {
