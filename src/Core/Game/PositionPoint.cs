@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DORLABEX.Util;
 using UnityEngine;
 using JalriDor.ScriptTables;
-using UnityEngine.Assertions;
 
 namespace JalriDor.Games
 {

@@ -750,7 +750,7 @@ namespace DORLABEX.Cheating.UI
             return this;
         }
 
-        public CCUINode TextAlignAll(TextAnchor anchor = TextAnchor.UpperLeft, bool includeInactive = false)
+        public CCUINode TextAlignAll(TextAnchor anchor = default, bool includeInactive = false)
         {
             go.ExecuteMany<Text>(includeInactive, tc => tc.alignment = anchor);
             return this;
