@@ -10,4 +10,30 @@ namespace UnityEngine
         KeypadPlus = 270,
         KeypadEnter = 271,
     }
+
+    public enum TextAnchor
+    {
+        MiddleLeft = 3,
+        MiddleCenter = 4,
+    }
+
+    public enum FontStyle
+    {
+        Bold = 1,
+    }
+
+    public enum HorizontalWrapMode
+    {
+        Overflow = 1,
+    }
+
+    public enum VerticalWrapMode
+    {
+        Truncate = 0,
+    }
+
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+    }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static int touchCount => s_Touches.Length;
         public static Touch GetTouch(int index) => s_Touches[index];
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
 
         internal static void QueueTouch(Vector2 position, bool overUI)
         {
@@ -62,10 +61,7 @@ namespace UnityEngine
 
     public enum TouchPhase
     {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled,
+        Began = 0,
+        Ended = 3,
     }
 }

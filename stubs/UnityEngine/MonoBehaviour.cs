@@ -73,9 +73,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
-        public void StopCoroutine(IEnumerator routine) => StopWhere(c => c.m_Root == routine);
 
-        public void StopCoroutine(string methodName) => StopWhere(c => c.m_MethodName == methodName);
 
         public void StopAllCoroutines() => StopWhere(c => true);
 
@@ -104,7 +102,6 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(e => e.owner == (object)this && e.method == methodName);
 
-        public bool IsInvoking(string methodName) => Host.invokes.Exists(e => e.owner == (object)this && e.method == methodName);
     }
 
     public partial class ScriptableObject : Object

@@ -51,16 +51,6 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Cloner.Instantiate(original, parent, true, position, rotation);
@@ -73,8 +63,6 @@ namespace UnityEngine
             if (!IsNull(obj))
                 Host.pendingDestroy.Add((obj, t > 0f ? Time.timeAsDouble + t : double.NegativeInfinity));
         }
-
-        public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -91,5 +79,9 @@ namespace UnityEngine
                 return o;
             return null;
         }
+    }
+
+    public class UnityException : Exception
+    {
     }
 }

@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine (Unity engine): Animator keeping its parameters, Animation, clips and controllers (nothing is animated).
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public partial class Animator : Behaviour
+    {
+        readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
+
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public float speed = 1f;
+
+        // 稳定的名字散列（FNV-1a）
+        public static int StringToHash(string name)
+        {
+            uint h = 2166136261;
+            foreach (byte b in Encoding.UTF8.GetBytes(name))
+                h = (h ^ b) * 16777619;
+            return (int)h;
+        }
+
+        public void SetFloat(int id, float value) => m_Parameters[id] = value;
+        public void SetBool(int id, bool value) => m_Parameters[id] = value;
+        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+        public void SetInteger(int id, int value) => m_Parameters[id] = value;
+        public void SetTrigger(int id) => m_Parameters[id] = true;
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+
+        public float GetFloat(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) ? (float)v : 0f;
+        public bool GetBool(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) && (bool)v;
+        public int GetInteger(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) ? (int)v : 0;
+    }
+
+    public partial class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips = new AnimationClip[0];
+    }
+
+    public partial class AnimationClip : Object
+    {
+        public float length;
+    }
+
+    [Serializable]
+    public partial class AnimationCurve
+    {
+    }
+
+    public partial class Animation : Behaviour
+    {
+        public bool Play() => true;
+
+        public void Rewind()
+        {
+        }
+    }
+}
