@@ -57,37 +57,23 @@ namespace UnityEngine
         {
             Time.Advance(dt);
             Input.NextFrame();
-            foreach (MonoBehaviour mb in behaviours.ToArray())
+            EachLive(mb => mb.DoStart());
+            EachLive(mb =>
             {
-                if (mb.m_GameObject.IsLive && mb.enabled && mb.m_Awoken)
-                    mb.DoStart();
-            }
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (!mb.m_GameObject.IsLive || !mb.enabled)
-                    continue;
                 mb.DoStart();
                 if (mb.m_GameObject.IsLive && mb.enabled)
                     Messages.Send(mb, "Update");
-            }
+            });
             AI.NavMeshAgent.MoveAll(Time.deltaTime);
             Call(() => onFrameUpdate?.Invoke(), null);
             RunInvokes();
-            foreach (Coroutine co in coroutines.ToArray())
+            ResumeCoroutines(false);
+            EachLive(mb =>
             {
-                if (co.Ready(false))
-                    co.Step();
-            }
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (mb.m_GameObject.IsLive && mb.enabled && mb.m_Started)
+                if (mb.m_Started)
                     Messages.Send(mb, "LateUpdate");
-            }
-            foreach (Coroutine co in coroutines.ToArray())
-            {
-                if (co.Ready(true))
-                    co.Step();
-            }
+            });
+            ResumeCoroutines(true);
             RunDestroys(Time.timeAsDouble);
             SceneManagement.SceneManager.FinishLoad();
             gameObjects.RemoveAll(g => g.m_Destroyed);
@@ -135,12 +121,24 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
         }
 
-        static void SendToAll(string message, bool arg)
+        static void SendToAll(string message, bool arg) => EachLive(mb => Messages.Send(mb, message, arg));
+
+        // 场景中激活且启用的 MonoBehaviour，按创建顺序
+        static void EachLive(Action<MonoBehaviour> action)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.m_GameObject.IsLive && mb.enabled)
-                    Messages.Send(mb, message, arg);
+                    action(mb);
+            }
+        }
+
+        static void ResumeCoroutines(bool endOfFrame)
+        {
+            foreach (Coroutine co in coroutines.ToArray())
+            {
+                if (co.Ready(endOfFrame))
+                    co.Step();
             }
         }
 

@@ -51,7 +51,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine(this, routine, null);
+            Coroutine co = new Coroutine(this, routine);
             Host.coroutines.Add(co);
             co.Step();
             return co;
@@ -65,23 +65,16 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            Coroutine co = StartCoroutine((IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null));
-            if (co != null)
-                co.m_MethodName = methodName;
-            return co;
+            return StartCoroutine((IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null));
         }
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
-
-
-        public void StopAllCoroutines() => StopWhere(c => true);
-
-        void StopWhere(Predicate<Coroutine> match)
+        public void StopAllCoroutines()
         {
-            foreach (Coroutine c in Host.coroutines.ToArray())
+            foreach (Coroutine c in Host.coroutines)
             {
-                if (c.m_Owner == this && !c.m_Done && match(c))
+                if (c.m_Owner == this)
                     c.Stop();
             }
         }

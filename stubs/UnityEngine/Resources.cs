@@ -16,12 +16,16 @@ namespace UnityEngine
 
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
+        static string JsonPath(string path) => Path.Combine(Root, path + ".json");
+
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         public static Object Load(string path, Type type)
         {
             if (s_Cache.TryGetValue((path, type), out Object cached) && cached)
                 return cached;
+            if (typeof(Component).IsAssignableFrom(type) && File.Exists(JsonPath(path)))
+                return s_Cache[(path, type)] = ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
             var created = s_Created = new List<ScriptableObject>();
             Object result;
             Host.buildingAsset++;
@@ -34,6 +38,7 @@ namespace UnityEngine
                 Host.buildingAsset--;
                 s_Created = null;
             }
+            // 资源建好之后才发 Awake/OnEnable（字段已从 JSON 读入）
             foreach (ScriptableObject so in created)
                 so.SendCreated();
             return s_Cache[(path, type)] = result;
@@ -55,7 +60,7 @@ namespace UnityEngine
         static Object Build(string path, Type type)
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            string json = Path.Combine(Root, path + ".json");
+            string json = JsonPath(path);
             if (typeof(TextAsset).IsAssignableFrom(type))
             {
                 string dir = Path.GetDirectoryName(Path.Combine(Root, path));
@@ -75,10 +80,7 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 if (File.Exists(json))
-                {
-                    GameObject prefab = type == typeof(GameObject) ? BuildPrefab(name, JObject.Parse(File.ReadAllText(json))) : (GameObject)Load(path, typeof(GameObject));
-                    return type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
-                }
+                    return BuildPrefab(name, JObject.Parse(File.ReadAllText(json)));
                 GameObject go = new GameObject(name);
                 if (type == typeof(GameObject))
                     return go;

@@ -14,7 +14,7 @@ namespace UnityEngine.Events
         readonly List<Delegate> m_Listeners = new List<Delegate>();
 
         protected void Add(Delegate d) => m_Listeners.Add(d);
-        protected void Remove(Delegate d) => m_Listeners.Remove(d);
+        protected void Remove(Delegate d) => m_Listeners.RemoveAll(x => x.Equals(d));
         public void RemoveAllListeners() => m_Listeners.Clear();
         protected Delegate[] Listeners => m_Listeners.ToArray();
     }
