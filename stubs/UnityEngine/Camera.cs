@@ -13,18 +13,24 @@ namespace UnityEngine
 
         public float aspect => Screen.width / (float)Screen.height;
 
+        static Camera s_Main;
+
         public static Camera main
         {
             get
             {
+                if (IsMain(s_Main))
+                    return s_Main;
                 foreach (Camera c in Host.SceneObjects<Camera>(false))
                 {
-                    if (c.enabled && c.CompareTag("MainCamera"))
-                        return c;
+                    if (IsMain(c))
+                        return s_Main = c;
                 }
                 return null;
             }
         }
+
+        static bool IsMain(Camera c) => c != null && c.isActiveAndEnabled && c.CompareTag("MainCamera");
 
         // 视口半宽、半高在距离 z 处的大小
         Vector2 HalfExtents(float z)
