@@ -91,6 +91,8 @@ namespace UnityEngine
 
         internal abstract bool Cast(Ray ray, out float distance, out Vector3 normal);
 
+        static float Axis(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
+
         // 射线与局部空间中的盒子求交（slab 方法）；距离按世界单位
         internal bool CastBox(Ray ray, Vector3 center, Vector3 size, out float distance, out Vector3 normal)
         {
@@ -103,8 +105,7 @@ namespace UnityEngine
             normal = Vector3.zero;
             for (int i = 0; i < 3; i++)
             {
-                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                float lo = i == 0 ? min.x : i == 1 ? min.y : min.z, hi = i == 0 ? max.x : i == 1 ? max.y : max.z;
+                float oi = Axis(o, i), di = Axis(d, i), lo = Axis(min, i), hi = Axis(max, i);
                 if (Math.Abs(di) < 1e-12f)
                 {
                     if (oi < lo || oi > hi)

@@ -218,12 +218,9 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
+        TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] bytes) => m_Bytes = bytes;
 
-        public byte[] bytes => m_Bytes;
         public string text => Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
-        public override string ToString() => text;
     }
 }
