@@ -51,7 +51,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine(this, routine, null);
+            Coroutine co = new Coroutine(this, routine);
             Host.coroutines.Add(co);
             co.Step();
             return co;
@@ -65,25 +65,16 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            Coroutine co = StartCoroutine((IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null));
-            if (co != null)
-                co.m_MethodName = methodName;
-            return co;
+            return StartCoroutine((IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null));
         }
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
-        public void StopCoroutine(IEnumerator routine) => StopWhere(c => c.m_Root == routine);
-
-        public void StopCoroutine(string methodName) => StopWhere(c => c.m_MethodName == methodName);
-
-        public void StopAllCoroutines() => StopWhere(c => true);
-
-        void StopWhere(Predicate<Coroutine> match)
+        public void StopAllCoroutines()
         {
-            foreach (Coroutine c in Host.coroutines.ToArray())
+            foreach (Coroutine c in Host.coroutines)
             {
-                if (c.m_Owner == this && !c.m_Done && match(c))
+                if (c.m_Owner == this)
                     c.Stop();
             }
         }
@@ -104,7 +95,6 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(e => e.owner == (object)this && e.method == methodName);
 
-        public bool IsInvoking(string methodName) => Host.invokes.Exists(e => e.owner == (object)this && e.method == methodName);
     }
 
     public partial class ScriptableObject : Object
