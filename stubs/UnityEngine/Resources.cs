@@ -115,6 +115,13 @@ namespace UnityEngine
             return root;
         }
 
+        // 内联预制体：独立的资源 GameObject（预制体引用，不挂在树里）
+        internal static Object Inline(JObject json, Type type)
+        {
+            GameObject go = BuildPrefab((string)json["name"] ?? type.Name, json);
+            return type == typeof(GameObject) ? go : go.GetComponent(type);
+        }
+
         static void BuildNode(GameObject go, JObject node, List<(Component, JObject)> fields)
         {
             foreach (JObject entry in node["components"] ?? new JArray())

@@ -147,7 +147,9 @@ namespace UnityEngine
             if (t.IsPrimitive)
                 return tok.ToObject(t);
             if (typeof(Object).IsAssignableFrom(t))
-                return resolve((string)tok, t);
+                return tok is JObject inline ? Resources.Inline(inline, t) : resolve((string)tok, t);
+            if (t == typeof(Quaternion))
+                return new Quaternion((float)tok[0], (float)tok[1], (float)tok[2], (float)tok[3]);
             if (t == typeof(Color))
                 return ParseColor((string)tok);
             if (t == typeof(Color32))
