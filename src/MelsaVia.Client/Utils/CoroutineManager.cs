@@ -1,4 +1,3 @@
-using JalriDor.Pools;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -39,7 +39,7 @@ namespace DORLABEX.Cache
         private bool TrackActivatedObject { get { return _trackActivatedObject; } }
         public float AutoDestructWait { get { return _autoDestructWait; } set { _autoDestructWait = value; } }
 
-        public ObjectPool(int capacity, bool trackActivated, Allocator allocator = null, Initializer initializer = null, Destructor destructor = null, Deactivator deactivator = null)
+        public ObjectPool(int capacity, bool trackActivated = false, Allocator allocator = null, Initializer initializer = null, Destructor destructor = null, Deactivator deactivator = null)
         {
             _allocator = allocator;
             _initializer = initializer;

@@ -573,7 +573,7 @@ namespace DORLABEX.Math
             }
 
             var t = (long)b.exponent - a.exponent;
-            var l = l2 + t;
+            var l = log2 + t;
 
 
             if (l >= -300 && l <= 300) {

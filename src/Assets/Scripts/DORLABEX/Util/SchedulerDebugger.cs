@@ -1,4 +1,3 @@
-using DL;
 using DORLABEX.Logging;
 using System;
 using System.Collections.Generic;

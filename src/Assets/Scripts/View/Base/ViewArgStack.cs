@@ -22,11 +22,16 @@ namespace DORLABEX.View
 
         public static bool Peek<T>(string viewName, T fallback)
         {
-            return false;
+            return ArgStack<T>.Instance.StackMap.TryGetValue(viewName, out var stack) && stack.Count > 0;
         }
 
         public static bool Pop<T>(string viewName, out T result)
         {
+            if (ArgStack<T>.Instance.StackMap.TryGetValue(viewName, out var stack) && stack.Count > 0)
+            {
+                result = stack.Pop();
+                return true;
+            }
             result = default;
             return false;
         }
@@ -109,6 +114,11 @@ namespace DORLABEX.View
             {
                 StackMap = new Dictionary<string, Stack<T>>();
                 log.Add(this);
+            }
+
+            public override void Remove(string name)
+            {
+                StackMap.Remove(name);
             }
 
             public override void Clear()

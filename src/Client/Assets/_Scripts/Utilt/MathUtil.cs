@@ -77,7 +77,7 @@ namespace DORLABEX.Util
             return default(T);
         }
 
-        public static T RandomPick<T>(List<T> list)
+        public static T RandomPick<T>(this List<T> list)
         {
             int count = list != null ? list.Count : 0;
             if(count > 0)

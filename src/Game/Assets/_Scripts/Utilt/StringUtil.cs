@@ -28,7 +28,7 @@ namespace DORLABEX.Util
             return false;
         }
         
-        public static short ToInt16(string s, short fallback = 0)
+        public static short ToInt16(this string s, short fallback = 0)
         {
             if (null != s)
             {
@@ -44,7 +44,7 @@ namespace DORLABEX.Util
             return fallback;
         }
         
-        public static ushort ToUInt16(string s, ushort fallback = 0)
+        public static ushort ToUInt16(this string s, ushort fallback = 0)
         {
             if (null != s)
             {
@@ -60,7 +60,7 @@ namespace DORLABEX.Util
             return fallback; 
         }
 
-        public static int ToInt(string s, int fallback = 0)
+        public static int ToInt(this string s, int fallback = 0)
         {
             if(null != s)
             {
@@ -76,7 +76,7 @@ namespace DORLABEX.Util
             return fallback;
         }
         
-        public static uint ToUInt(string s, uint fallback = 0)
+        public static uint ToUInt(this string s, uint fallback = 0)
         {
             if (!string.IsNullOrEmpty(s))
             {
@@ -92,7 +92,7 @@ namespace DORLABEX.Util
             return fallback;
         }
 
-        public static long ToLong(string s, long fallback = 0)
+        public static long ToLong(this string s, long fallback = 0)
         {
             if(null != s)
             {
@@ -108,7 +108,7 @@ namespace DORLABEX.Util
             return fallback; 
         }
         
-        public static ulong ToULong(string s, ulong fallback = 0)
+        public static ulong ToULong(this string s, ulong fallback = 0)
         {
             if(null != s)
             {
@@ -124,7 +124,7 @@ namespace DORLABEX.Util
             return fallback; 
         }
 
-        public static float ToFloat(string s,float fallback = 0.0f)
+        public static float ToFloat(this string s,float fallback = 0.0f)
         {
             if(null != s && float.TryParse(s.Trim(), out float value))
             {
@@ -133,7 +133,7 @@ namespace DORLABEX.Util
             return fallback;
         }
 
-        public static double ToDouble(string s, double fallback = 0.0)
+        public static double ToDouble(this string s, double fallback = 0.0)
         {
             if(null != s && double.TryParse(s.Trim(), out double value))
             {

@@ -35,6 +35,7 @@ namespace DORLABEX.Util
                 _entity =
                 {
                     _clockMode  = false,
+                    _tag        = tag,
                     _duration   = duration,
                     _onComplete = onComplete
                 }
@@ -56,6 +57,7 @@ namespace DORLABEX.Util
                 _entity =
                 {
                     _clockMode          = true,
+                    _tag                = tag,
                     _duration           = duration,
                     _onComplete         = onComplete,
                     _startClockTime     = clockTime,

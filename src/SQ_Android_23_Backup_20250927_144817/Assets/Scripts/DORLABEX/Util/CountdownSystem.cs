@@ -92,6 +92,51 @@ namespace DORLABEX.Util {
 		}
 
 		void KillByNameImpl(string name) {
+			KillAll((cd) => cd.name == name);
+		}
+
+		internal static void PauseAll() {
+			PauseAll((cd) => true);
+		}
+
+		internal static void PauseAll(Predicate<Countdown> match) {
+			ForEachAlive(match, (ent) => ent._paused = true);
+		}
+
+		internal static void ResumeAll() {
+			ResumeAll((cd) => true);
+		}
+
+		internal static void ResumeAll(Predicate<Countdown> match) {
+			ForEachAlive(match, (ent) => ent._paused = false);
+		}
+
+		internal static void KillByTag(string tag) {
+			if (!string.IsNullOrEmpty(tag)) {
+				KillAll((cd) => cd._entity._tag == tag);
+			}
+		}
+
+		internal static void KillAll() {
+			KillAll((cd) => true);
+		}
+
+		internal static void KillAll(Predicate<Countdown> match) {
+			ForEachAlive(match, (ent) => ent._killed = true);
+		}
+
+		// 对未被杀死且匹配的计时器（含待加入的）执行操作
+		static void ForEachAlive(Predicate<Countdown> match, Action<CountdownEntity> action) {
+			foreach (var cd in _pendings) {
+				if (!cd.killed && match(cd)) {
+					action(cd._entity);
+				}
+			}
+			foreach (var cd in _countdowns) {
+				if (!cd.killed && match(cd)) {
+					action(cd._entity);
+				}
+			}
 		}
 
 		void Update() {

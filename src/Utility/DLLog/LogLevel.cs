@@ -1,0 +1,7 @@
+namespace DORLABEX.Logging
+{
+    public enum LogLevel
+    {
+        NONE,
+    }
+}
