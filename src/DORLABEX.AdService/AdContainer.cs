@@ -1,6 +1,5 @@
 using System;
 using DORLABEX.Config;
-using DORLABEX.Json;
 using UnityEngine;
 
 namespace DORLABEX.Advertisement

@@ -1,0 +1,8 @@
+namespace DORLABEX.Advertisement
+{
+	public enum AdType
+	{
+		RewardVideo,
+		Interstitial,
+	}
+}
