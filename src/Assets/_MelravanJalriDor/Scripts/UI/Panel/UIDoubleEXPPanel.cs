@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using DL;
 using DORLABEX.Advertisement;
-using DL.MonoEx;
-using DL.Threading;
 using DORLABEX.UI;
 using DORLABEX.Util;
 using JalriDor.Controllers;
