@@ -1,0 +1,34 @@
+using JalriDor.Commons;
+using JalriDor.Games;
+using UnityEngine;
+using Xunit;
+
+namespace ChefOfJalriDor.Tests.Utilities
+{
+    public class CameraTests
+    {
+        [Fact]
+        public void AdapterFitsFovAndFollowersCopyTheCamera()
+        {
+            Host.Reset();
+            var main = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            var adapter = main.AddComponent<CameraAdapter>();
+            adapter.adapteWidth = 1080;
+            adapter.adapteHeight = 1620;
+            main.transform.position = new Vector3(0, 5, -10);
+            main.transform.rotation = Quaternion.Euler(30, 20, 0);
+            var follower = new GameObject("UI Camera", typeof(Camera)).AddComponent<CameraConstraint>();
+            follower.target = main.GetComponent<Camera>();
+            var board = new GameObject("Board").AddComponent<BillBoard>();
+
+            Host.Frame();
+            // 屏幕 1080x1920 比设计尺寸 1080x1620 更高：垂直视角变大，水平视角不变
+            float fov = 2 * Mathf.Atan(Mathf.Tan(30 * Mathf.Deg2Rad) * 1920f / 1620f) * Mathf.Rad2Deg;
+            Assert.Equal(fov, main.GetComponent<Camera>().fieldOfView, 3);
+            Assert.Equal(fov, follower.GetComponent<Camera>().fieldOfView, 3);
+            Assert.Equal(main.transform.position, follower.transform.position);
+            Assert.True(Vector3.Angle(main.transform.forward, follower.transform.forward) < 0.01f);
+            Assert.True(Vector3.Angle(main.transform.forward, board.transform.forward) < 0.01f);
+        }
+    }
+}
