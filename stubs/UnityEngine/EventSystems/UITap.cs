@@ -1,4 +1,4 @@
-// Stand-in host helper (not Unity API): a finger tap on a UI object, delivered as the EventSystem delivers a touch press and release.
+// Stand-in for UnityEngine.EventSystems touch input (host helper, not Unity API): UITap, a finger tap on a UI object delivered as the EventSystem delivers it.
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
