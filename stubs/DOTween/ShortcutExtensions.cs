@@ -84,7 +84,7 @@ namespace DG.Tweening
         // 跳跃：直线插值加上 numJumps 段抛物线高度
         static Func<Vector3, Vector3, float, Vector3> Jump(float jumpPower, int numJumps) => (s, e, t) =>
         {
-            float phase = t * numJumps - Mathf.Floor(t * numJumps);
+            float phase = t * numJumps - (float)Math.Floor(t * numJumps);
             float height = t > 0f && t < 1f ? 4f * jumpPower * phase * (1f - phase) : 0f;
             return Vector3.LerpUnclamped(s, e, t) + Vector3.up * height;
         };
