@@ -22,19 +22,10 @@ namespace DG.Tweening
             Float(null, getter, setter, endValue, duration);
 
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration) =>
-            new Tweener<int>(null, getter, setter, endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * (double)t))
-            {
-                add = (a, b) => a + b,
-                scalar = f => (int)Math.Round(f),
-            };
+            new Tweener<int>(null, getter, setter, endValue, duration, (a, b, t) => (int)Math.Round(a + (b - a) * (double)t));
 
         internal static Tweener<float> Float(UnityEngine.Object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            new Tweener<float>(target, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t)
-            {
-                add = (a, b) => a + b,
-                scalar = f => f,
-                distance = (a, b) => Math.Abs(b - a),
-            };
+            new Tweener<float>(target, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t) { scalar = f => f };
 
         internal static void Add(Tween t) => tweens.Add(t);
 
