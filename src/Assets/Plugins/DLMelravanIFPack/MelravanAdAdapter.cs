@@ -4,7 +4,6 @@ using DORLABEX.Config;
 using DORLABEX.EventDispacher;
 using DORLABEX.Threading;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 namespace DORLABEX.MelravanAdapter
 {
