@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isPlaying => true;
+        public static string version => "1.0.0";
         public static int targetFrameRate { get; set; } = -1;
 
         public static string persistentDataPath

@@ -10,6 +10,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)s_Time;
         public static float unscaledTime => (float)s_UnscaledTime;
+        public static float realtimeSinceStartup => (float)s_UnscaledTime;
         public static int frameCount { get; private set; }
         internal static double timeAsDouble => s_Time;
         internal static double realtimeAsDouble => s_UnscaledTime;
