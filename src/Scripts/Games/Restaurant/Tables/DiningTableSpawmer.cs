@@ -1,3 +1,4 @@
+using DORLABEX.Util;
 using JalriDor.Controllers;
 using JalriDor.Managers;
 using System.Collections.Generic;
