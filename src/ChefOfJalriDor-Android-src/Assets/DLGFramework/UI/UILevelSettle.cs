@@ -3,7 +3,7 @@ using DORLABEX.UnityExtensions;
 using UnityEngine;
 
 /// <summary>
-/// UI 层级：每个层级一个铺满的子节点，按层级顺序排列，后面的兄弟节点绘制在上层
+/// UI 层级：视图画布下每个层级一个铺满的子节点，按层级顺序排列，后面的兄弟节点绘制在上层
 /// </summary>
 public class UILevelSettle : MonoBehaviour
 {
@@ -22,22 +22,20 @@ public class UILevelSettle : MonoBehaviour
     /// </summary>
     public void SetUILevel(Transform panel, UILevel level)
     {
-        var root = panel.parent;
-        if (null == root)
-        {
-            root = transform;
-        }
-        else if (root.name.StartsWith(LayerPrefix) && null != root.parent)
-        {
-            root = root.parent;
-        }
-
-        panel.SetParent(GetLayer(root, level), false);
+        panel.SetParent(GetLayer(level), false);
         panel.SetAsLastSibling();
     }
 
-    private Transform GetLayer(Transform root, UILevel level)
+    // 层级节点的父节点：UIDirector 的视图画布，没有则为自身
+    private Transform LevelRoot()
     {
+        var canvas = (this as DORLABEX.UI.UIDirector)?.viewMasterCanvas;
+        return null != canvas ? canvas.transform : transform;
+    }
+
+    private Transform GetLayer(UILevel level)
+    {
+        var root = LevelRoot();
         var layer = root.Find(LayerPrefix + level);
         if (null != layer)
         {
@@ -55,7 +53,11 @@ public class UILevelSettle : MonoBehaviour
         // 按层级顺序重排各层级节点
         foreach (UILevel l in Enum.GetValues(typeof(UILevel)))
         {
-            root.Find(LayerPrefix + l)?.SetAsLastSibling();
+            var each = root.Find(LayerPrefix + l);
+            if (null != each)
+            {
+                each.SetAsLastSibling();
+            }
         }
 
         return rt;
