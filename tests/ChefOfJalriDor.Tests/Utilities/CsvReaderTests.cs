@@ -51,7 +51,7 @@ namespace ChefOfJalriDor.Tests.Utilities
         public void BadNumbersFallBack()
         {
             Assert.Equal(7, "x7".ToInt(7));
-            Assert.Equal(3, " 3.9 ".ToInt());
+            Assert.Equal(3, StringUtil.ToInt(" 3.9 "));
             Assert.Equal(0.25f, "0.25".ToFloat(1f));
             Assert.Equal(1f, "".ToFloat(1f));
             Assert.Equal(12L, "12".ToLong(0L));
