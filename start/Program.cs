@@ -1,10 +1,142 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using DORLABEX.UI;
+using DORLABEX.View;
+using JalriDor;
+using JalriDor.Games;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
 namespace ChefOfJalriDor.Start
 {
+    // 宿主：扮演 Unity 的部分——启动、逐帧运行、把输入的命令交给游戏
     public static class Program
     {
+        const float FrameTime = 1f / 30f;
+
         public static int Main(string[] args)
         {
+            Host.onLog += (type, message) =>
+            {
+                // 游戏关掉了 Unity 的日志；警告、错误和异常照样写进宿主的日志
+                if (type == LogType.Log || Debug.unityLogger.logEnabled)
+                    return;
+                Console.Error.WriteLine("[" + type + "] " + message);
+            };
+            ViewScriptBase.onViewOpened.Add(view => Print("opened " + view.GetType().Name));
+            ViewScriptBase.onViewClosed.Add(view => Print("closed " + view.GetType().Name));
+            Host.onFrameUpdate += PrintGameState;
+            Host.RunStartupMethods(typeof(AppEntry).Assembly);
+            new GameObject("AppEntry").AddComponent<AppEntry>();
+            Host.Frame(FrameTime);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length == 0 || parts[0].StartsWith("#"))
+                    continue;
+                string arg = parts.Length > 1 ? parts[1].Trim() : "";
+                Console.WriteLine("> " + line.Trim());
+                switch (parts[0])
+                {
+                    case "wait":
+                        Host.Run(float.Parse(arg, CultureInfo.InvariantCulture), FrameTime);
+                        break;
+                    case "tap":
+                        Tap(arg);
+                        break;
+                    case "key":
+                        Host.PressKey(Enum.Parse<KeyCode>(arg, true));
+                        Host.Frame(FrameTime);
+                        break;
+                    case "pause":
+                        Host.ApplicationFocus(false);
+                        Host.ApplicationPause(true);
+                        Host.Frame(FrameTime);
+                        break;
+                    case "resume":
+                        Host.ApplicationPause(false);
+                        Host.ApplicationFocus(true);
+                        Host.Frame(FrameTime);
+                        break;
+                    case "show":
+                        Show();
+                        Host.Frame(FrameTime);
+                        break;
+                    case "quit":
+                        Quit();
+                        return 0;
+                    default:
+                        Console.WriteLine("unknown command: " + parts[0] + " (wait SECONDS, tap NAME, key KEYCODE, pause, resume, show, quit)");
+                        break;
+                }
+            }
+            Quit();
             return 0;
+        }
+
+        static string _gameState;
+
+        static void Print(string message)
+        {
+            Console.WriteLine("[" + Time.unscaledTime.ToString("0.00", CultureInfo.InvariantCulture) + "s] " + message);
+        }
+
+        // 游戏状态一变就打印（启动进度）
+        static void PrintGameState()
+        {
+            GameDirector director = GameDirector.Instance;
+            string state = director != null && director.stateMachine != null ? director.stateMachine.GetCurrentStateId().ToString() : null;
+            if (state != null && state != _gameState)
+                Print("game state " + state);
+            _gameState = state;
+        }
+
+        static void Quit()
+        {
+            Host.Quit();
+            Console.WriteLine("quit");
+        }
+
+        static void Tap(string name)
+        {
+            GameObject target = GameObject.Find(name);
+            if (target == null)
+            {
+                Console.WriteLine("no active object named " + name);
+                Host.Frame(FrameTime);
+                return;
+            }
+            if (target.GetComponentInParent<Canvas>() != null)
+            {
+                if (!UITap.Tap(target))
+                    Console.WriteLine(name + " does not take the tap");
+                Host.Frame(FrameTime);
+                return;
+            }
+            // 场景物体：在它的屏幕位置按下、抬起，由游戏自己的 TouchRaycast 找到它
+            Host.Touch(Camera.main.WorldToScreenPoint(target.transform.position));
+            Host.Frame(FrameTime);
+            Host.Frame(FrameTime);
+        }
+
+        static void Show()
+        {
+            GameDirector director = GameDirector.Instance;
+            Console.WriteLine("state: " + (director != null && director.stateMachine != null ? director.stateMachine.GetCurrentStateId().ToString() : "-"));
+            foreach (ViewScriptBase view in UnityEngine.Object.FindObjectOfType<UIDirector>().GetComponentsInChildren<ViewScriptBase>())
+            {
+                Console.WriteLine("[" + view.GetType().Name + "]" + (view.viewState == ViewScriptBase.State.Opened ? "" : " " + view.viewState));
+                foreach (TMP_Text text in view.GetComponentsInChildren<TMP_Text>())
+                {
+                    if (!string.IsNullOrEmpty(text.text))
+                        Console.WriteLine("  " + text.name + ": " + text.text);
+                }
+            }
         }
     }
 }

@@ -161,10 +161,12 @@ namespace UnityEngine
         public override bool keepWaiting => m_Predicate();
     }
 
+    // 异步加载在下一帧完成，如 Unity 至少跨一帧
     public partial class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
+        readonly int m_Frame = Time.frameCount;
+
+        public bool isDone => Time.frameCount > m_Frame;
     }
 
     public partial class ResourceRequest : AsyncOperation

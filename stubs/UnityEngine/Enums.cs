@@ -35,5 +35,6 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
     }
 }

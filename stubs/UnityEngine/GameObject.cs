@@ -170,6 +170,16 @@ namespace UnityEngine
             return default;
         }
 
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in Host.gameObjects)
+            {
+                if (go.IsLive && go.name == name)
+                    return go;
+            }
+            return null;
+        }
+
         public static GameObject FindWithTag(string tag)
         {
             foreach (GameObject go in Host.gameObjects)

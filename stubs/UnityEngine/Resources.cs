@@ -67,6 +67,14 @@ namespace UnityEngine
                 string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault() : null;
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
             }
+            if (type.IsAbstract && typeof(Component).IsAssignableFrom(type))
+            {
+                // 抽象类型：按路径末段找同名的具体组件（如 DLGUI/UILauncherPanel）
+                Type named = FindType(name);
+                if (named == null || named.IsAbstract || !type.IsAssignableFrom(named))
+                    return null;
+                type = named;
+            }
             if (type.IsAbstract)
                 return null;
             if (typeof(ScriptableObject).IsAssignableFrom(type))
@@ -81,7 +89,7 @@ namespace UnityEngine
             {
                 if (File.Exists(json))
                     return BuildPrefab(name, JObject.Parse(File.ReadAllText(json)));
-                GameObject go = new GameObject(name);
+                GameObject go = new GameObject(name, typeof(RectTransform));
                 if (type == typeof(GameObject))
                     return go;
                 Component c = go.AddComponent(type);
@@ -177,13 +185,20 @@ namespace UnityEngine
             return Placeholder(type, name, owner, 0, new List<Type>());
         }
 
-        // 空白占位：null 的 UnityEngine.Object 字段各得一个按字段名命名的空白对象
+        // 空白占位：null 的 UnityEngine.Object 字段各得一个按字段名命名的空白对象（带 RectTransform，界面代码也能用）
         static void Placeholders(Object target, GameObject owner, int depth, List<Type> path)
         {
             foreach (var f in Serialization.Fields(target.GetType()))
             {
-                if (typeof(Object).IsAssignableFrom(f.FieldType) && !(Object)f.GetValue(target))
-                    f.SetValue(target, Placeholder(f.FieldType, f.Name, owner, depth + 1, path));
+                // [HideInInspector] 字段由代码在运行时赋值，预制体里为空；名为 *Prefab 的字段引用的是另一个预制体：独立的资源，不挂在树里
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) || (Object)f.GetValue(target) || f.IsDefined(typeof(HideInInspector), true))
+                    continue;
+                // 物体自身已有该类型的组件（如 RequireComponent 加上的，Transform 除外）时，字段指向它
+                Component own = owner != null && typeof(Component).IsAssignableFrom(f.FieldType) && !typeof(Transform).IsAssignableFrom(f.FieldType) ? owner.GetComponent(f.FieldType) : null;
+                if (own != null && own != target)
+                    f.SetValue(target, own);
+                else
+                    f.SetValue(target, Placeholder(f.FieldType, f.Name, f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 ? null : owner, depth + 1, path));
             }
         }
 
@@ -195,7 +210,7 @@ namespace UnityEngine
             GameObject go = null;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                go = new GameObject(name);
+                go = new GameObject(name, typeof(RectTransform));
                 if (owner != null)
                     go.m_Transform.SetParentRaw(owner.m_Transform);
                 made = type == typeof(GameObject) ? go : (Object)go.AddComponent(type);

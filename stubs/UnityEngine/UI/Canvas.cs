@@ -6,7 +6,7 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public partial class Canvas : Behaviour
     {
-        const RenderMode ScreenSpaceCamera = (RenderMode)1, WorldSpace = (RenderMode)2;
+        const RenderMode WorldSpace = (RenderMode)2;
         const float PlaneDistance = 100f;
 
         public RenderMode renderMode;
@@ -40,7 +40,7 @@ namespace UnityEngine
             if (!isRootCanvas || renderMode == WorldSpace || !(transform is RectTransform rt))
                 return;
             rt.sizeDelta = new Vector2(Screen.width, Screen.height);
-            Camera cam = renderMode == ScreenSpaceCamera ? worldCamera : null;
+            Camera cam = renderMode == RenderMode.ScreenSpaceCamera ? worldCamera : null;
             if (cam == null)
             {
                 rt.rotation = Quaternion.identity;
