@@ -285,6 +285,7 @@ namespace JalriDor.Controllers
         public void SetDataInitSuccess()
         {
             IsInitDataSuccess = true;
+            UpdateOfflineReward(true);
         }
 
         #region 游戏暂停功能
@@ -493,6 +494,7 @@ namespace JalriDor.Controllers
         private void OnApplicationFocus(bool hasFocus)
         {
             GlobalEvent.OnApplicationFocusEvent.Emit(hasFocus);
+            UpdateOfflineReward(hasFocus);
         }
 
         private void OnApplicationQuit()

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ChefOfJalriDor.UI;
+using DORLABEX.View;
+using JalriDor;
+using JalriDor.Games;
+using UnityEngine;
+using Xunit;
+
+namespace ChefOfJalriDor.Tests
+{
+    // 像 start 那样启动游戏：运行启动方法，创建 AppEntry，逐帧运行直到餐馆和主界面打开
+    public static class GameLaunch
+    {
+        public static string dataDir;
+
+        // 本次启动以来游戏记下的异常
+        public static readonly List<string> exceptions = new List<string>();
+
+        // 新存档启动；beforeLaunch 可在游戏加载前改动资源（如按预制体的样子搭好关卡布局）；guide 为新手引导开关（游戏设置里的）
+        public static GameDirector NewGame(Action beforeLaunch = null, bool guide = false)
+        {
+            dataDir = Directory.CreateTempSubdirectory("chef").FullName;
+            return Relaunch(beforeLaunch, guide);
+        }
+
+        // 用同一个存档目录重新启动
+        public static GameDirector Relaunch(Action beforeLaunch = null, bool guide = false)
+        {
+            Host.Reset();
+            exceptions.Clear();
+            Host.onLog += (type, message) =>
+            {
+                if (type == LogType.Exception)
+                    exceptions.Add(message);
+            };
+            Environment.SetEnvironmentVariable("CHEF_DATA_DIR", dataDir);
+            Resources.Load<GameSettingConfig>("Config/GameSettingConfig").m_isOpenNewPlayerGuide = guide;
+            beforeLaunch?.Invoke();
+            Host.RunStartupMethods(typeof(AppEntry).Assembly);
+            new GameObject("AppEntry").AddComponent<AppEntry>();
+            RunUntil(() => GameDirector.Instance.uIDirector != null && Panel<UIMainMenuPanel>()?.viewState == ViewScriptBase.State.Opened, 10f);
+            Assert.Equal(GameStateId.Restaurant, GameDirector.Instance.stateMachine.GetCurrentStateId());
+            return GameDirector.Instance;
+        }
+
+        public static void RunUntil(Func<bool> done, float seconds)
+        {
+            for (float t = 0; !done(); t += 1f / 30f)
+            {
+                Assert.True(t < seconds, "timed out");
+                Host.Frame();
+            }
+        }
+
+        public static T Panel<T>() where T : ViewScriptBase
+        {
+            return GameDirector.Instance.FindOpenPanel<T>();
+        }
+    }
+}
