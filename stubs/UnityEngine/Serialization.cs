@@ -25,7 +25,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized && IsSerializable(f.FieldType))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && IsSerializable(f.FieldType))
                         list.Add(f);
                 }
             }

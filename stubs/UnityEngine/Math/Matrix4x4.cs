@@ -6,7 +6,7 @@ namespace UnityEngine
     [Serializable]
     public partial struct Matrix4x4
     {
-        Vector4 m_Column0, m_Column1, m_Column2, m_Column3;
+        internal Vector4 m_Column0, m_Column1, m_Column2, m_Column3;
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
