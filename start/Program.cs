@@ -127,7 +127,8 @@ namespace ChefOfJalriDor.Start
         static void Show()
         {
             GameDirector director = GameDirector.Instance;
-            Console.WriteLine("state: " + (director != null && director.stateMachine != null ? director.stateMachine.GetCurrentStateId().ToString() : "-"));
+            Console.WriteLine("state: " + (director != null && director.stateMachine != null ? director.stateMachine.GetCurrentStateId().ToString() : "-")
+                + ", time scale " + Time.timeScale.ToString("0.0", CultureInfo.InvariantCulture));
             foreach (ViewScriptBase view in UnityEngine.Object.FindObjectOfType<UIDirector>().GetComponentsInChildren<ViewScriptBase>())
             {
                 Console.WriteLine("[" + view.GetType().Name + "]" + (view.viewState == ViewScriptBase.State.Opened ? "" : " " + view.viewState));
