@@ -29,6 +29,9 @@ namespace ChefOfJalriDor.Tests
         public static GameDirector Relaunch(Action beforeLaunch = null, bool guide = false)
         {
             Host.Reset();
+            // 新的进程里没有上一局引导留下的静态禁用状态
+            TouchRayReceiver.SetAllDisabled(false);
+            DORLABEX.UI.UIButtonProxy.totalControl.deactivate.UndoAll();
             exceptions.Clear();
             Host.onLog += (type, message) =>
             {

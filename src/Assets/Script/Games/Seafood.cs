@@ -167,7 +167,9 @@ namespace JalriDor.Games
             animator = body.GetComponentInChildren<Animator>();
 
             PositionPoint pPoint= PositionPoint.GetPositionPoint(conf.spawmPointType);
-            transform.position = pPoint.transform.position;
+            //没有该类型的出生点时留在海鲜根节点
+            if (pPoint != null)
+                transform.position = pPoint.transform.position;
             if (conf.adsorptionWeight > 0)
             {
                 stateMachine.ChangeState(SeafoodStateId.Adsorption);

@@ -1,0 +1,164 @@
+using System;
+using System.Linq;
+using ChefOfJalriDor.UI;
+using DORLABEX.View;
+using JalriDor.Controllers;
+using JalriDor.DataTemplates;
+using JalriDor.Games;
+using JalriDor.ScriptTables;
+using JalriDor.UIs;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace ChefOfJalriDor.Tests.CatchSea
+{
+    public class CatchSeaTests
+    {
+        // 关卡布局（场景内容）：按预制体的样子搭进缓存的关卡资源：海里和沙滩的出生点、石头、海草、海面
+        static void BuildLevel()
+        {
+            var level = Resources.Load<SeaPit>("Prefabs/CatchSeaLevels/CatchSea_1").transform;
+            for (int i = 0; i < 6; i++)
+            {
+                Part(level, "SeaPoint" + i, new Vector3(-7.5f + 3f * i, 0f, 4f)).AddComponent<PositionPoint>().pointType = SeafoodPosition.Sea;
+                Part(level, "BeachPoint" + i, new Vector3(-7.5f + 3f * i, 0f, -3f)).AddComponent<PositionPoint>().pointType = SeafoodPosition.Beach;
+            }
+            Part(level, "Stone", new Vector3(-7f, 0f, 9f), typeof(BoxCollider), typeof(Rigidbody), typeof(Detection), typeof(ActivityRock)).AddComponent<Target>().type = TargetType.Stone;
+            Part(level, "Plant", new Vector3(7f, 0f, 9f), typeof(BoxCollider)).AddComponent<Target>().type = TargetType.Plant;
+            var sea = Part(level, "Sea", new Vector3(0f, 0.6f, 10f), typeof(BoxCollider));
+            sea.GetComponent<BoxCollider>().size = new Vector3(40f, 0.1f, 20f);
+            var touch = sea.AddComponent<SeaTouch>();
+            touch.raycastTarget = false;
+            touch.m_waterFx = Part(level, "WaterFx", Vector3.zero);
+        }
+
+        // 部件本身也取自 Resources（空白资源物体），挂进预制体资源后仍是资源：实例化之前不收消息
+        static GameObject Part(Transform level, string name, Vector3 position, params Type[] components)
+        {
+            var go = Resources.Load<GameObject>("CatchSeaLayout/" + name);
+            go.transform.SetParent(level, false);
+            go.transform.position = position;
+            foreach (var t in components)
+                go.AddComponent(t);
+            return go;
+        }
+
+        // 像食谱面板的“研究”按钮那样去赶海，直到海坑和缺失食材面板就绪
+        static SeaPit ToBeach(int menuId)
+        {
+            var director = GameLaunch.NewGame(BuildLevel);
+            director.ToCatchSea(UserController.Instance.GetCookbookById(menuId));
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UILackFoodListInfoPanel>()?.viewState == ViewScriptBase.State.Opened, 5f);
+            Assert.Equal(GameStateId.CatchSea, director.stateMachine.GetCurrentStateId());
+            return director.seaPit;
+        }
+
+        static Seafood[] Seafoods(SeaPit pit) => pit.seafoodRoot.GetComponentsInChildren<Seafood>();
+
+        static void Tap(Seafood seafood)
+        {
+            Host.Touch(Camera.main.WorldToScreenPoint(seafood.transform.position));
+            Host.Frame();
+            Host.Frame();
+        }
+
+        static float TimeLeft(SeaPit pit) => pit.GetComponent<CDTimer>().GetTimeLeft();
+
+        static void BackToRestaurant(GameObject button)
+        {
+            GameLaunch.RunUntil(() => UITap.Tap(button), 5f);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIMainMenuPanel>()?.viewState == ViewScriptBase.State.Opened, 5f);
+            Assert.Equal(GameStateId.Restaurant, GameDirector.Instance.stateMachine.GetCurrentStateId());
+            Assert.True(GameDirector.Instance.seaPit == null);
+            Assert.Null(GameLaunch.Panel<UILackFoodListInfoPanel>());
+        }
+
+        [Fact]
+        public void TappingEveryNeededSeafoodWinsAndLearnsTheRecipe()
+        {
+            var pit = ToBeach(1);
+            var hud = GameLaunch.Panel<UILackFoodListInfoPanel>();
+            // 三文鱼刺身：三文鱼 ×2、海带 ×1，另有扇贝、鱿鱼混在其中
+            var names = hud.refFishNameRoot.GetComponentsInChildren<LackFoodSetter>().Select(s => s.m_foodName.text);
+            Assert.Equal(new[] { "三文鱼", "三文鱼", "海带" }, names);
+            Assert.Contains(Seafoods(pit), s => !pit.CheckTarget(s));
+
+            for (int taps = 0; GameLaunch.Panel<UIStudyCookBookWinPanel>() == null; taps++)
+            {
+                Assert.True(taps < 12, "the round did not end");
+                var seafood = Seafoods(pit).FirstOrDefault(s => pit.CheckTarget(s) && s.colliderBody.enabled);
+                if (seafood != null)
+                    Tap(seafood);
+                // 展示面板遮住海面，关掉后再点下一只
+                GameLaunch.RunUntil(() => GameLaunch.Panel<UIViewShowSeafoodPanel>() == null, 5f);
+                Host.Run(1f);
+            }
+
+            var win = GameLaunch.Panel<UIStudyCookBookWinPanel>();
+            float timeCeil = Mathf.Ceil(TimeLeft(pit));
+            var recipe = UserController.Instance.GetCookbookById(1);
+            Assert.Equal(CookbookStatus.AlreadyLearned, recipe.status);
+            // 经验 = 剩余秒数（至多 maxExperience 30）+ 奖励经验 20；50 < 100，仍是一星
+            Assert.Equal(Mathf.Min((int)timeCeil, 30) + 20, recipe.exp);
+            Assert.Equal(1, recipe.lv);
+            var stars = win.refNextStarLevel.GetComponentsInChildren<Image>().Select(i => i.sprite.name);
+            Assert.Equal(new[] { "Icon_Star_Full", "Icon_Star_Empty", "Icon_Star_Empty", "Icon_Star_Empty", "Icon_Star_Empty" }, stars);
+            Assert.Equal(timeCeil, UserController.Instance.GetTargetMenuHighScore(1));
+            Assert.Equal(timeCeil + "秒", win.refTxt_score.text);
+            Assert.True(win.refImg_NewScore.gameObject.activeSelf);
+            Assert.Contains(1, UserController.Instance.info.handBookIds);
+            Assert.Contains(10, UserController.Instance.info.handBookIds);
+
+            BackToRestaurant(win.refBtn_ReturnRestaurant.gameObject);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void TheCountdownRunsOutAfterAnAdsExtraTimeAndTheRoundIsLost()
+        {
+            var pit = ToBeach(1);
+            var hud = GameLaunch.Panel<UILackFoodListInfoPanel>();
+            Assert.Equal(Mathf.FloorToInt(TimeLeft(pit)).ToString(), hud.refTp_CountDown.text);
+            Assert.InRange(TimeLeft(pit), 58f, 60f);
+            Assert.False(hud.refBtn_AddTime.gameObject.activeSelf);
+
+            // 剩 10 秒时出现加时按钮：看完激励视频加 30 秒
+            GameLaunch.RunUntil(() => hud.refBtn_AddTime.gameObject.activeSelf, 60f);
+            float before = TimeLeft(pit);
+            GameLaunch.RunUntil(() => UITap.Tap(hud.refBtn_AddTime.gameObject), 3f);
+            GameLaunch.RunUntil(() => !hud.refBtn_AddTime.gameObject.activeSelf, 5f);
+            Assert.InRange(TimeLeft(pit) - before, 29f, 30f);
+
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIStudyCookBookLosePanel>() != null, 45f);
+            var lose = GameLaunch.Panel<UIStudyCookBookLosePanel>();
+            Assert.Equal("三文鱼刺身", lose.refTp_FoodName.text);
+            Assert.Equal("0/100", lose.refTp_ExpProgress.text);
+            var recipe = UserController.Instance.GetCookbookById(1);
+            Assert.Equal(CookbookStatus.AlreadyOwned, recipe.status);
+            Assert.Equal(0, recipe.exp);
+
+            BackToRestaurant(lose.refBtn_ReturnRestaurant.gameObject);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void AWrongTapThroughTheSeaCostsTimeAndShowsTheFaultIcon()
+        {
+            var pit = ToBeach(1);
+            var squid = Seafoods(pit).First(s => s.conf.id == 8);
+            float before = TimeLeft(pit);
+
+            Tap(squid);
+
+            // 点到海面：扣 lostTime 2 秒（另有两帧的流逝）
+            Assert.InRange(before - TimeLeft(pit), 2f, 2.1f);
+            var fault = UnityEngine.Object.FindObjectOfType<FloatingTipsSchedule>().m_floatingFault;
+            Assert.True(fault.gameObject.activeSelf);
+            Assert.True(fault.IconA.gameObject.activeSelf);
+            Assert.Null(GameLaunch.Panel<UIViewShowSeafoodPanel>());
+            Assert.Empty(GameLaunch.exceptions);
+        }
+    }
+}
