@@ -45,11 +45,20 @@ namespace ChefOfJalriDor.Tests.CatchSea
             return go;
         }
 
-        // 像食谱面板的“研究”按钮那样去赶海，直到海坑和缺失食材面板就绪
-        static SeaPit ToBeach(int menuId)
+        // 主界面的新菜图标 → 新菜谱面板 →“研究”去赶海，直到海坑和缺失食材面板就绪
+        static SeaPit ToBeach()
         {
-            var director = GameLaunch.NewGame(BuildLevel);
-            director.ToCatchSea(UserController.Instance.GetCookbookById(menuId));
+            GameLaunch.NewGame(BuildLevel);
+            GameLaunch.Panel<UIMainMenuPanel>().refNewMenuContainer.GetComponentInChildren<NewMenuIconItem>().OnButton_EnterCatchSea();
+            var study = GameLaunch.Panel<UINewCookBookWindowPanel>();
+            Assert.Equal("三文鱼刺身", study.refTp_FoodName.text);
+            GameLaunch.RunUntil(() => UITap.Tap(study.refBtn_StudyCookBook.gameObject), 3f);
+            return Arrive();
+        }
+
+        static SeaPit Arrive()
+        {
+            var director = GameDirector.Instance;
             GameLaunch.RunUntil(() => GameLaunch.Panel<UILackFoodListInfoPanel>()?.viewState == ViewScriptBase.State.Opened, 5f);
             Assert.Equal(GameStateId.CatchSea, director.stateMachine.GetCurrentStateId());
             return director.seaPit;
@@ -73,12 +82,15 @@ namespace ChefOfJalriDor.Tests.CatchSea
             Assert.Equal(GameStateId.Restaurant, GameDirector.Instance.stateMachine.GetCurrentStateId());
             Assert.True(GameDirector.Instance.seaPit == null);
             Assert.Null(GameLaunch.Panel<UILackFoodListInfoPanel>());
+            // 回来的主界面照常刷新
+            UserController.Instance.AddChip(7);
+            Assert.Equal(UserController.Instance.info.chip.ToString(), GameLaunch.Panel<UIMainMenuPanel>().refTp_GoldNumber.text);
         }
 
         [Fact]
         public void TappingEveryNeededSeafoodWinsAndLearnsTheRecipe()
         {
-            var pit = ToBeach(1);
+            var pit = ToBeach();
             var hud = GameLaunch.Panel<UILackFoodListInfoPanel>();
             // 三文鱼刺身：三文鱼 ×2、海带 ×1，另有扇贝、鱿鱼混在其中
             var names = hud.refFishNameRoot.GetComponentsInChildren<LackFoodSetter>().Select(s => s.m_foodName.text);
@@ -118,7 +130,7 @@ namespace ChefOfJalriDor.Tests.CatchSea
         [Fact]
         public void TheCountdownRunsOutAfterAnAdsExtraTimeAndTheRoundIsLost()
         {
-            var pit = ToBeach(1);
+            var pit = ToBeach();
             var hud = GameLaunch.Panel<UILackFoodListInfoPanel>();
             Assert.Equal(Mathf.FloorToInt(TimeLeft(pit)).ToString(), hud.refTp_CountDown.text);
             Assert.InRange(TimeLeft(pit), 58f, 60f);
@@ -140,13 +152,21 @@ namespace ChefOfJalriDor.Tests.CatchSea
             Assert.Equal(0, recipe.exp);
 
             BackToRestaurant(lose.refBtn_ReturnRestaurant.gameObject);
+
+            // 再去一次：新的一局照样倒计时、列出食材
+            GameDirector.Instance.ToCatchSea(UserController.Instance.GetCookbookById(1));
+            pit = Arrive();
+            hud = GameLaunch.Panel<UILackFoodListInfoPanel>();
+            Host.Run(2f);
+            Assert.Equal(Mathf.FloorToInt(TimeLeft(pit)).ToString(), hud.refTp_CountDown.text);
+            Assert.Equal("海带", hud.refFishNameRoot.GetComponentsInChildren<LackFoodSetter>()[2].m_foodName.text);
             Assert.Empty(GameLaunch.exceptions);
         }
 
         [Fact]
         public void AWrongTapThroughTheSeaCostsTimeAndShowsTheFaultIcon()
         {
-            var pit = ToBeach(1);
+            var pit = ToBeach();
             var squid = Seafoods(pit).First(s => s.conf.id == 8);
             float before = TimeLeft(pit);
 
