@@ -110,7 +110,7 @@ namespace UnityEngine
             return so;
         }
 
-        // 预制体 JSON：{"components": [{"type": ..., "fields": {...}}], "children": [{"name": ..., ...}]}
+        // 预制体 JSON：{"components": [{"type": ..., "fields": {...}}], "children": [{"name": ..., "active": false（可选）, ...}]}
         static GameObject BuildPrefab(string name, JObject json)
         {
             GameObject root = new GameObject(name);
@@ -148,6 +148,7 @@ namespace UnityEngine
             {
                 GameObject cg = new GameObject((string)child["name"]);
                 cg.m_Transform.SetParentRaw(go.m_Transform);
+                cg.m_ActiveSelf = (bool?)child["active"] ?? true;
                 BuildNode(cg, child, fields);
             }
         }

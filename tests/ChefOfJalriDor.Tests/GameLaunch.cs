@@ -29,6 +29,9 @@ namespace ChefOfJalriDor.Tests
         public static GameDirector Relaunch(Action beforeLaunch = null, bool guide = false)
         {
             Host.Reset();
+            // 重启即新进程：新手引导锁住全部输入的静态开关复位
+            DORLABEX.UI.UIButtonProxy.totalControl.deactivate.UndoAll();
+            TouchRayReceiver.SetAllDisabled(false);
             exceptions.Clear();
             Host.onLog += (type, message) =>
             {

@@ -4,6 +4,7 @@ using DORLABEX.UI;
 using JalriDor.Games;
 using JalriDor.NewPlayerGuides;
 using JalriDor.UIs;
+using OmniSARTechnologies.LiteFPSCounter;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -45,6 +46,7 @@ namespace JalriDor
             new GameObject("TouchHitUIManger", typeof(TouchHitUIManger)).GetComponent<TouchHitUIManger>().m_floatingFault =
                 FindObjectOfType<FloatingTipsSchedule>().m_floatingFault;
             new GameObject("TouchRaycast", typeof(TouchRaycast));
+            new GameObject("LiteFPSCounter", typeof(LiteFPSCounter)).SetActive(false);
 
             new GameObject("GuideDirector", typeof(GuideDirector));
             var gameDirector = new GameObject("GameDirector").AddComponent<GameDirector>();
