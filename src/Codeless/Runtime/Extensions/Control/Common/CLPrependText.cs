@@ -21,9 +21,9 @@ namespace DORLABEX.Codeless.Control
             base.PreExecute();
             do
             {
-                if (gameObject.TryGetComponent(out text)) break;
-                if (gameObject.TryGetComponent(out tmpText)) break;
-                if (gameObject.TryGetComponent(out tmpText3d)) break;
+                if (controlTarget.TryGetComponent(out text)) break;
+                if (controlTarget.TryGetComponent(out tmpText)) break;
+                if (controlTarget.TryGetComponent(out tmpText3d)) break;
             } while (false);
         }
 
