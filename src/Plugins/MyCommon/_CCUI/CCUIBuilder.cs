@@ -129,7 +129,7 @@ namespace DORLABEX.Cheating {
 					InputField( "=Input" ).FlexibleWidth(1f).PreferredHeight(sizePresets.primaryTitle.y).InputFieldLineType(UnityEngine.UI.InputField.LineType.MultiLineSubmit)
 						.InputFieldFontSize( textSkins.secondary.fontSize )
 						.AddComponent(out CCSimpleCopyable valColp)
-						.AddComponent(out CCTextValueCtrl valueCtrl),
+						.GetOrAddComponent(out CCTextValueCtrl valueCtrl),
 					Button( "=SubmitButton", "OK" ).PreferredWidth(sizePresets.submitButton.x).MinHeight(sizePresets.primaryTitle.y)
 						.TextSkin( textSkins.primary, false )
 						.AddComponent<CCSubmitButton>()
@@ -155,7 +155,7 @@ namespace DORLABEX.Cheating {
 				InputField( "=Input" ).PreferredHeight(sizePresets.primaryTitle.y * 2.6f).TextAlignAll().InputFieldLineType(UnityEngine.UI.InputField.LineType.MultiLineNewline )
 					.InputFieldFontSize(textSkins.secondary.fontSize)
 					.AddComponent(out CCSimpleCopyable valColp)
-					.AddComponent(out CCTextValueCtrl valueCtrl),
+					.GetOrAddComponent(out CCTextValueCtrl valueCtrl),
 				Text( "=Status", "双击标题复制值" ).TextSkin(textSkins.trivial)
 			).Rename(name ?? "MultlineTextView")
 				.AddComponent( out CCMultlineTextViewController viewCtrl )
@@ -175,7 +175,7 @@ namespace DORLABEX.Cheating {
 					Slider("=SliderInput").GetComponent<Slider>(out var slider).GetOrAddComponent( out CCSliderRangeBind sliderRange )
 						.FlexibleWidth(1f).PreferredHeight(sizePresets.primaryTitle.y)
 						.AddComponent(out CCSimpleCopyable valColp)
-						.AddComponent(out CCSliderValueCtrl valueCtrl),
+						.GetOrAddComponent(out CCSliderValueCtrl valueCtrl),
 					Button( "=ShowRangeButton", "?" ).PreferredSize(sizePresets.submitButton)
 						.TextSkin( textSkins.primary, false ),
 					Button( "=SubmitButton", "OK" ).PreferredSize(sizePresets.submitButton)
@@ -266,7 +266,7 @@ namespace DORLABEX.Cheating {
 						.AddComponent( out CCCopyOnDblclicks dblclick),
 					Toggle( "=ToggleInput" ).PreferredSize(sizePresets.primaryTitle.y, sizePresets.primaryTitle.y)
 						.AddComponent( out CCSimpleCopyable valColp )
-						.AddComponent( out CCToggleValueCtrl valueCtrl )
+						.GetOrAddComponent( out CCToggleValueCtrl valueCtrl )
 				).Rename("Header").Spacing(baseSpacing).ChildForceExpand(false),
 				Text( "=Status", null ).TextSkin( textSkins.trivial )
 			).Rename(name ?? "ToggleView")
@@ -402,7 +402,7 @@ namespace DORLABEX.Cheating {
 					Text( "=Title", title ).PreferredHeight(sizePresets.primaryTitle.y).FlexibleWidth(1f)
 						.TextAlign(TextAnchor.MiddleLeft).TextSkin(textSkins.primary)
 						.AddComponent( out CCCopyOnDblclicks dblclick ),
-					InputField("=HiddenInput" ).AddComponent(out CCTextValueCtrl valueCtrl)
+					InputField("=HiddenInput" ).GetOrAddComponent(out CCTextValueCtrl valueCtrl)
 						.AddComponent( out CCSimpleCopyable valColp ).SetActive(false),
 					Button("=BtnShowDelta", "?").PreferredSize(sizePresets.submitButton).TextSkin(textSkins.primary, false),
 					Button("=BtnDecrease", "-").PreferredSize(sizePresets.submitButton).TextSkin(textSkins.primary, false),

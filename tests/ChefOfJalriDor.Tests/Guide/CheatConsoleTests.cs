@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using DORLABEX.Cheating;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace ChefOfJalriDor.Tests.Guide
+{
+    public class CheatConsoleTests
+    {
+        [Fact]
+        public void EditingAControlSetsItsBoundValue()
+        {
+            Host.Reset();
+            var errors = new List<string>();
+            Host.onLog += (type, message) =>
+            {
+                if (type == LogType.Exception || type == LogType.Error)
+                    errors.Add(message);
+            };
+            var canvas = new GameObject("Canvas", typeof(Canvas));
+            var panel = new GameObject("CheatPanel", typeof(RectTransform)).GetComponent<RectTransform>();
+            panel.SetParent(canvas.transform, false);
+
+            // README 的例子：控件改动即写回所绑定的值
+            string nick = "";
+            float speed = 1f;
+            bool god = false;
+            CheatConsole.OpenConsole(b =>
+            {
+                b.TextView("Nick", "昵称").OnValueChange<string>(v => nick = v);
+                b.SliderView("Speed", "速度").OnValueChange<float>(v => speed = v);
+                b.ToggleView("God", "无敌").OnValueChange<bool>(v => god = v);
+            }, panel);
+            Host.Frame();
+
+            panel.Find("Nick/Header/=Input").GetComponent<InputField>().text = "阿海";
+            panel.Find("Speed/Header/=SliderInput").GetComponent<Slider>().value = 0.5f;
+            Assert.True(UITap.Tap(panel.Find("God/Header/=ToggleInput").gameObject));
+            Assert.Equal("阿海", nick);
+            Assert.Equal(0.5f, speed);
+            Assert.True(god);
+            Assert.Empty(errors);
+        }
+    }
+}
