@@ -58,7 +58,7 @@ namespace JalriDor.NewPlayerGuides
         {
             if (gameState == GameStateId.Restaurant)
             {
-                _stateMachine.GetState(GuideStateId.Restaurant).Exit(this);
+                _stateMachine.ChangeState(GuideStateId.None);
             }
         }
 
