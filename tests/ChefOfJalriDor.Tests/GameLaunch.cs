@@ -32,6 +32,7 @@ namespace ChefOfJalriDor.Tests
             // 重启即新进程：新手引导锁住全部输入的静态开关复位
             DORLABEX.UI.UIButtonProxy.totalControl.deactivate.UndoAll();
             TouchRayReceiver.SetAllDisabled(false);
+            DORLABEX.Advertisement.AdService.current.FastForward = false;
             exceptions.Clear();
             Host.onLog += (type, message) =>
             {
