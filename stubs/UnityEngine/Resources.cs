@@ -213,7 +213,7 @@ namespace UnityEngine
                 go = new GameObject(name, typeof(RectTransform));
                 if (owner != null)
                     go.m_Transform.SetParentRaw(owner.m_Transform);
-                made = type == typeof(GameObject) ? go : (Object)go.AddComponent(type);
+                made = type == typeof(GameObject) ? go : (Object)go.GetComponent(type) ?? go.AddComponent(type);
             }
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
                 made = NewScriptableObject(type, name);

@@ -222,7 +222,7 @@ namespace JalriDor.Games
                         if (table.diningChairs[j].isFree)
                         {
                             seat = table.diningChairs[j];
-                            break;
+                            return seat;
                         }
                     }
                 }
