@@ -1,5 +1,6 @@
 namespace JalriDor.NewPlayerGuides
 {
+    using System.Collections;
     using System.Collections.Generic;
     using DORLABEX.MelravanAdapter;
     using JalriDor.Games;
@@ -58,6 +59,13 @@ namespace JalriDor.NewPlayerGuides
         {
             if (gameState == GameStateId.Restaurant)
             {
+                // 离开餐馆常由引导所指的按钮触发：等这次点击里引导自己的回调走完，下一帧再退出
+                StartCoroutine(ExitNextFrame());
+            }
+
+            IEnumerator ExitNextFrame()
+            {
+                yield return null;
                 _stateMachine.GetState(GuideStateId.Restaurant).Exit(this);
             }
         }
