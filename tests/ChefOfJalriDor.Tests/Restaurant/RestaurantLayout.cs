@@ -15,10 +15,8 @@ namespace ChefOfJalriDor.Tests
 
         public static void Build()
         {
-            // 像新进程那样复位静态状态：对象池、上一局新手引导留下的输入屏蔽
+            // 对象池是静态的：像新进程那样清空
             MonoPool.Clear();
-            DORLABEX.UI.UIButtonProxy.totalControl.deactivate.UndoAll();
-            TouchRayReceiver.SetAllDisabled(false);
             var restaurant = Resources.Load<SeafoodRestaurant>("Prefabs/RestaurantLevels/Restaurant_1");
             var root = restaurant.transform;
 

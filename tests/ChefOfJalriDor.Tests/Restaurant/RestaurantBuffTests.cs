@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ChefOfJalriDor.Tests
 {
-    public class BuffTests
+    public class RestaurantBuffTests
     {
         static float Measure(System.Func<bool> done)
         {
