@@ -11,7 +11,7 @@ namespace ChefOfJalriDor.Tests
     // 一名服务员、一名点餐员，顾客/金币/经验预制体，以及各生成器读取的位置点。各部件用 Resources 的空白资源做成（资源对象，不收消息）。
     public static class RestaurantLayout
     {
-        public const int Tables = 3;
+        const int Tables = 3;
 
         public static void Build()
         {
