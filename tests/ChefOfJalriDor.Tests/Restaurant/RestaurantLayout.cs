@@ -11,14 +11,12 @@ namespace ChefOfJalriDor.Tests
     // 一名服务员、一名点餐员，顾客/金币/经验预制体，以及各生成器读取的位置点。各部件用 Resources 的空白资源做成（资源对象，不收消息）。
     public static class RestaurantLayout
     {
-        public const int Tables = 3;
+        const int Tables = 3;
 
         public static void Build()
         {
-            // 像新进程那样复位静态状态：对象池、上一局新手引导留下的输入屏蔽
+            // 对象池是静态的：像新进程那样清空
             MonoPool.Clear();
-            DORLABEX.UI.UIButtonProxy.totalControl.deactivate.UndoAll();
-            TouchRayReceiver.SetAllDisabled(false);
             var restaurant = Resources.Load<SeafoodRestaurant>("Prefabs/RestaurantLevels/Restaurant_1");
             var root = restaurant.transform;
 
