@@ -13,6 +13,7 @@ namespace UnityEngine
         static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
         static List<ScriptableObject> s_Created;
+        static readonly HashSet<(Object, string)> s_KeptNull = new HashSet<(Object, string)>();
 
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -117,9 +118,15 @@ namespace UnityEngine
             var fields = new List<(Component, JObject)>();
             BuildNode(root, json, fields);
             foreach (var (c, f) in fields)
+            {
                 Serialization.ApplyJson(c, f, (n, t) => Reference(n, t, c.gameObject));
+                // JSON 里明写为 null 的引用留空（如按钮未设的定制音效）
+                foreach (JProperty p in f.Properties().Where(x => x.Value.Type == JTokenType.Null))
+                    s_KeptNull.Add((c, p.Name));
+            }
             foreach (Component c in root.InChildren<Component>(true).ToList())
                 Placeholders(c, c.gameObject, 0, new List<Type> { c.GetType() });
+            s_KeptNull.RemoveWhere(k => fields.Exists(x => ReferenceEquals(x.Item1, k.Item1)));
             return root;
         }
 
@@ -176,11 +183,11 @@ namespace UnityEngine
         {
             if (name == null)
                 return null;
-            if (owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+            if (owner != null && (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)))
             {
                 GameObject found = owner.m_Transform.root.gameObject.InChildren<Transform>(true).FirstOrDefault(t => t.name == name)?.gameObject;
                 if (found != null)
-                    return type == typeof(GameObject) ? found : found.GetComponent(type) ?? found.AddComponent(type);
+                    return type == typeof(GameObject) || type == typeof(Object) ? found : found.GetComponent(type) ?? found.AddComponent(type);
             }
             return Placeholder(type, name, owner, 0, new List<Type>());
         }
@@ -191,7 +198,7 @@ namespace UnityEngine
             foreach (var f in Serialization.Fields(target.GetType()))
             {
                 // [HideInInspector] 字段由代码在运行时赋值，预制体里为空；名为 *Prefab 的字段引用的是另一个预制体：独立的资源，不挂在树里
-                if (!typeof(Object).IsAssignableFrom(f.FieldType) || (Object)f.GetValue(target) || f.IsDefined(typeof(HideInInspector), true))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType) || (Object)f.GetValue(target) || f.IsDefined(typeof(HideInInspector), true) || s_KeptNull.Contains((target, f.Name)))
                     continue;
                 // 物体自身已有该类型的组件（如 RequireComponent 加上的，Transform 除外）时，字段指向它
                 Component own = owner != null && typeof(Component).IsAssignableFrom(f.FieldType) && !typeof(Transform).IsAssignableFrom(f.FieldType) ? owner.GetComponent(f.FieldType) : null;
@@ -213,7 +220,7 @@ namespace UnityEngine
                 go = new GameObject(name, typeof(RectTransform));
                 if (owner != null)
                     go.m_Transform.SetParentRaw(owner.m_Transform);
-                made = type == typeof(GameObject) ? go : (Object)go.AddComponent(type);
+                made = type == typeof(GameObject) ? go : (Object)(go.GetComponent(type) ?? go.AddComponent(type));
             }
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
                 made = NewScriptableObject(type, name);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent with runtime listeners and the prefab's persistent calls.
 using System;
 using System.Collections.Generic;
 
@@ -12,11 +12,41 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         readonly List<Delegate> m_Listeners = new List<Delegate>();
+        // 预制体里在检视面板接好的调用（先于运行时添加的监听执行）
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         protected void Add(Delegate d) => m_Listeners.Add(d);
         protected void Remove(Delegate d) => m_Listeners.RemoveAll(x => x.Equals(d));
         public void RemoveAllListeners() => m_Listeners.Clear();
         protected Delegate[] Listeners => m_Listeners.ToArray();
+
+        protected void InvokePersistent()
+        {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+                call.Invoke();
+        }
+    }
+
+    // 目标为组件时调用它的无参公开方法；为物体时（预制体 JSON 按名字引用）调用其上第一个带该方法的组件
+    [Serializable]
+    class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+
+        public void Invoke()
+        {
+            Component[] targets = m_Target is GameObject go ? go.GetComponents<Component>() : new[] { m_Target as Component };
+            foreach (Component c in targets)
+            {
+                var method = c == null ? null : c.GetType().GetMethod(m_MethodName, Type.EmptyTypes);
+                if (method != null)
+                {
+                    method.Invoke(c, null);
+                    return;
+                }
+            }
+        }
     }
 
     [Serializable]
@@ -27,6 +57,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction a in Listeners)
                 a();
         }
