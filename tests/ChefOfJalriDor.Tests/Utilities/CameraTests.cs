@@ -1,5 +1,7 @@
+using Cinemachine;
 using JalriDor.Commons;
 using JalriDor.Games;
+using MyGame.Shooter;
 using UnityEngine;
 using Xunit;
 
@@ -8,7 +10,7 @@ namespace ChefOfJalriDor.Tests.Utilities
     public class CameraTests
     {
         [Fact]
-        public void AdapterFitsFovAndFollowersCopyTheCamera()
+        public void AdaptersFitFovAndFollowersCopyTheCamera()
         {
             Host.Reset();
             var main = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
@@ -20,12 +22,16 @@ namespace ChefOfJalriDor.Tests.Utilities
             var follower = new GameObject("UI Camera", typeof(Camera)).AddComponent<CameraConstraint>();
             follower.target = main.GetComponent<Camera>();
             var board = new GameObject("Board").AddComponent<BillBoard>();
+            var vCam = new GameObject("vCam", typeof(CinemachineVirtualCamera)).AddComponent<VirtualCameraAdapter>();
+            vCam.adapteWidth = 1080;
+            vCam.adapteHeight = 1620;
 
             Host.Frame();
             // 屏幕 1080x1920 比设计尺寸 1080x1620 更高：垂直视角变大，水平视角不变
             float fov = 2 * Mathf.Atan(Mathf.Tan(30 * Mathf.Deg2Rad) * 1920f / 1620f) * Mathf.Rad2Deg;
             Assert.Equal(fov, main.GetComponent<Camera>().fieldOfView, 3);
             Assert.Equal(fov, follower.GetComponent<Camera>().fieldOfView, 3);
+            Assert.Equal(fov, vCam.GetComponent<CinemachineVirtualCamera>().m_Lens.FieldOfView, 3);
             Assert.Equal(main.transform.position, follower.transform.position);
             Assert.True(Vector3.Angle(main.transform.forward, follower.transform.forward) < 0.01f);
             Assert.True(Vector3.Angle(main.transform.forward, board.transform.forward) < 0.01f);

@@ -28,9 +28,9 @@ namespace MyGame.Shooter {
             else {
                 originFieldOfView = virtualCamera.m_Lens.FieldOfView;
 
-                currentFieldOfView = (Mathf.Atan((Mathf.Tan(originFieldOfView / 2.0f * 2.0f * Mathf.PI / 360.0f) *
+                currentFieldOfView = (Mathf.Atan(Mathf.Tan(originFieldOfView / 2.0f * 2.0f * Mathf.PI / 360.0f) *
                                                 (1.0f / (adapteHeight / adapteWidth) * (Screen.height * 1.0f / Screen.width)))
-                                                    * 2 * 360) / (Mathf.PI * 2.0f));
+                                                    * 2 * 360) / (Mathf.PI * 2.0f);
                 virtualCamera.m_Lens.FieldOfView = currentFieldOfView;
             }
         }
