@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using ChefOfJalriDor.UI;
+using DORLABEX.UI;
 using DORLABEX.View;
 using JalriDor;
 using JalriDor.Games;
@@ -29,6 +32,13 @@ namespace ChefOfJalriDor.Tests
         public static GameDirector Relaunch(Action beforeLaunch = null, bool guide = false)
         {
             Host.Reset();
+            // 像新进程那样：静态锁都放开（上一局的引导可能锁住了按钮和点击），对象池是空的，静态信号没有监听（Host.Reset 销毁的界面没走关闭流程）
+            UIButtonProxy.totalControl.deactivate.UndoAll();
+            UIInteractionBlocker.ForceDeactivate();
+            TouchRayReceiver.SetAllDisabled(false);
+            MonoPool.Clear();
+            foreach (FieldInfo signal in StaticSignals.Value)
+                signal.SetValue(null, Activator.CreateInstance(signal.FieldType));
             exceptions.Clear();
             Host.onLog += (type, message) =>
             {
@@ -44,6 +54,12 @@ namespace ChefOfJalriDor.Tests
             Assert.Equal(GameStateId.Restaurant, GameDirector.Instance.stateMachine.GetCurrentStateId());
             return GameDirector.Instance;
         }
+
+        static readonly Lazy<FieldInfo[]> StaticSignals = new Lazy<FieldInfo[]>(() => typeof(AppEntry).Assembly.GetTypes()
+            .Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => f.FieldType.IsValueType && f.FieldType.Name.StartsWith("LazySignal") && !f.IsInitOnly)
+            .ToArray());
 
         public static void RunUntil(Func<bool> done, float seconds)
         {
