@@ -31,8 +31,8 @@ namespace UnityEngine.Events
     [Serializable]
     class PersistentCall
     {
-        public Object m_Target;
-        public string m_MethodName;
+        public Object m_Target = null;
+        public string m_MethodName = null;
 
         public void Invoke()
         {
