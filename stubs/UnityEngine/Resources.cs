@@ -111,7 +111,7 @@ namespace UnityEngine
             return so;
         }
 
-        // 预制体 JSON：{"components": [{"type": ..., "fields": {...}}], "children": [{"name": ..., ...}]}
+        // 预制体 JSON：{"components": [{"type": ..., "fields": {...}}], "children": [{"name": ..., "active": false（可选）, ...}]}
         static GameObject BuildPrefab(string name, JObject json)
         {
             GameObject root = new GameObject(name);
@@ -155,6 +155,7 @@ namespace UnityEngine
             {
                 GameObject cg = new GameObject((string)child["name"]);
                 cg.m_Transform.SetParentRaw(go.m_Transform);
+                cg.m_ActiveSelf = (bool?)child["active"] ?? true;
                 BuildNode(cg, child, fields);
             }
         }
@@ -220,7 +221,7 @@ namespace UnityEngine
                 go = new GameObject(name, typeof(RectTransform));
                 if (owner != null)
                     go.m_Transform.SetParentRaw(owner.m_Transform);
-                made = type == typeof(GameObject) ? go : (Object)(go.GetComponent(type) ?? go.AddComponent(type));
+                made = type == typeof(GameObject) ? go : (Object)go.GetComponent(type) ?? go.AddComponent(type);
             }
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
                 made = NewScriptableObject(type, name);

@@ -32,13 +32,14 @@ namespace ChefOfJalriDor.Tests
         public static GameDirector Relaunch(Action beforeLaunch = null, bool guide = false)
         {
             Host.Reset();
-            // 像新进程那样：静态锁都放开（上一局的引导可能锁住了按钮和点击），对象池是空的，静态信号没有监听（Host.Reset 销毁的界面没走关闭流程）
+            // 像新进程那样：静态锁都放开（上一局的引导可能锁住了按钮和点击），对象池是空的，静态信号没有监听（Host.Reset 销毁的界面没走关闭流程），广告不快进
             UIButtonProxy.totalControl.deactivate.UndoAll();
             UIInteractionBlocker.ForceDeactivate();
             TouchRayReceiver.SetAllDisabled(false);
             MonoPool.Clear();
             foreach (FieldInfo signal in StaticSignals.Value)
                 signal.SetValue(null, Activator.CreateInstance(signal.FieldType));
+            DORLABEX.Advertisement.AdService.current.FastForward = false;
             exceptions.Clear();
             Host.onLog += (type, message) =>
             {

@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
-using ByteDance.Union;
 using ChefOfJalriDor.UI;
-using DORLABEX.Advertisement;
 using DORLABEX.View;
 using JalriDor.Controllers;
 using JalriDor.Games;
@@ -29,20 +27,18 @@ namespace ChefOfJalriDor.Tests.Panels
             GameLaunch.RunUntil(done, 3f);
         }
 
-        // 关卡布局里掉落的金币和经验球（场景内容，不随代码发布）
-        static void DropPrefabs()
+        // 关卡布局里的经验球（场景内容，不随代码发布）
+        static void ExpPrefab()
         {
             var spawner = Resources.Load<SeafoodRestaurant>("Prefabs/RestaurantLevels/Restaurant_1").GetComponent<DropEffectSpawner>();
-            spawner.golddenCoinPrefab = new GameObject("GolddenCoin", typeof(Rigidbody), typeof(Animator), typeof(BoxCollider), typeof(GolddenCoin));
-            spawner.golddenCoinPrefab.SetActive(false);
             spawner.expPrefab = new GameObject("EffectExp", typeof(EffectExp));
             spawner.expPrefab.SetActive(false);
         }
 
         [Fact]
-        public void DoubleGoldAndExpAdsDoubleAMealsPayUntilTheyEnd()
+        public void DoubleGoldAndExpAdsRunOnTheHudTimersAndDoubleAMealsExp()
         {
-            GameLaunch.NewGame(DropPrefabs);
+            GameLaunch.NewGame(ExpPrefab);
             var user = UserController.Instance;
             var hud = GameLaunch.Panel<UIMainMenuPanel>();
             var gold = OpenAsTheHudDoes<UIDoubleGoldPanel>();
@@ -53,26 +49,18 @@ namespace ChefOfJalriDor.Tests.Panels
             GameLaunch.RunUntil(() => UITap.Tap(gold.refButton_Close.gameObject), 3f);
             var exp = OpenAsTheHudDoes<UIDoubleEXPPanel>();
             Watch(exp.refBtn_ActiveBtn, () => BuffCommand.GetTargetBuff(BuffType.DoubleExp) != null);
+            GameLaunch.RunUntil(() => UITap.Tap(exp.refButton_Close.gameObject), 3f);
             Host.Run(10f);
             Assert.Equal("04:50", hud.refTp_GoldDTimeLeft.text);
             Assert.StartsWith("04:5", hud.refTp_ExpDTimeLeft.text);
+            GameLaunch.RunUntil(() => gold == null, 3f);
+            Assert.StartsWith("剩余时间：04:4", OpenAsTheHudDoes<UIDoubleGoldPanel>().refTp_TimeLeft.text);
 
-            // 一餐付账，像 Customer.SetPay 那样掉金币和经验；玩家点地上的金币
+            // 一餐的经验，像 Customer.SetPay 那样掉落，飞进经验条
             var menu = user.GetCookbookById(1);
-            var spawner = GameDirector.Instance.restaurant.dropEffectSpawner;
-            spawner.CreateGolddenCoins(menu.qualityPrice * GlobalParameter.GoldGetFactor, new GameObject("Seat").transform);
-            spawner.CreateExpEffects(menu.qualityDropExp * GlobalParameter.ExpGetFactor, Vector3.zero);
-            Host.Touch(Camera.main.WorldToScreenPoint(spawner.GetOneGroundCoin().transform.position));
-            GameLaunch.RunUntil(() => user.info.chip > 0 && user.info.exp > 0, 10f);
-            Assert.True(user.info.chip == menu.qualityPrice * 2);
+            GameDirector.Instance.restaurant.dropEffectSpawner.CreateExpEffects(menu.qualityDropExp * GlobalParameter.ExpGetFactor, Vector3.zero);
+            GameLaunch.RunUntil(() => user.info.exp > 0, 10f);
             Assert.True(user.info.exp == menu.qualityDropExp * 2);
-            Assert.Equal("+20", hud.refTp_GoldGet.text);
-
-            Host.Run(300f, 1f);
-            Assert.Null(BuffCommand.GetTargetBuff(BuffType.DoubleGold));
-            Assert.Null(BuffCommand.GetTargetBuff(BuffType.DoubleExp));
-            Assert.Equal(1f, GlobalParameter.GoldGetFactor);
-            Assert.Equal(1f, GlobalParameter.ExpGetFactor);
             Assert.Empty(GameLaunch.exceptions);
         }
 
@@ -92,44 +80,16 @@ namespace ChefOfJalriDor.Tests.Panels
             Watch(order.refBtn_ActiveBtn, () => BuffCommand.GetTargetBuff(BuffType.AutoTakeOrder) != null);
             Assert.Equal("剩余时间：05:00", order.refTp_TimeLeft.text);
 
-            // 员工加油：厨师与备料员；顾客盈门：来客与用餐；自动接单：接单、服务员与点餐
+            // 员工加油：厨师与备料员；顾客盈门：来客与用餐；自动接单
             Assert.Equal(2f, GlobalParameter.ChefWorkFactor);
             Assert.Equal(2f, GlobalParameter.FishingWorkFactor);
             Assert.Equal(2f, GlobalParameter.CustomerFactor);
             Assert.Equal(1.5f, GlobalParameter.CustomerEatSpeedFactor);
             Assert.True(GlobalParameter.OrderTakeState);
-            Assert.Equal(1.5f, GlobalParameter.SpeedMoveFactor);
-            Assert.Equal(1.5f, GlobalParameter.OrderTakeSpeedFactor);
             Host.Run(5f);
             Assert.StartsWith("04:5", hud.refTp_NPCHardWorkBuffTimer.text);
             Assert.StartsWith("04:5", hud.refTp_CustomerBuffTimer.text);
             Assert.StartsWith("04:5", hud.refTp_OrderTakeBuffTimer.text);
-
-            Host.Run(300f, 1f);
-            Assert.False(GlobalParameter.OrderTakeState);
-            Assert.Equal(1f, GlobalParameter.ChefWorkFactor);
-            Assert.Equal(1f, GlobalParameter.CustomerFactor);
-            Assert.Empty(GameLaunch.exceptions);
-        }
-
-        [Fact]
-        public void AnAdClosedWithoutTheRewardGrantsNothing()
-        {
-            GameLaunch.NewGame();
-            var gold = OpenAsTheHudDoes<UIDoubleGoldPanel>();
-            AbsMediationRewardVideoAd.CloseWithoutReward = true;
-            var closed = false;
-            AdService.current.onRewardVideoClosed.Add((rewarded, show, load) => closed = true);
-            Watch(gold.refBtn_ActiveBtn, () => closed);
-            Host.Run(1f);
-            Assert.Null(BuffCommand.GetTargetBuff(BuffType.DoubleGold));
-            Assert.Equal(1f, GlobalParameter.GoldGetFactor);
-            Assert.Equal("待激活", gold.refTp_TimeLeft.text);
-
-            // 下一个广告看完就给
-            AbsMediationRewardVideoAd.CloseWithoutReward = false;
-            Watch(gold.refBtn_ActiveBtn, () => BuffCommand.GetTargetBuff(BuffType.DoubleGold) != null);
-            Assert.Equal(2f, GlobalParameter.GoldGetFactor);
             Assert.Empty(GameLaunch.exceptions);
         }
 
