@@ -66,7 +66,7 @@ namespace JalriDor.NewPlayerGuides
             IEnumerator ExitNextFrame()
             {
                 yield return null;
-                _stateMachine.GetState(GuideStateId.Restaurant).Exit(this);
+                _stateMachine.ChangeState(GuideStateId.None);
             }
         }
 
