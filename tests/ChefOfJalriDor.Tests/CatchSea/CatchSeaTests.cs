@@ -102,7 +102,12 @@ namespace ChefOfJalriDor.Tests.CatchSea
                 Assert.True(taps < 12, "the round did not end");
                 var seafood = Seafoods(pit).FirstOrDefault(s => pit.CheckTarget(s) && s.colliderBody.enabled);
                 if (seafood != null)
+                {
                     Tap(seafood);
+                    // 抓到（没逃掉）的海鲜在展示面板上亮出名字
+                    if (seafood.stateMachine.GetCurrentStateId() == SeafoodStateId.Catch)
+                        Assert.Equal(seafood.conf.nickname, GameLaunch.Panel<UIViewShowSeafoodPanel>().refSeafoodName.text);
+                }
                 // 展示面板遮住海面，关掉后再点下一只
                 GameLaunch.RunUntil(() => GameLaunch.Panel<UIViewShowSeafoodPanel>() == null, 5f);
                 Host.Run(1f);
