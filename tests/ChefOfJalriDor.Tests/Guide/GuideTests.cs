@@ -1,0 +1,124 @@
+using System.Collections.Generic;
+using ChefOfJalriDor.UI;
+using DORLABEX.UI;
+using JalriDor.Controllers;
+using JalriDor.DataTemplates;
+using JalriDor.Games;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace ChefOfJalriDor.Tests.Guide
+{
+    public class GuideTests
+    {
+        static readonly List<string> sent = new List<string>();
+
+        static void Launch(bool relaunch)
+        {
+            sent.Clear();
+            void Listen() => Host.onLog += (type, message) =>
+            {
+                if (message.StartsWith("[LightGame] game_guide"))
+                    sent.Add(message.Substring(message.IndexOf('{')));
+            };
+            if (relaunch)
+                GameLaunch.Relaunch(Listen, guide: true);
+            else
+                GameLaunch.NewGame(Listen, guide: true);
+        }
+
+        // 引导的一步：提示打完、手指和遮罩出来；点目标推进（界面开关动画时点击被挡，再点）
+        static UINewPlayerGuideWindowPanel Step(UIButtonProxy target, string tips)
+        {
+            UINewPlayerGuideWindowPanel guide = null;
+            GameLaunch.RunUntil(() => (guide = GameLaunch.Panel<UINewPlayerGuideWindowPanel>()) != null && guide.guideFinger.gameObject.activeSelf, 5f);
+            if (tips != null)
+                Assert.Contains(tips, guide.guideDescTips.tmpContent.text);
+            Assert.True(guide.guideMaskPanel.gameObject.activeSelf);
+            GameLaunch.RunUntil(() => UITap.Tap(target.gameObject), 3f);
+            return guide;
+        }
+
+        [Fact]
+        public void FirstStepLeadsThroughTheCatchSeaToTheNextStep()
+        {
+            Launch(false);
+            var hud = GameLaunch.Panel<UIMainMenuPanel>();
+            var recipe = UserController.Instance.GetCookbooksByStatus(CookbookStatus.AlreadyOwned)[0];
+            Assert.Equal(new[] { "{\"guide_id\":\"1\"}" }, sent);
+
+            // 引导挡住其他输入：等级/金币的 121121 不开密码框
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UINewPlayerGuideWindowPanel>().guideFinger.gameObject.activeSelf, 3f);
+            foreach (char c in "121121")
+                UITap.Tap((c == '1' ? hud.refLevelFrame : hud.refImg_Gold).gameObject);
+            Assert.False(hud.refPasswardInputView.gameObject.activeSelf);
+
+            var guide = Step(hud.refBtn_HandBook, "点击菜谱，看看能学的新菜吧！");
+            var at = guide.transform.InverseTransformPoint(hud.refBtn_HandBook.transform.position);
+            Assert.Equal(at.x, guide.guideFinger.transform.localPosition.x, 3);
+            Assert.Equal(at.y, guide.guideFinger.transform.localPosition.y, 3);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIFoodHandBookPanel>()?.GetNewItem() != null, 3f);
+            Step(GameLaunch.Panel<UIFoodHandBookPanel>().GetNewItem().m_ConfirmBtn, recipe.recipeName);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UINewCookBookWindowPanel>() != null, 3f);
+            Step(GameLaunch.Panel<UINewCookBookWindowPanel>().refBtn_StudyCookBook, null);
+            Assert.Equal(new[] { "1", "2", "3", "4" }, sent.ConvertAll(s => s.Substring(13, 1)));
+            Assert.Equal(GameStateId.Loading, GameDirector.Instance.stateMachine.GetCurrentStateId());
+
+            // 赶海：用游戏自带的结算键直接赢下这一局，回餐馆
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UILackFoodListInfoPanel>()?.viewState == DORLABEX.View.ViewScriptBase.State.Opened, 5f);
+            Host.PressKey(KeyCode.KeypadPeriod);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIStudyCookBookWinPanel>() != null, 5f);
+            GameLaunch.RunUntil(() => UITap.Tap(GameLaunch.Panel<UIStudyCookBookWinPanel>().refBtn_ReturnRestaurant.gameObject), 5f);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIMainMenuPanel>()?.viewState == DORLABEX.View.ViewScriptBase.State.Opened, 5f);
+            Assert.Equal(CookbookStatus.AlreadyLearned, UserController.Instance.GetCookbookById(recipe.id).status);
+
+            // 学会了：引导转到上架这道菜
+            var guide2 = GameLaunch.Panel<UINewPlayerGuideWindowPanel>();
+            GameLaunch.RunUntil(() => guide2.guideFinger.gameObject.activeSelf, 3f);
+            Assert.Equal("点击厨房，把学会的菜上架出售吧！", guide2.guideDescTips.tmpContent.text);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void FinishedStepsAreSavedAndNotRepeated()
+        {
+            // 已学会第一道菜（上一条测试赶海走过）：按赢下时那样记上菜谱经验
+            GameLaunch.NewGame();
+            var recipe = UserController.Instance.GetCookbooksByStatus(CookbookStatus.AlreadyOwned)[0];
+            UserController.Instance.AddCookbookExp(recipe, recipe.UpgradeNeedExp);
+            Host.ApplicationPause(true);
+
+            Launch(true);
+            var kitchen = FoodItem.AllFoodItemList.Find(f => f.m_CustomCookType == recipe.cookbookType).m_KitchenBtn;
+            Step(kitchen, "点击厨房，把学会的菜上架出售吧！");
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIOnSaleFoodListPanel>()?.GetItemByMenuInfo(recipe) != null, 3f);
+            Step(GameLaunch.Panel<UIOnSaleFoodListPanel>().GetItemByMenuInfo(recipe).m_onSaleBtn, null);
+            Assert.True(GuideController.Instance.ChekGuideStepFinish(TutorialsProgress.SetNewCookToOnsale));
+            Assert.Equal(new[] { "11", "12" }, sent.ConvertAll(s => s.Substring(13, 2)));
+            Assert.Empty(GameLaunch.exceptions);
+            Host.ApplicationPause(true);
+
+            // 再进游戏：存档记着这一步，引导转到下一步：厨房里的厨师和备料员，点“继续”结束
+            Launch(true);
+            Assert.True(GuideController.Instance.ChekGuideStepFinish(TutorialsProgress.SetNewCookToOnsale));
+            kitchen = FoodItem.AllFoodItemList.Find(f => f.m_CustomCookType == recipe.cookbookType).m_KitchenBtn;
+            var guide = Step(kitchen, "点击厨房，看看厨师和备料员。");
+            GameLaunch.RunUntil(() => guide.guideContinueButton.gameObject.activeSelf, 3f);
+            Assert.NotNull(GameLaunch.Panel<UIKitchenAreaPanel>());
+            Host.Frame(); // 按钮显示后的下一帧（Start）才接上点击
+            GameLaunch.RunUntil(() => UITap.Tap(guide.guideContinueButton.uIButtonProxy.gameObject), 3f);
+            Assert.True(GuideController.Instance.ChekGuideStepFinish(TutorialsProgress.OpenUpgradeChefAndSeaCatcher));
+            Assert.Equal(new[] { "14", "15" }, sent.ConvertAll(s => s.Substring(13, 2)));
+            Assert.Empty(GameLaunch.exceptions);
+            Host.ApplicationPause(true);
+
+            // 两步都不再重复：进账时引导照常检查，却没有要做的一步
+            Launch(true);
+            UserController.Instance.AddChip(10);
+            Host.Run(2f);
+            Assert.Null(GameLaunch.Panel<UINewPlayerGuideWindowPanel>());
+            Assert.Empty(GameLaunch.exceptions);
+        }
+    }
+}
