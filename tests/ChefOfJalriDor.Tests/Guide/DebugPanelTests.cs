@@ -1,6 +1,8 @@
 using ChefOfJalriDor.UI;
 using DORLABEX.Advertisement;
 using JalriDor.Controllers;
+using JalriDor.DataTemplates;
+using JalriDor.Games;
 using JalriDor.Managers;
 using OmniSARTechnologies.LiteFPSCounter;
 using UnityEngine;
@@ -79,6 +81,23 @@ namespace ChefOfJalriDor.Tests.Guide
 
             Tap(panel.refBtnClose);
             Assert.False(panel.refContainer.gameObject.activeSelf);
+
+            // 赶海时：暂停倒计时、加一秒、直接赢
+            GameDirector.Instance.ToCatchSea(user.GetCookbookById(1));
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UILackFoodListInfoPanel>()?.viewState == DORLABEX.View.ViewScriptBase.State.Opened, 5f);
+            Assert.Same(panel, GameLaunch.Panel<UIDebugPanel>());
+            var timer = GameDirector.Instance.seaPit.GetComponent<CDTimer>();
+            Tap(panel.refBtn_DebugOn);
+            Tap(panel.refBtn_TimePause);
+            Assert.Equal("暂停", panel.refTxt_TimeState.text);
+            float left = timer.GetTimeLeft();
+            Host.Run(2f);
+            Assert.Equal(left, timer.GetTimeLeft());
+            Tap(panel.refBtn_AddTimeLeft);
+            Assert.Equal(left + 1f, timer.GetTimeLeft(), 3);
+            Tap(panel.refBtn_Win);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIStudyCookBookWinPanel>() != null, 5f);
+            Assert.Equal(CookbookStatus.AlreadyLearned, user.GetCookbookById(1).status);
             Assert.Empty(GameLaunch.exceptions);
         }
     }
