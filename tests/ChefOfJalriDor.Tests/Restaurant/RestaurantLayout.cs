@@ -15,8 +15,6 @@ namespace ChefOfJalriDor.Tests
 
         public static void Build()
         {
-            // 对象池是静态的：像新进程那样清空
-            MonoPool.Clear();
             var restaurant = Resources.Load<SeafoodRestaurant>("Prefabs/RestaurantLevels/Restaurant_1");
             var root = restaurant.transform;
 

@@ -15,8 +15,6 @@ namespace ChefOfJalriDor.Tests.Services
         public void OnlyAVideoWatchedToTheEndOnTheDoubleGoldPanelStartsTheBuff()
         {
             GameLaunch.NewGame();
-            // AdService 是进程内单例：调试面板的测试会打开快进广告，新进程里它是关的
-            AdService.current.FastForward = false;
             var panel = GameDirector.Instance.OpenPanel<UIDoubleGoldPanel>(null, false, UILevelSettle.UILevel.Common);
             GameLaunch.RunUntil(() => panel.viewState == ViewScriptBase.State.Opened, 5f);
             Assert.Equal("待激活", panel.refTp_TimeLeft.text);
