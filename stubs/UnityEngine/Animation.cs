@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Animator keeping its parameters, Animation, clips and controllers (nothing is animated).
+// Stand-in for UnityEngine (Unity engine): Animator keeping its parameters, Animation sending its clip's events, clips and controllers (nothing is animated).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -41,6 +41,14 @@ namespace UnityEngine
     public partial class AnimationClip : Object
     {
         public float length;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    [Serializable]
+    public partial class AnimationEvent
+    {
+        public string functionName;
+        public float time;
     }
 
     [Serializable]
@@ -48,12 +56,42 @@ namespace UnityEngine
     {
     }
 
+    // 不做动画：播放默认剪辑只是按时把它的动画事件发给物体上的脚本
     public partial class Animation : Behaviour
     {
-        public bool Play() => true;
+        public AnimationClip clip;
+
+        readonly List<Host.InvokeEntry> m_Events = new List<Host.InvokeEntry>();
+        double m_End = double.MinValue;
+
+        bool playing => Time.timeAsDouble < m_End;
+
+        public bool Play()
+        {
+            if (!playing)
+                Restart();
+            return true;
+        }
 
         public void Rewind()
         {
+            if (playing)
+                Restart();
+        }
+
+        void Restart()
+        {
+            Host.invokes.RemoveAll(m_Events.Contains);
+            m_Events.Clear();
+            if (clip == null)
+                return;
+            m_End = Time.timeAsDouble + clip.length;
+            foreach (AnimationEvent e in clip.events)
+            {
+                foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+                    m_Events.Add(new Host.InvokeEntry { owner = mb, method = e.functionName, due = Time.timeAsDouble + e.time });
+            }
+            Host.invokes.AddRange(m_Events);
         }
     }
 }

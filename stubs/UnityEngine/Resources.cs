@@ -111,7 +111,7 @@ namespace UnityEngine
             return so;
         }
 
-        // 预制体 JSON：{"components": [{"type": ..., "fields": {...}}], "children": [{"name": ..., "active": false（可选）, ...}]}
+        // 预制体 JSON：{"components": [{"type": ..., "fields": {...}}], "children": [{"name": ..., "active": false（可选）, "position": [x, y, z]（可选，本地坐标）, ...}]}
         static GameObject BuildPrefab(string name, JObject json)
         {
             GameObject root = new GameObject(name);
@@ -133,6 +133,13 @@ namespace UnityEngine
         // 内联预制体：独立的资源 GameObject（预制体引用，不挂在树里）
         internal static Object Inline(JObject json, Type type)
         {
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+            {
+                // 内联的其他资源（如动画剪辑）：字段取自 JSON
+                Object asset = (Object)Activator.CreateInstance(type, true);
+                Serialization.ApplyJson(asset, json, (n, t) => Reference(n, t, null));
+                return asset;
+            }
             GameObject go = BuildPrefab((string)json["name"] ?? type.Name, json);
             return type == typeof(GameObject) ? go : go.GetComponent(type);
         }
@@ -156,6 +163,8 @@ namespace UnityEngine
                 GameObject cg = new GameObject((string)child["name"]);
                 cg.m_Transform.SetParentRaw(go.m_Transform);
                 cg.m_ActiveSelf = (bool?)child["active"] ?? true;
+                if (child["position"] is JArray p)
+                    cg.m_Transform.localPosition = new Vector3((float)p[0], (float)p[1], (float)p[2]);
                 BuildNode(cg, child, fields);
             }
         }

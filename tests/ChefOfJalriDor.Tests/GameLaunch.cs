@@ -7,7 +7,10 @@ using ChefOfJalriDor.UI;
 using DORLABEX.UI;
 using DORLABEX.View;
 using JalriDor;
+using JalriDor.Controllers;
+using JalriDor.DataTemplates;
 using JalriDor.Games;
+using JalriDor.ScriptTables;
 using UnityEngine;
 using Xunit;
 
@@ -21,7 +24,7 @@ namespace ChefOfJalriDor.Tests
         // 本次启动以来游戏记下的异常
         public static readonly List<string> exceptions = new List<string>();
 
-        // 新存档启动；beforeLaunch 可在游戏加载前改动资源（如按预制体的样子搭好关卡布局）；guide 为新手引导开关（游戏设置里的）
+        // 新存档启动；beforeLaunch 可在游戏加载前改动资源；guide 为新手引导开关（游戏设置里的）
         public static GameDirector NewGame(Action beforeLaunch = null, bool guide = false)
         {
             dataDir = Directory.CreateTempSubdirectory("chef").FullName;
@@ -54,6 +57,20 @@ namespace ChefOfJalriDor.Tests
             RunUntil(() => GameDirector.Instance.uIDirector != null && Panel<UIMainMenuPanel>()?.viewState == ViewScriptBase.State.Opened, 10f);
             Assert.Equal(GameStateId.Restaurant, GameDirector.Instance.stateMachine.GetCurrentStateId());
             return GameDirector.Instance;
+        }
+
+        // 新游戏；像赶海一轮之后那样学会一级菜谱、回到餐馆（菜系随之解锁），再把它设为在售
+        public static MenuInfo NewGameWithRecipeOnSale()
+        {
+            NewGame();
+            var user = UserController.Instance;
+            int id = user.GetCookbooksByStatus(CookbookStatus.AlreadyOwned)[0].id;
+            user.AddCookbookExp(user.GetCookbookById(id), 1);
+            GameDirector.Instance.ToRestaurant();
+            RunUntil(() => GameDirector.Instance.stateMachine.GetCurrentStateId() == GameStateId.Restaurant
+                && Panel<UIMainMenuPanel>()?.viewState == ViewScriptBase.State.Opened, 5f);
+            user.SetCookbookOnsale(user.GetCookbookById(id));
+            return user.GetCookbookById(id);
         }
 
         static readonly Lazy<FieldInfo[]> StaticSignals = new Lazy<FieldInfo[]>(() => typeof(AppEntry).Assembly.GetTypes()

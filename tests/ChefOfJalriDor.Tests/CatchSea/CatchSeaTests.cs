@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using ChefOfJalriDor.UI;
 using DORLABEX.View;
@@ -16,39 +15,10 @@ namespace ChefOfJalriDor.Tests.CatchSea
 {
     public class CatchSeaTests
     {
-        // 关卡布局（场景内容）：按预制体的样子搭进缓存的关卡资源：海里和沙滩的出生点、石头、海草、海面
-        static void BuildLevel()
-        {
-            var level = Resources.Load<SeaPit>("Prefabs/CatchSeaLevels/CatchSea_1").transform;
-            for (int i = 0; i < 6; i++)
-            {
-                Part(level, "SeaPoint" + i, new Vector3(-7.5f + 3f * i, 0f, 4f)).AddComponent<PositionPoint>().pointType = SeafoodPosition.Sea;
-                Part(level, "BeachPoint" + i, new Vector3(-7.5f + 3f * i, 0f, -3f)).AddComponent<PositionPoint>().pointType = SeafoodPosition.Beach;
-            }
-            Part(level, "Stone", new Vector3(-7f, 0f, 9f), typeof(BoxCollider), typeof(Rigidbody), typeof(Detection), typeof(ActivityRock)).AddComponent<Target>().type = TargetType.Stone;
-            Part(level, "Plant", new Vector3(7f, 0f, 9f), typeof(BoxCollider)).AddComponent<Target>().type = TargetType.Plant;
-            var sea = Part(level, "Sea", new Vector3(0f, 0.6f, 10f), typeof(BoxCollider));
-            sea.GetComponent<BoxCollider>().size = new Vector3(40f, 0.1f, 20f);
-            var touch = sea.AddComponent<SeaTouch>();
-            touch.raycastTarget = false;
-            touch.m_waterFx = Part(level, "WaterFx", Vector3.zero);
-        }
-
-        // 部件本身也取自 Resources（空白资源物体），挂进预制体资源后仍是资源：实例化之前不收消息
-        static GameObject Part(Transform level, string name, Vector3 position, params Type[] components)
-        {
-            var go = Resources.Load<GameObject>("CatchSeaLayout/" + name);
-            go.transform.SetParent(level, false);
-            go.transform.position = position;
-            foreach (var t in components)
-                go.AddComponent(t);
-            return go;
-        }
-
         // 主界面的新菜图标 → 新菜谱面板 →“研究”去赶海，直到海坑和缺失食材面板就绪
         static SeaPit ToBeach()
         {
-            GameLaunch.NewGame(BuildLevel);
+            GameLaunch.NewGame();
             GameLaunch.Panel<UIMainMenuPanel>().refNewMenuContainer.GetComponentInChildren<NewMenuIconItem>().OnButton_EnterCatchSea();
             var study = GameLaunch.Panel<UINewCookBookWindowPanel>();
             Assert.Equal("三文鱼刺身", study.refTp_FoodName.text);

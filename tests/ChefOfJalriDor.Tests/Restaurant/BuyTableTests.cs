@@ -11,7 +11,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void TheBuyButtonUnlocksTheTableForItsCostAndRefusesWithoutGold()
         {
-            GameLaunch.NewGame(RestaurantLayout.Build);
+            GameLaunch.NewGame();
             var user = UserController.Instance;
             var tables = GameDirector.Instance.restaurant.tableSpawmer;
             var table = DiningTable.diningTables[2];

@@ -11,7 +11,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void TappingTheCoinAddsItsGoldAndTheExpLevelsTheRestaurantUp()
         {
-            var recipe = RestaurantLayout.OpenWithRecipeOnSale();
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
             BuffCommand.DoAdPoint(AdPointType.OrderTakerAd);
             var user = UserController.Instance;
             user.AddExp(user.maxExp - 1);

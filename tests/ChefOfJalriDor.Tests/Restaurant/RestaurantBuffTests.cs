@@ -17,7 +17,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void DoubleGoldAndHardWorkBuffsActOnAMeal()
         {
-            var recipe = RestaurantLayout.OpenWithRecipeOnSale();
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
             BuffCommand.DoAdPoint(AdPointType.OrderTakerAd);
             BuffCommand.DoAdPoint(AdPointType.GoldDoubleAd);
             BuffCommand.DoAdPoint(AdPointType.NPCHardWorkAd);

@@ -23,7 +23,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void ACustomerIsSeatedServedAndPays()
         {
-            var recipe = RestaurantLayout.OpenWithRecipeOnSale();
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
             // 自动接单 buff（看广告所得）：点餐员才会去接单
             BuffCommand.DoAdPoint(AdPointType.OrderTakerAd);
             var user = UserController.Instance;
@@ -68,7 +68,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void WithoutAutoTakeTheOrderIsPlacedByTappingTheBubble()
         {
-            RestaurantLayout.OpenWithRecipeOnSale();
+            GameLaunch.NewGameWithRecipeOnSale();
             GameLaunch.RunUntil(() => Customers().Length == 1, 1f);
             var customer = Customers()[0];
             float arrived = Time.time;

@@ -11,7 +11,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void TheKitchenPanelLevelsTheChefAndTheSeaCatcherUpForTheirCost()
         {
-            var recipe = RestaurantLayout.OpenWithRecipeOnSale();
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
             var user = UserController.Instance;
             var chef = Chef.chefs.Find(c => c.cookbookType == recipe.cookbookType);
             var catcher = SeaCatcher.seaCatchers.Find(s => s.cookbookType == recipe.cookbookType);
@@ -45,7 +45,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void TheNpcUpgradePanelLevelsTheSeaCatcherUp()
         {
-            var recipe = RestaurantLayout.OpenWithRecipeOnSale();
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
             var user = UserController.Instance;
             var catcher = SeaCatcher.seaCatchers.Find(s => s.cookbookType == recipe.cookbookType);
             user.AddChip(catcher.conf.fisherManUpPrice);

@@ -306,10 +306,6 @@ namespace JalriDor.Games
             dropEffectSpawner.Initialize(this);
             receiverSpawner.Initialize(this);
             seafoodSpawmer.Initialize(this);
-            if (DiningTable.diningTables.Count == 0 || Chef.chefs.Count == 0 || SeaCatcher.seaCatchers.Count == 0)
-            {
-                Debug.LogWarning($"{name}: 缺少场景布局（餐桌 {DiningTable.diningTables.Count}，厨师 {Chef.chefs.Count}，赶海人 {SeaCatcher.seaCatchers.Count}）");
-            }
         }
 
         /// <summary>
