@@ -1,8 +1,8 @@
 namespace DORLABEX.EventDispacher
 {
-	// 信号优先级（越高越先执行）
+	// 信号优先级（数值越小越先执行）
 	public static class SignalPriority
 	{
-		public const int ABOVE_NORMAL = SignalSetting.DEFAULT_PRIORITY + 100;
+		public const int ABOVE_NORMAL = SignalSetting.DEFAULT_PRIORITY - 100;
 	}
 }

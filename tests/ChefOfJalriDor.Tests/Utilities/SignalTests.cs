@@ -15,7 +15,7 @@ namespace ChefOfJalriDor.Tests.Utilities
             signal.Add(v => calls.Add("high" + v), 2000);
             signal.Add(v => calls.Add("normal" + v));
             signal.Emit(7);
-            Assert.Equal(new[] { "high7", "normal7", "low7" }, calls);
+            Assert.Equal(new[] { "low7", "normal7", "high7" }, calls);
         }
 
         [Fact]
@@ -31,10 +31,10 @@ namespace ChefOfJalriDor.Tests.Utilities
             signal.Remove(gone);
 
             signal.Emit("a", 1);
-            Assert.Equal(new[] { "once", "adder" }, calls);
+            Assert.Equal(new[] { "adder", "once" }, calls);
             calls.Clear();
             signal.Emit("b", 2);
-            Assert.Equal(new[] { "late", "adder" }, calls);
+            Assert.Equal(new[] { "adder", "late" }, calls);
         }
     }
 }

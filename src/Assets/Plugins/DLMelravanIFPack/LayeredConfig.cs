@@ -5,7 +5,7 @@ using UnityEngine;
 namespace DORLABEX.Config
 {
 	/// <summary>
-	/// 分层配置：环境变量（键名大写，'.' 换成 '_'）覆盖随包配置 Resources/Config/AppSettings（key=value）
+	/// 分层配置：随包配置 Resources/Config/AppSettings（key=value）
 	/// </summary>
 	public class LayeredConfig
 	{
@@ -42,12 +42,6 @@ namespace DORLABEX.Config
 
 		public string Get(string key, string defaultValue)
 		{
-			var env = Environment.GetEnvironmentVariable(key.ToUpperInvariant().Replace('.', '_'));
-			if (env != null)
-			{
-				return env;
-			}
-
 			return _shipped.TryGetValue(key, out var value) ? value : defaultValue;
 		}
 	}

@@ -167,9 +167,7 @@ namespace JalriDor.Games
             animator = body.GetComponentInChildren<Animator>();
 
             PositionPoint pPoint= PositionPoint.GetPositionPoint(conf.spawmPointType);
-            //没有该类型的出生点时留在海鲜根节点
-            if (pPoint != null)
-                transform.position = pPoint.transform.position;
+            transform.position = pPoint.transform.position;
             if (conf.adsorptionWeight > 0)
             {
                 stateMachine.ChangeState(SeafoodStateId.Adsorption);

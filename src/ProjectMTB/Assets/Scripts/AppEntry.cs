@@ -43,8 +43,6 @@ namespace JalriDor
             uiDirector.popupMasterCanvas = canvas;
             new GameObject("EventSystem", typeof(EventSystem));
             Instantiate(Resources.Load<FloatingTipsSchedule>("Prefabs/UI/FloatingTipsSchedule"), ui.transform).name = "FloatingTipsSchedule";
-            new GameObject("TouchHitUIManger", typeof(TouchHitUIManger)).GetComponent<TouchHitUIManger>().m_floatingFault =
-                FindObjectOfType<FloatingTipsSchedule>().m_floatingFault;
             new GameObject("TouchRaycast", typeof(TouchRaycast));
             new GameObject("LiteFPSCounter", typeof(LiteFPSCounter)).SetActive(false);
 

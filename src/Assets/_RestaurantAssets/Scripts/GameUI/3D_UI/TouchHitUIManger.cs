@@ -9,17 +9,17 @@ public class TouchHitUIManger : MonoBehaviour
 
     private void OnEnable()
     {
-        GlobalEvent.Signal_ActiveFaultIcon.Add(ActiveFaultIcon, 1000);
+        Signal_ActiveFaultIcon.Add(ActiveFaultIcon, 1000);
     }
 
 
     private void OnDestroy()
     {
-        GlobalEvent.Signal_ActiveFaultIcon.Remove(ActiveFaultIcon);
+        Signal_ActiveFaultIcon.Remove(ActiveFaultIcon);
     }
-    void ActiveFaultIcon(Transform trans, bool isFault)
+    void ActiveFaultIcon(Transform trans)
     {
         m_floatingFault.SetTarget(trans);
-        m_floatingFault.Init(isFault);
+        m_floatingFault.Init(true);
     }
 }

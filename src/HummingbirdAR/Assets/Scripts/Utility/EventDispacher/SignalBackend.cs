@@ -86,7 +86,7 @@ namespace DORLABEX.EventDispacher
                 for (int i = 0, count = receiviers.Count; i < count; i++)
                 {
                     var item = receiviers[i];
-                    if (priority < item.priority)
+                    if (priority > item.priority)
                         index++;
 
                     if (handler == item.handler && !item.purged)
