@@ -62,6 +62,8 @@ namespace ChefOfJalriDor.Tests.Panels
             Assert.True(row.m_OnSaleLabel.gameObject.activeSelf);
             Assert.False(row.m_onSaleBtn.gameObject.activeSelf);
             Assert.Equal("上架成功", Opened<UITipsPanel>().refTp_TipsTxt.text);
+            // 提示播完自己的动画就关上
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UITipsPanel>() == null, 3f);
             Assert.Equal("<sprite index=1>10/单", card.m_FoodPrice.text);
             Tap(list.refButton_Close);
             GameLaunch.RunUntil(() => list == null, 3f);

@@ -1,6 +1,7 @@
 using ChefOfJalriDor.UI;
 using JalriDor.Controllers;
 using JalriDor.Games;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -43,16 +44,19 @@ namespace ChefOfJalriDor.Tests
         }
     
         [Fact]
-        public void TheNpcUpgradePanelLevelsTheSeaCatcherUp()
+        public void TappingTheSeaCatcherOpensItsUpgradePanel()
         {
             var recipe = GameLaunch.NewGameWithRecipeOnSale();
             var user = UserController.Instance;
             var catcher = SeaCatcher.seaCatchers.Find(s => s.cookbookType == recipe.cookbookType);
             user.AddChip(catcher.conf.fisherManUpPrice);
 
-            // InitView 没有调用者：像它的代码所提供的那样打开（赶海人模式）
-            var panel = GameDirector.Instance.OpenPanel<UINpcUpgradePanel>();
-            panel.InitView(recipe.cookbookType, false);
+            // 点赶海人：打开他的升级面板
+            Host.Touch(Camera.main.WorldToScreenPoint(catcher.transform.position));
+            Host.Frame();
+            Host.Frame();
+            var panel = GameLaunch.Panel<UINpcUpgradePanel>();
+            Assert.Equal("升级备料员", panel.refTp_UpgradeLabel.text);
             Assert.Equal("制作时间：10秒", panel.refTp_MakeTime.text);
             Assert.False(panel.refTp_CantBuy.gameObject.activeSelf);
 

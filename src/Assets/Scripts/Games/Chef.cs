@@ -325,7 +325,7 @@ namespace JalriDor.Games
 
         public override void OnClick(RaycastHit hit)
         {
-          
+            GameDirector.Instance.OpenPanel<ChefOfJalriDor.UI.UINpcUpgradePanel>().InitView(cookbookType, true);
         }
 
         #region Finding API

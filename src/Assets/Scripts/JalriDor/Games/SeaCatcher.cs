@@ -417,6 +417,7 @@ namespace JalriDor.Games
 
         public override void OnClick(RaycastHit hit)
         {
+            GameDirector.Instance.OpenPanel<ChefOfJalriDor.UI.UINpcUpgradePanel>().InitView(cookbookType, false);
         }
         #endregion
 
