@@ -49,6 +49,9 @@ namespace ChefOfJalriDor.Start
                     case "tap":
                         Tap(arg);
                         break;
+                    case "type":
+                        Type(arg);
+                        break;
                     case "key":
                         Host.PressKey(Enum.Parse<KeyCode>(arg, true));
                         Host.Frame(FrameTime);
@@ -71,7 +74,7 @@ namespace ChefOfJalriDor.Start
                         Quit();
                         return 0;
                     default:
-                        Console.WriteLine("unknown command: " + parts[0] + " (wait SECONDS, tap NAME, key KEYCODE, pause, resume, show, quit)");
+                        Console.WriteLine("unknown command: " + parts[0] + " (wait SECONDS, tap NAME, key KEYCODE, type NAME TEXT, pause, resume, show, quit)");
                         break;
                 }
             }
@@ -104,7 +107,9 @@ namespace ChefOfJalriDor.Start
 
         static void Tap(string name)
         {
-            GameObject target = GameObject.Find(name);
+            // 同名的界面物体有几个时，点能接住点击的那个（可交互的按钮、遮罩）
+            GameObject target = UnityEngine.Object.FindObjectOfType<UIDirector>().GetComponentsInChildren<Transform>()
+                .Where(t => t.name == name).Select(t => t.gameObject).FirstOrDefault(TakesTap) ?? GameObject.Find(name);
             if (target == null)
             {
                 Console.WriteLine("no active object named " + name);
@@ -121,6 +126,32 @@ namespace ChefOfJalriDor.Start
             // 场景物体：在它的屏幕位置按下、抬起，由游戏自己的 TouchRaycast 找到它
             Host.Touch(Camera.main.WorldToScreenPoint(target.transform.position));
             Host.Frame(FrameTime);
+            Host.Frame(FrameTime);
+        }
+
+        static bool TakesTap(GameObject go)
+        {
+            GameObject handler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go) ?? ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
+            return handler != null && (!handler.TryGetComponent(out Selectable button) || button.isActiveAndEnabled && button.interactable);
+        }
+
+        // 像手机键盘那样输入：输入框收到文字并结束编辑；不是输入框就写进它的文字组件
+        static void Type(string arg)
+        {
+            string[] parts = arg.Split(' ', 2);
+            string text = parts.Length > 1 ? parts[1] : "";
+            GameObject target = GameObject.Find(parts[0]);
+            if (target == null)
+                Console.WriteLine("no active object named " + parts[0]);
+            else if (target.TryGetComponent(out InputField input))
+            {
+                input.text = text;
+                input.onEndEdit.Invoke(text);
+            }
+            else if (target.TryGetComponent(out TMP_Text label))
+                label.text = text;
+            else
+                Console.WriteLine(parts[0] + " is not a text field");
             Host.Frame(FrameTime);
         }
 
