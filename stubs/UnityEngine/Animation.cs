@@ -27,10 +27,6 @@ namespace UnityEngine
         public void SetInteger(int id, int value) => m_Parameters[id] = value;
         public void SetTrigger(int id) => m_Parameters[id] = true;
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
-
-        public float GetFloat(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) ? (float)v : 0f;
-        public bool GetBool(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) && (bool)v;
-        public int GetInteger(string name) => m_Parameters.TryGetValue(StringToHash(name), out object v) ? (int)v : 0;
     }
 
     public partial class RuntimeAnimatorController : Object

@@ -17,12 +17,6 @@ namespace UnityEngine
             set => m_GameObject.name = value;
         }
 
-        public string tag
-        {
-            get => m_GameObject.tag;
-            set => m_GameObject.tag = value;
-        }
-
         public bool CompareTag(string t) => m_GameObject.tag == t;
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);

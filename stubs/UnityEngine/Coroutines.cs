@@ -143,24 +143,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate) => m_Predicate = predicate;
-
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate) => m_Predicate = predicate;
-
-        public override bool keepWaiting => m_Predicate();
-    }
-
     // 异步加载在下一帧完成，如 Unity 至少跨一帧
     public partial class AsyncOperation : YieldInstruction
     {

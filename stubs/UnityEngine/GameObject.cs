@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneOf(this);
 
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {

@@ -99,15 +99,6 @@ namespace UnityEngine
 
     public partial class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = Create(type);
-            so.SendCreated();
-            return so;
-        }
-
         internal static ScriptableObject Create(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);

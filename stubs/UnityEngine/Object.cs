@@ -17,8 +17,6 @@ namespace UnityEngine
             set => m_Name = value;
         }
 
-        public int GetInstanceID() => m_InstanceId;
-
         internal Object CloneRaw()
         {
             Object o = (Object)MemberwiseClone();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Physics queries (rays against collider boxes and spheres; no simulation), colliders, Rigidbody, layers.
+// Stand-in for UnityEngine (Unity engine): Physics queries (rays against collider boxes; no simulation), colliders, Rigidbody, layers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -142,45 +142,6 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
 
         internal override bool Cast(Ray ray, out float distance, out Vector3 normal) => CastBox(ray, center, size, out distance, out normal);
-    }
-
-    public partial class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-
-        internal override bool Cast(Ray ray, out float distance, out Vector3 normal)
-        {
-            Vector3 s = transform.lossyScale, c = transform.TransformPoint(center);
-            float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            Vector3 oc = ray.origin - c;
-            float b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
-            distance = -b - (float)Math.Sqrt(Math.Max(disc, 0f));
-            normal = (ray.GetPoint(distance) - c).normalized;
-            return disc >= 0f && distance >= 0f;
-        }
-    }
-
-    // 胶囊按其外接盒子求交
-    public partial class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public int direction = 1;
-
-        internal override bool Cast(Ray ray, out float distance, out Vector3 normal)
-        {
-            float d = 2f * radius, h = Math.Max(height, d);
-            Vector3 size = direction == 0 ? new Vector3(h, d, d) : direction == 1 ? new Vector3(d, h, d) : new Vector3(d, d, h);
-            return CastBox(ray, center, size, out distance, out normal);
-        }
-    }
-
-    // 网格按单位盒子求交
-    public partial class MeshCollider : Collider
-    {
-        internal override bool Cast(Ray ray, out float distance, out Vector3 normal) => CastBox(ray, Vector3.zero, Vector3.one, out distance, out normal);
     }
 
     public partial class Rigidbody : Component
