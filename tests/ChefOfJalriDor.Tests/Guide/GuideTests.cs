@@ -120,5 +120,32 @@ namespace ChefOfJalriDor.Tests.Guide
             Assert.Null(GameLaunch.Panel<UINewPlayerGuideWindowPanel>());
             Assert.Empty(GameLaunch.exceptions);
         }
+
+        [Fact]
+        public void CustomersBringTheOrderAndCoinSteps()
+        {
+            // 菜已上架，厨房那步也走过：第一位顾客点了餐，引导指向他的订单；吃完掉下金币，引导指向金币
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
+            GuideController.Instance.SetGuideFinish(TutorialsProgress.SetNewCookToOnsale);
+            GuideController.Instance.SetGuideFinish(TutorialsProgress.OpenUpgradeChefAndSeaCatcher);
+            Host.ApplicationPause(true);
+            Launch(true);
+
+            GameLaunch.RunUntil(() => GameDirector.Instance.restaurant.customerSpawmer.GetHoldAnOrderCustomer()?.GetFloatingTipsCookIcon() != null, 20f);
+            var customer = GameDirector.Instance.restaurant.customerSpawmer.GetHoldAnOrderCustomer();
+            Step(customer.GetFloatingTipsCookIcon().buttonIcon, "顾客点餐了，点击订单接单吧！");
+            Assert.True(customer.GetIsWaitCook());
+            Assert.True(GuideController.Instance.ChekGuideStepFinish(TutorialsProgress.ReceiveCustomerOrder));
+
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UINewPlayerGuideWindowPanel>()?.guideFinger.gameObject.activeSelf == true, 60f);
+            var guide = GameLaunch.Panel<UINewPlayerGuideWindowPanel>();
+            Assert.Equal("点击金币，把收入收起来！", guide.guideDescTips.tmpContent.text);
+            var coin = GameDirector.Instance.restaurant.dropEffectSpawner.GetOneGroundCoin();
+            Host.Touch(Camera.main.WorldToScreenPoint(coin.transform.position));
+            GameLaunch.RunUntil(() => UserController.Instance.info.chip == recipe.qualityPrice, 5f);
+            Assert.True(GuideController.Instance.ChekGuideStepFinish(TutorialsProgress.CollectGoldCoin));
+            Assert.Equal(new[] { "13", "16" }, sent.ConvertAll(s => s.Substring(13, 2)));
+            Assert.Empty(GameLaunch.exceptions);
+        }
     }
 }
