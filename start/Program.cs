@@ -74,7 +74,7 @@ namespace ChefOfJalriDor.Start
                         Quit();
                         return 0;
                     default:
-                        Console.WriteLine("unknown command: " + parts[0] + " (wait SECONDS, tap NAME, key KEYCODE, type NAME TEXT, pause, resume, show, quit)");
+                        Console.WriteLine("unknown command: " + parts[0] + " (wait SECONDS, tap NAME [N], key KEYCODE, type NAME TEXT, pause, resume, show, quit)");
                         break;
                 }
             }
@@ -105,11 +105,14 @@ namespace ChefOfJalriDor.Start
             Console.WriteLine("quit");
         }
 
-        static void Tap(string name)
+        static void Tap(string arg)
         {
-            // 同名的界面物体有几个时，点能接住点击的那个（可交互的按钮、遮罩）
-            GameObject target = UnityEngine.Object.FindObjectOfType<UIDirector>().GetComponentsInChildren<Transform>()
-                .Where(t => t.name == name).Select(t => t.gameObject).FirstOrDefault(TakesTap) ?? GameObject.Find(name);
+            // 同名的界面物体有几个时，点能接住点击的那个（可交互的按钮、遮罩）；给了序号就点第几个（按 show 列出的顺序）
+            string[] parts = arg.Split(' ', 2);
+            string name = parts[0];
+            var named = UnityEngine.Object.FindObjectOfType<UIDirector>().GetComponentsInChildren<Transform>()
+                .Where(t => t.name == name).Select(t => t.gameObject);
+            GameObject target = parts.Length > 1 ? named.ElementAtOrDefault(int.Parse(parts[1]) - 1) : named.FirstOrDefault(TakesTap) ?? GameObject.Find(name);
             if (target == null)
             {
                 Console.WriteLine("no active object named " + name);

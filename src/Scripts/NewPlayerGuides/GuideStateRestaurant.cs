@@ -205,6 +205,7 @@ namespace JalriDor.NewPlayerGuides
             {
                 this.guideWindowPanel.Hide();
                 this.guideWindowPanel = null;
+                guide.SetGuideFinish(TutorialsProgress.FirstToCatchSea);
                 director.Analytics(GuideDirector.AnalyticsId.Id4);
             });
         }
@@ -576,6 +577,7 @@ namespace JalriDor.NewPlayerGuides
                     this.guideWindowPanel.Hide();
                     this.guideWindowPanel = null;
 
+                    guide.SetGuideFinish(TutorialsProgress.UpgradeCookbook);
                     director.Analytics(GuideDirector.AnalyticsId.Id19);
                 });
             }
@@ -624,6 +626,7 @@ namespace JalriDor.NewPlayerGuides
             {
                 this.guideWindowPanel.Hide();
                 this.guideWindowPanel = null;
+                guide.SetGuideFinish(TutorialsProgress.SecondToCatchSea);
                 director.Analytics(GuideDirector.AnalyticsId.Id21);
             });
         }

@@ -77,6 +77,21 @@ namespace ChefOfJalriDor.Tests.Guide
             var guide2 = GameLaunch.Panel<UINewPlayerGuideWindowPanel>();
             GameLaunch.RunUntil(() => guide2.guideFinger.gameObject.activeSelf, 3f);
             Assert.Equal("点击厨房，把学会的菜上架出售吧！", guide2.guideDescTips.tmpContent.text);
+            Assert.True(GuideController.Instance.ChekGuideStepFinish(TutorialsProgress.FirstToCatchSea));
+            Assert.Empty(GameLaunch.exceptions);
+
+            // 中间几步走过之后，下一道新菜（升级解锁）：第一次赶海那步不再回来，轮到第二次赶海那步
+            foreach (var step in new[] { TutorialsProgress.SetNewCookToOnsale, TutorialsProgress.ReceiveCustomerOrder,
+                TutorialsProgress.OpenUpgradeChefAndSeaCatcher, TutorialsProgress.CollectGoldCoin, TutorialsProgress.UnlockTable })
+                GuideController.Instance.SetGuideFinish(step);
+            Host.ApplicationPause(true);
+            Launch(true);
+            Host.PressKey(KeyCode.KeypadEnter);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIRestaurantLevelUpPanel>()?.viewState == DORLABEX.View.ViewScriptBase.State.Opened, 3f);
+            GameLaunch.RunUntil(() => UITap.Tap(GameLaunch.Panel<UIRestaurantLevelUpPanel>().refBtn_Confirm.gameObject), 3f);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIRestaurantLevelUpPanel>() == null, 3f);
+            UserController.Instance.AddChip(10);
+            Step(GameLaunch.Panel<UIMainMenuPanel>().refBtn_HandBook, "有新菜谱了，点击菜谱看看吧！");
             Assert.Empty(GameLaunch.exceptions);
         }
 
