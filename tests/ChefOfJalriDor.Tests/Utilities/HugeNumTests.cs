@@ -46,5 +46,15 @@ namespace ChefOfJalriDor.Tests.Utilities
             Assert.True(new HugeNum("  250 ") == 250);
             Assert.Throws<FormatException>(() => new HugeNum("12xyz"));
         }
+
+        [Fact]
+        public void CeilingAndFloorOfNegatives()
+        {
+            Assert.True(new HugeNum(-0.5).Ceiling() == 0);
+            Assert.True(new HugeNum(-0.5).Floor() == -1);
+            Assert.True(new HugeNum(-2.5).Floor() == -3);
+            Assert.True(new HugeNum(-2.5).Ceiling() == -2);
+            Assert.True(new HugeNum(2.5).Floor() == 2);
+        }
     }
 }

@@ -832,7 +832,7 @@ namespace DORLABEX.Math
                 if (significand > 0)
                     return HugeNum.one;
                 else
-                    return HugeNum.neg_one;
+                    return HugeNum.zero;
             }
 
             if ( this < 1000 )
@@ -852,10 +852,15 @@ namespace DORLABEX.Math
                 return this;
 
             if (HugeNumHelper.Log10(significand) + this.exponent < 0)
-                return HugeNum.zero;
+            {
+                if (significand > 0)
+                    return HugeNum.zero;
+                else
+                    return HugeNum.neg_one;
+            }
 
             if ( this < 1000 )
-                return new HugeNum((long)(significand * System.Math.Pow(10, exponent)));
+                return new HugeNum((long)System.Math.Floor(significand * System.Math.Pow(10, exponent)));
 
             return this;
         }
