@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using DORLABEX.Math;
 using Xunit;
 
@@ -55,6 +56,25 @@ namespace ChefOfJalriDor.Tests.Utilities
             Assert.True(new HugeNum(-2.5).Floor() == -3);
             Assert.True(new HugeNum(-2.5).Ceiling() == -2);
             Assert.True(new HugeNum(2.5).Floor() == 2);
+        }
+
+        [Fact]
+        public void DottedDecimalsOnACommaLocale()
+        {
+            // 表格和存档里的小数都用点
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+            try
+            {
+                Assert.True(new HugeNum("2.5") * 2 == 5);
+                Assert.True(new HugeNum("1.5K") == 1500);
+                Assert.Equal("1.5K", new HugeNum(1500).ToString());
+                Assert.True(new HugeNum(new HugeNum(1500).ToString()) == 1500);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace DORLABEX.Math
@@ -141,7 +142,7 @@ namespace DORLABEX.Math
             {
                 string first = s.Substring(0, lastIndex + 1);
                 string second = s.Substring(lastIndex + 1);
-                double v1 = double.Parse(first);
+                double v1 = double.Parse(first, CultureInfo.InvariantCulture);
                 int v2;
                 if (HugeNumHelper.SuffixToExponent(second, out v2))
                 {
@@ -186,7 +187,7 @@ namespace DORLABEX.Math
                 {
                     significand = 0;
                     exponent = 0;
-                    InitWith(double.Parse(s));
+                    InitWith(double.Parse(s, CultureInfo.InvariantCulture));
                 }
             }
             else if (HugeNumHelper.StringEndsWithLetter(s))
@@ -646,19 +647,19 @@ namespace DORLABEX.Math
 
             if (exponent < 0)
             {
-                numHead = (significand*System.Math.Pow(10, exponent)).ToString("F1");
+                numHead = (significand*System.Math.Pow(10, exponent)).ToString("F1", CultureInfo.InvariantCulture);
             }
             else if (n == 0)
             {
-                numHead = significand.ToString("0.#");
+                numHead = significand.ToString("0.#", CultureInfo.InvariantCulture);
             }
             else if (1 == n)
             {
-                numHead = (significand*10).ToString("0.#");
+                numHead = (significand*10).ToString("0.#", CultureInfo.InvariantCulture);
             }
             else
             {
-                numHead = (significand*100).ToString("0.#");
+                numHead = (significand*100).ToString("0.#", CultureInfo.InvariantCulture);
             }
 
             return numHead + suffix;
@@ -699,19 +700,19 @@ namespace DORLABEX.Math
 
             if (exponent < 0)
             {
-                numHead = (significand*System.Math.Pow(10, exponent)).ToString("F1");
+                numHead = (significand*System.Math.Pow(10, exponent)).ToString("F1", CultureInfo.InvariantCulture);
             }
             else if (n == 0)
             {
-                numHead = significand.ToString(customformat);
+                numHead = significand.ToString(customformat, CultureInfo.InvariantCulture);
             }
             else if (1 == n)
             {
-                numHead = (significand*10).ToString(customformat);
+                numHead = (significand*10).ToString(customformat, CultureInfo.InvariantCulture);
             }
             else
             {
-                numHead = (significand*100).ToString(customformat);
+                numHead = (significand*100).ToString(customformat, CultureInfo.InvariantCulture);
             }
 
             return numHead + suffix;
