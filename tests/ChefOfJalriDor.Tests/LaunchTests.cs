@@ -53,6 +53,29 @@ namespace ChefOfJalriDor.Tests
         }
 
         [Fact]
+        public void SaveQueriedFirstKeepsItsValues()
+        {
+            GameLaunch.NewGame();
+            UserController.Instance.AddChip(1234);
+            Host.ApplicationPause(true);
+
+            // 像 GameController 那样打开同一个存档，先 Query 再读
+            var save = new SaveData("gameData.sav", new string('0', 32), false);
+            Assert.True(save.gameSettingsQuery(out var settings) && settings.musicOn);
+            Assert.Same(settings, save.gameSettings);
+            Assert.True(save.historyVersionQuery(out var history));
+            Assert.Same(history, save.historyVersion);
+            Assert.True(save.isInitQuery(out bool isInit) && isInit);
+            Assert.True(save.isInit);
+            Assert.True(save.TutorialsQuery(out var tutorials));
+            Assert.Same(tutorials, save.Tutorials);
+            Assert.True(save.userInfoQuery(out var info) && info.chip == 1234);
+            Assert.Same(info, save.userInfo);
+            Assert.True(save.versionQuery(out var version));
+            Assert.Equal(version, save.version);
+        }
+
+        [Fact]
         public void AnHourAwayOffersTheOfflineRevenue()
         {
             GameLaunch.NewGame();

@@ -60,6 +60,7 @@ namespace JalriDor.DataTemplates
                 return true;
             }
             if (_api.TryGet("gameSettings", out value)) {
+                _mem_gameSettings = value;
                 _loaded_gameSettings = true;
                 return true;
             }
@@ -108,6 +109,7 @@ namespace JalriDor.DataTemplates
                 return true;
             }
             if (_api.TryGet("historyVersion", out value)) {
+                _mem_historyVersion = value;
                 _loaded_historyVersion = true;
                 return true;
             }
@@ -156,6 +158,7 @@ namespace JalriDor.DataTemplates
                 return true;
             }
             if (_api.TryGet("isInit", out value)) {
+                _mem_isInit = value;
                 _loaded_isInit = true;
                 return true;
             }
@@ -202,6 +205,7 @@ namespace JalriDor.DataTemplates
                 return true;
             }
             if (_api.TryGet("Tutorials", out value)) {
+                _mem_Tutorials = value;
                 _loaded_Tutorials = true;
                 return true;
             }
@@ -250,6 +254,7 @@ namespace JalriDor.DataTemplates
                 return true;
             }
             if (_api.TryGet("userInfo", out value)) {
+                _mem_userInfo = value;
                 _loaded_userInfo = true;
                 return true;
             }
@@ -298,6 +303,7 @@ namespace JalriDor.DataTemplates
                 return true;
             }
             if (_api.TryGet("version", out value)) {
+                _mem_version = value;
                 _loaded_version = true;
                 return true;
             }
