@@ -18,6 +18,7 @@ namespace ChefOfJalriDor.Tests.Utilities
             public HugeNum price;
             public float[] rates;
             public List<Kind> kinds;
+            public Kind[] sizes;
             private int level { get; set; }
             public int Level => level;
         }
@@ -55,6 +56,31 @@ namespace ChefOfJalriDor.Tests.Utilities
             Assert.Equal(0.25f, "0.25".ToFloat(1f));
             Assert.Equal(1f, "".ToFloat(1f));
             Assert.Equal(12L, "12".ToLong(0L));
+        }
+
+        [Fact]
+        public void RowsLongerThanTheHeaderLoad()
+        {
+            // 行尾多一个逗号
+            const string csv = "id,name\n1,Crab,\n2,Lobster,\n";
+
+            Assert.Equal("Lobster", CSVReader.LoadToArray<Row>(csv)[1].name);
+            Assert.Equal("Crab", CSVReader.LoadToMap<int, Row>(csv, "id", 0, 1)[1].name);
+        }
+
+        [Fact]
+        public void UnknownOrEmptyEnumCellsLoad()
+        {
+            const string csv =
+                "id,kinds,sizes\n" +
+                "1,\"Small,Huge\",\"Big,Huge\"\n" +
+                "2,,\n";
+
+            List<Row> rows = CSVReader.LoadToArray<Row>(csv);
+            Assert.Equal(new List<Kind> { Kind.Small, Kind.Small }, rows[0].kinds);
+            Assert.Equal(new[] { Kind.Big, Kind.Small }, rows[0].sizes);
+            Assert.Null(rows[1].kinds);
+            Assert.Null(rows[1].sizes);
         }
     }
 }

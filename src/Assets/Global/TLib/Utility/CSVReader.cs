@@ -163,7 +163,7 @@ namespace DORLABEX.Util
             {
                 var obj = Activator.CreateInstance(objType);
                 
-                for (int i = 0, cnt = csvReader.FieldsCount; i < cnt; i++)
+                for (int i = 0, cnt = System.Math.Min(csvReader.FieldsCount, fieldByColumn.Count); i < cnt; i++)
                 {
                     var field       = fieldByColumn[i];
                     var rawValue    = csvReader[i];
@@ -255,7 +255,7 @@ namespace DORLABEX.Util
             {
                 var obj = Activator.CreateInstance(objType);
                 
-                for (int i = 0, cnt = csvReader.FieldsCount; i < cnt; i++)
+                for (int i = 0, cnt = System.Math.Min(csvReader.FieldsCount, fieldByColumn.Count); i < cnt; i++)
                 {
                     var field       = fieldByColumn[i];
                     var rawValue    = csvReader[i];
@@ -487,8 +487,10 @@ namespace DORLABEX.Util
                         return Enum.Parse(elementType, s.Trim());
                     }
                     catch {}
-                    return Enum.GetValues(elementType);
+                    return Enum.GetValues(elementType).GetValue(0);
                 });
+                if (enumList == null)
+                    return null;
                 
                 var listType = typeof(List<>).MakeGenericType(elementType);
                 var list = Activator.CreateInstance(listType);
@@ -602,8 +604,10 @@ namespace DORLABEX.Util
                         return Enum.Parse(elementType, s.Trim());
                     }
                     catch{}
-                    return Enum.GetValues(elementType);
+                    return Enum.GetValues(elementType).GetValue(0);
                 });
+                if (enumList == null)
+                    return null;
 
                 var listType = Array.CreateInstance(elementType, enumList.Length);
                 var cnt = enumList.Length;
