@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using DORLABEX.Math;
 using DORLABEX.Util;
+using UnityEngine;
 using Xunit;
 
 #pragma warning disable CS0618 // CSVReader 标记为 Obsolete
@@ -81,6 +83,23 @@ namespace ChefOfJalriDor.Tests.Utilities
             Assert.Equal(new[] { Kind.Big, Kind.Small }, rows[0].sizes);
             Assert.Null(rows[1].kinds);
             Assert.Null(rows[1].sizes);
+        }
+
+        [Fact]
+        public void DottedDecimalsOnACommaLocale()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { 0.5f, 1.5f }, CSVReader.LoadToArray<Row>(Csv)[0].rates);
+                Assert.Equal(3, StringUtil.ToInt(" 3.9 "));
+                Assert.Equal(new Vector3(1.5f, 0f, -2.25f), "1.5,0,-2.25".ToVector3(Vector3.zero));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

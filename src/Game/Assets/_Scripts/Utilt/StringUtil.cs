@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -36,7 +37,7 @@ namespace DORLABEX.Util
                 {
                     return value;
                 }
-                else if(float.TryParse(s,out float fvalue))
+                else if(float.TryParse(s, CultureInfo.InvariantCulture, out float fvalue))
                 {
                     return (short)fvalue;
                 }
@@ -52,7 +53,7 @@ namespace DORLABEX.Util
                 {
                     return value;
                 }
-                else if(float.TryParse(s,out float fvalue))
+                else if(float.TryParse(s, CultureInfo.InvariantCulture, out float fvalue))
                 {
                     return (ushort)fvalue;
                 }
@@ -68,7 +69,7 @@ namespace DORLABEX.Util
                 {
                     return value;
                 }
-                else if(float.TryParse(s,out float fvalue))
+                else if(float.TryParse(s, CultureInfo.InvariantCulture, out float fvalue))
                 {
                     return (int)fvalue;
                 }
@@ -84,7 +85,7 @@ namespace DORLABEX.Util
                 {
                     return value;
                 }
-                else if(float.TryParse(s,out float fvalue))
+                else if(float.TryParse(s, CultureInfo.InvariantCulture, out float fvalue))
                 {
                     return (uint)fvalue;
                 }
@@ -100,7 +101,7 @@ namespace DORLABEX.Util
                 {
                     return value;
                 }
-                else if(double.TryParse(s,out double ddvalue))
+                else if(double.TryParse(s, CultureInfo.InvariantCulture, out double ddvalue))
                 {
                     return (long)ddvalue;
                 }
@@ -116,7 +117,7 @@ namespace DORLABEX.Util
                 {
                     return value;
                 }
-                else if(double.TryParse(s,out double ddvalue))
+                else if(double.TryParse(s, CultureInfo.InvariantCulture, out double ddvalue))
                 {
                     return (ulong)ddvalue;
                 }
@@ -126,7 +127,7 @@ namespace DORLABEX.Util
 
         public static float ToFloat(this string s,float fallback = 0.0f)
         {
-            if(null != s && float.TryParse(s.Trim(), out float value))
+            if(null != s && float.TryParse(s.Trim(), CultureInfo.InvariantCulture, out float value))
             {
                 return value;
             }
@@ -135,7 +136,7 @@ namespace DORLABEX.Util
 
         public static double ToDouble(this string s, double fallback = 0.0)
         {
-            if(null != s && double.TryParse(s.Trim(), out double value))
+            if(null != s && double.TryParse(s.Trim(), CultureInfo.InvariantCulture, out double value))
             {
                 return value;
             }
@@ -153,9 +154,9 @@ namespace DORLABEX.Util
             {
                 string[] values = s.Split(',');
                 Vector3 ret = Vector3.zero ;
-                ret.x = float.Parse(values[0]);
-                ret.y = float.Parse(values[1]);
-                ret.z = float.Parse(values[2]);
+                ret.x = float.Parse(values[0], CultureInfo.InvariantCulture);
+                ret.y = float.Parse(values[1], CultureInfo.InvariantCulture);
+                ret.z = float.Parse(values[2], CultureInfo.InvariantCulture);
 
                 return ret;
             }
@@ -171,9 +172,9 @@ namespace DORLABEX.Util
             {
                 string[] values = s.Split(',');
                 result = Vector3.zero ;
-                result.x = float.Parse(values[0]);
-                result.y = float.Parse(values[1]);
-                result.z = float.Parse(values[2]);
+                result.x = float.Parse(values[0], CultureInfo.InvariantCulture);
+                result.y = float.Parse(values[1], CultureInfo.InvariantCulture);
+                result.z = float.Parse(values[2], CultureInfo.InvariantCulture);
 
                 return true;
             }
