@@ -101,5 +101,11 @@ namespace ChefOfJalriDor.Tests.Utilities
                 CultureInfo.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void StringifyShowsNullFields()
+        {
+            Assert.Contains("id=1, name=<null>, ", new Row { id = 1 }.Stringify());
+        }
     }
 }

@@ -216,7 +216,7 @@ namespace DORLABEX.Util
             int count = 0;
             foreach (var val in source)
             {
-                sb.Append(val.ToString());
+                sb.Append(val?.ToString() ?? "<null>");
                 sb.Append(", ");
                 count++;
             }
@@ -241,7 +241,7 @@ namespace DORLABEX.Util
                 {
                     sb.Append(kv.Key.ToString());
                     sb.Append("=");
-                    sb.Append(kv.Value.ToString());
+                    sb.Append(kv.Value?.ToString() ?? "<null>");
                     sb.Append(", ");
                 }
                 sb.Remove(sb.Length-2,2);
@@ -265,7 +265,7 @@ namespace DORLABEX.Util
                     sb.Append("=");
                     var val = fieldInfo.GetValue(obj);
 
-                    if (val.GetType() == typeof(string))
+                    if (val is string)
                     {
                         sb.Append("\"");
                         sb.Append(val);
@@ -273,7 +273,7 @@ namespace DORLABEX.Util
                     }
                     else
                     {
-                        sb.Append(val.ToString());
+                        sb.Append(val ?? "<null>");
                     }
 
                     sb.Append(", ");
