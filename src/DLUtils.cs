@@ -259,7 +259,7 @@ public class DLUtils
         float t_total = t_up + t_down;
         // Velocity on horizonal direction
         // 计算出水平方向的速度 = 差/时间
-        float v_xz = r / t_total;
+        float v_xz = t_total > 0 ? r / t_total : 0;
         v0.y = Mathf.Sqrt(vy0_sq);
         v0.x = v_xz * diff_dir.x;
         v0.z = v_xz * diff_dir.z;
