@@ -13,6 +13,9 @@ namespace JalriDor.Controllers
         private AudioSource bgMusic;
         private AudioSource effect;
 
+        private bool isMusicMute;
+        private bool isEffectSoundMute;
+
         private Coroutine bgMusicCoroutine;
 
         protected override void SingletonAwake()
@@ -26,6 +29,7 @@ namespace JalriDor.Controllers
             if (bgMusic == null)
             {
                 bgMusic = Instantiate(kitSettings.bgMusicPlayer, transform).GetComponent<AudioSource>();
+                bgMusic.mute = isMusicMute;
             }
             if (bgMusic.isPlaying)
             {
@@ -77,11 +81,13 @@ namespace JalriDor.Controllers
             if (effect == null)
             {
                 effect = Instantiate(kitSettings.effectSoundPlayer, transform).GetComponent<AudioSource>();
+                effect.mute = isEffectSoundMute;
             }
             effect.PlayOneShot(clip);
         }
         public void SetMusicMute(bool isMute)
         {
+            isMusicMute = isMute;
             if (bgMusic != null)
             {
                 bgMusic.mute = isMute;
@@ -90,6 +96,7 @@ namespace JalriDor.Controllers
 
         public void SetEffectSoundMute(bool isMute)
         {
+            isEffectSoundMute = isMute;
             if (effect != null)
             {
                 effect.mute = isMute;
