@@ -23,6 +23,8 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
+        public static Scene GetActiveScene() => s_Active;
+
         internal static Scene SceneOf(GameObject go) => go.m_Transform.root.gameObject.m_DontDestroy ? s_DontDestroy : s_Active;
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => s_Pending = (sceneBuildIndex, mode);

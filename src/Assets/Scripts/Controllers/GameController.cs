@@ -319,7 +319,7 @@ namespace JalriDor.Controllers
         /// <param name="callback">载入完成回调函数</param>
         public void LoadScene(Action callback = null)
         {
-            var sceneIndex = gameObject.scene.buildIndex;
+            var sceneIndex = SceneManager.GetActiveScene().buildIndex;
             LoadScene(sceneIndex, callback);
         }
 
@@ -331,7 +331,7 @@ namespace JalriDor.Controllers
         /// <param name="loadMode">载入方式，默认为Single，可选<see cref="LoadSceneMode"/> 的枚举</param>
         public void LoadScene(int sceneIndex, Action callback = null, LoadSceneMode loadMode = LoadSceneMode.Single)
         {
-            OnSceneLoad.Emit(gameObject.scene.name);
+            OnSceneLoad.Emit(SceneManager.GetActiveScene().name);
             currentLoadSceneAction = callback;
             SceneManager.sceneLoaded += SceneLoadCallBack;
             SceneManager.LoadScene(sceneIndex, loadMode);
