@@ -3,6 +3,8 @@ using JalriDor.Commons;
 using JalriDor.Games;
 using MyGame.Shooter;
 using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
 using Xunit;
 
 namespace ChefOfJalriDor.Tests.Utilities
@@ -35,6 +37,25 @@ namespace ChefOfJalriDor.Tests.Utilities
             Assert.Equal(main.transform.position, follower.transform.position);
             Assert.True(Vector3.Angle(main.transform.forward, follower.transform.forward) < 0.01f);
             Assert.True(Vector3.Angle(main.transform.forward, board.transform.forward) < 0.01f);
+        }
+
+        [Fact]
+        public void FocusPutsTheVignetteCentreOnTheTargetsScreenPoint()
+        {
+            Host.Reset();
+            var main = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            var focus = new GameObject("Post Volume", typeof(Volume)).AddComponent<FocusDispatch>();
+            focus.PostVolume = focus.GetComponent<Volume>();
+            focus.PostVolume.sharedProfile = new VolumeProfile { components = { new Vignette() } };
+            var target = new GameObject("Target").transform;
+            target.position = new Vector3(2, 3, 10);
+
+            focus.SetFocusArea(target);
+            // 渐晕中心是目标的屏幕点占屏幕宽高的比例
+            Vector3 screen = main.GetComponent<Camera>().WorldToScreenPoint(target.position);
+            Assert.True(focus.VT.active);
+            Assert.Equal(screen.x / Screen.width, focus.VT.center.value.x, 3);
+            Assert.Equal(screen.y / Screen.height, focus.VT.center.value.y, 3);
         }
     }
 }
