@@ -96,6 +96,33 @@ namespace ChefOfJalriDor.Tests.Guide
         }
 
         [Fact]
+        public void TipsHiddenWhileTypingGiveWayToTheNextTipsAndTheirMask()
+        {
+            Launch(false);
+            var guide = Step(GameLaunch.Panel<UIMainMenuPanel>().refBtn_HandBook, "点击菜谱，看看能学的新菜吧！");
+            GameLaunch.RunUntil(() => (guide = GameLaunch.Panel<UINewPlayerGuideWindowPanel>()) != null
+                && guide.guideDescTips.isActiveAndEnabled && guide.guideDescTips.transform.localScale == Vector3.one, 5f);
+
+            // 第二步的提示还在打字时收起，换成新的提示：只打出新的，旧提示打完才出的手指不出来
+            Assert.False(guide.guideFinger.gameObject.activeSelf);
+            guide.guideDescTips.Hide();
+            bool typed = false;
+            guide.ShowTips(0, 0, "新的提示", () => typed = true);
+            GameLaunch.RunUntil(() => typed, 3f);
+            Host.Run(1f);
+            Assert.Equal("新的提示", guide.guideDescTips.tmpContent.text);
+            Assert.False(guide.guideFinger.gameObject.activeSelf);
+
+            // 提示跟着餐馆里的物体走；解除之后提示收起，遮罩留着
+            guide.BindingTipsWith3D(GameDirector.Instance.restaurant.transform, "新的提示");
+            Host.Frame();
+            guide.UnbindingTipsWith3D();
+            Assert.False(guide.guideDescTips.gameObject.activeSelf);
+            Assert.True(guide.guideMaskPanel.gameObject.activeSelf);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
         public void FinishedStepsAreSavedAndNotRepeated()
         {
             // 已学会第一道菜（上一条测试赶海走过）：按赢下时那样记上菜谱经验

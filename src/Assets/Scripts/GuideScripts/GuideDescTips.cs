@@ -145,6 +145,7 @@ namespace JalriDor.NewPlayerGuides
                 coroutine = null;
             }
 
+            tmpContent.DOKill();
             gameObject.SetActive(false);
         }
     }

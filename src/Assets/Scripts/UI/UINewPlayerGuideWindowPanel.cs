@@ -248,7 +248,7 @@ namespace ChefOfJalriDor.UI
                 coroutineTips = null;
             }
 
-            guideMaskPanel.Hide();
+            guideDescTips.Hide();
         }
 
         #endregion Public Method
