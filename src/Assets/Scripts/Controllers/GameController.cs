@@ -432,7 +432,7 @@ namespace JalriDor.Controllers
         {
             if (Input.GetKeyDown(KeyCode.KeypadPlus))
             {
-                UserController.Instance.AddChip(UserController.Instance.info.chip + (HugeNum)100000);
+                UserController.Instance.AddChip((HugeNum)100000);
             }
             if (Input.GetKeyDown(KeyCode.KeypadEnter))
             {

@@ -186,7 +186,7 @@ namespace ChefOfJalriDor.UI
 
         void OnGetGoldCoinBtnClick()
         {
-            userController.AddChip(userController.info.chip + (HugeNum)100000);
+            userController.AddChip((HugeNum)100000);
         }
 
         void AddTimeSpeed()
