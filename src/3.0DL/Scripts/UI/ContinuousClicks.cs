@@ -46,7 +46,7 @@ namespace DORLABEX.UI
             else
             {
                 _lastClickTime = time;
-                _clickCount = 0;
+                _clickCount = 1;
             }
         }
     }
