@@ -26,5 +26,48 @@ namespace ChefOfJalriDor.Tests.Utilities
             Assert.Equal("held", calls[3]);
             Assert.Equal(4, calls.Count);
         }
+
+        [Fact]
+        public void PausedThenKilledLeavesTheList()
+        {
+            Host.Reset();
+            var logs = new List<string>();
+            Host.onLog += (type, message) => logs.Add(message);
+            var held = Scheduler.Build("held", () => { }, 0.3f);
+            held.Pause();
+            Host.Run(0.1f);
+            held.Kill();
+            Host.Run(0.1f);
+
+#pragma warning disable CS0618
+            new GameObject("debugger").AddComponent<SchedulerDebugger>();
+#pragma warning restore CS0618
+            Assert.Contains("scheds = 0", logs);
+        }
+
+        [Fact]
+        public void TimeScalesSpeedItUp()
+        {
+            Host.Reset();
+            var calls = new List<string>();
+            Scheduler.globalTimeScale = 2f;
+            try
+            {
+                Scheduler.Build("global", () => calls.Add("global"), 1f);
+                Scheduler.Build("own", () => calls.Add("own"), 1f).SetIgnoreGlobalTimeScale(true).SetTimeScale(4f);
+                Scheduler.Build("plain", () => calls.Add("plain"), 1f).SetIgnoreGlobalTimeScale(true);
+
+                Host.Run(0.4f);
+                Assert.Equal(new[] { "own" }, calls);
+                Host.Run(0.2f);
+                Assert.Equal(new[] { "own", "global" }, calls);
+                Host.Run(0.5f);
+                Assert.Equal(new[] { "own", "global", "plain" }, calls);
+            }
+            finally
+            {
+                Scheduler.globalTimeScale = 1f;
+            }
+        }
     }
 }

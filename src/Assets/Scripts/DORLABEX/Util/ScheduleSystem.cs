@@ -239,16 +239,17 @@ namespace DORLABEX.Util {
 
 			for (int i = _scheds.Count - 1; i >= 0 && !Scheduler.allPaused; i--) {
 				var sched = _scheds[i]._sched;
-				if (sched._paused) {
+				if (sched._paused && !sched._killed) {
 					continue;
 				}
 
-				if (sched._started) {
+				if (sched._started && !sched._killed) {
 					// 计算自己经过的时间
+					float scale = sched._timeScale * (sched._ignoreGlobalTimeScale ? 1 : Scheduler.globalTimeScale);
 					if (sched._ignoreUnityTimeScale) {
-						sched._elapsed += unscaledDelta;
+						sched._elapsed += unscaledDelta * scale;
 					} else {
-						sched._elapsed += delta;
+						sched._elapsed += delta * scale;
 					}
 
 					if(sched._step <= 0) {
