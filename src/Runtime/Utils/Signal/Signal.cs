@@ -62,33 +62,35 @@ namespace DORLABEX.EventDispacher
             }
 
             this._backend.emitting++;
-            int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
-            for (int i = 0; i < numReceivers; ++i) {
-                SignalReceiver<SignalHandler<T1, T2>> r = this._backend.receiviers[i];
-                if (!r.purged) {
-                    try {
-                        r.handler.Invoke(arg1, arg2);
-                    } catch (SignalInterruptor) {
-                        if (this._interruptable) {
-                            break;
+            try {
+                int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
+                for (int i = 0; i < numReceivers; ++i) {
+                    SignalReceiver<SignalHandler<T1, T2>> r = this._backend.receiviers[i];
+                    if (!r.purged) {
+                        try {
+                            r.handler.Invoke(arg1, arg2);
+                        } catch (SignalInterruptor) {
+                            if (this._interruptable) {
+                                break;
+                            }
+                        } catch (Exception e) {
+                            TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
+                            if (!this._safeMode) {
+                                throw e;
+                            }
                         }
-                    } catch (Exception e) {
-                        TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
-                        if (!this._safeMode) {
-                            throw e;
-                        }
-                    }
 
-                    if (r.oneshot) {
-                        r.purged = true;
+                        if (r.oneshot) {
+                            r.purged = true;
+                        }
                     }
                 }
-            }
-
-            this._backend.emitting--;
-            if (this._backend.emitting == 0) {
-                this._backend.ProcessPendings();
-                this._backend.Purge();
+            } finally {
+                this._backend.emitting--;
+                if (this._backend.emitting == 0) {
+                    this._backend.ProcessPendings();
+                    this._backend.Purge();
+                }
             }
         }
     }
@@ -152,33 +154,35 @@ namespace DORLABEX.EventDispacher
             }
 
             this._backend.emitting++;
-            int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
-            for (int i = 0; i < numReceivers; ++i) {
-                SignalReceiver<SignalHandler<T1, T2, T3>> r = this._backend.receiviers[i];
-                if (!r.purged) {
-                    try {
-                        r.handler.Invoke(arg1, arg2, arg3);
-                    } catch (SignalInterruptor) {
-                        if (this._interruptable) {
-                            break;
+            try {
+                int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
+                for (int i = 0; i < numReceivers; ++i) {
+                    SignalReceiver<SignalHandler<T1, T2, T3>> r = this._backend.receiviers[i];
+                    if (!r.purged) {
+                        try {
+                            r.handler.Invoke(arg1, arg2, arg3);
+                        } catch (SignalInterruptor) {
+                            if (this._interruptable) {
+                                break;
+                            }
+                        } catch (Exception e) {
+                            TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
+                            if (!this._safeMode) {
+                                throw e;
+                            }
                         }
-                    } catch (Exception e) {
-                        TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
-                        if (!this._safeMode) {
-                            throw e;
-                        }
-                    }
 
-                    if (r.oneshot) {
-                        r.purged = true;
+                        if (r.oneshot) {
+                            r.purged = true;
+                        }
                     }
                 }
-            }
-
-            this._backend.emitting--;
-            if (this._backend.emitting == 0) {
-                this._backend.ProcessPendings();
-                this._backend.Purge();
+            } finally {
+                this._backend.emitting--;
+                if (this._backend.emitting == 0) {
+                    this._backend.ProcessPendings();
+                    this._backend.Purge();
+                }
             }
         }
     }
@@ -241,33 +245,35 @@ namespace DORLABEX.EventDispacher
             }
 
             this._backend.emitting++;
-            int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
-            for (int i = 0; i < numReceivers; ++i) {
-                SignalReceiver<SignalHandler<T1, T2, T3, T4>> r = this._backend.receiviers[i];
-                if (!r.purged) {
-                    try {
-                        r.handler.Invoke(arg1, arg2, arg3, arg4);
-                    } catch (SignalInterruptor) {
-                        if (this._interruptable) {
-                            break;
+            try {
+                int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
+                for (int i = 0; i < numReceivers; ++i) {
+                    SignalReceiver<SignalHandler<T1, T2, T3, T4>> r = this._backend.receiviers[i];
+                    if (!r.purged) {
+                        try {
+                            r.handler.Invoke(arg1, arg2, arg3, arg4);
+                        } catch (SignalInterruptor) {
+                            if (this._interruptable) {
+                                break;
+                            }
+                        } catch (Exception e) {
+                            TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
+                            if (!this._safeMode) {
+                                throw e;
+                            }
                         }
-                    } catch (Exception e) {
-                        TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
-                        if (!this._safeMode) {
-                            throw e;
-                        }
-                    }
 
-                    if (r.oneshot) {
-                        r.purged = true;
+                        if (r.oneshot) {
+                            r.purged = true;
+                        }
                     }
                 }
-            }
-
-            this._backend.emitting--;
-            if (this._backend.emitting == 0) {
-                this._backend.ProcessPendings();
-                this._backend.Purge();
+            } finally {
+                this._backend.emitting--;
+                if (this._backend.emitting == 0) {
+                    this._backend.ProcessPendings();
+                    this._backend.Purge();
+                }
             }
         }
     }
@@ -329,32 +335,35 @@ namespace DORLABEX.EventDispacher
                 return;
             }
             this._backend.emitting++;
-            int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
-            for (int i = 0; i < numReceivers; ++i) {
-                SignalReceiver<SignalHandler<T1, T2, T3, T4, T5>> r = this._backend.receiviers[i];
-                if (!r.purged) {
-                    try {
-                        r.handler.Invoke(arg1, arg2, arg3, arg4, arg5);
-                    } catch (SignalInterruptor) {
-                        if (this._interruptable) {
-                            break;
+            try {
+                int numReceivers = this._backend.receiviers != null ? this._backend.receiviers.Count : 0;
+                for (int i = 0; i < numReceivers; ++i) {
+                    SignalReceiver<SignalHandler<T1, T2, T3, T4, T5>> r = this._backend.receiviers[i];
+                    if (!r.purged) {
+                        try {
+                            r.handler.Invoke(arg1, arg2, arg3, arg4, arg5);
+                        } catch (SignalInterruptor) {
+                            if (this._interruptable) {
+                                break;
+                            }
+                        } catch (Exception e) {
+                            TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
+                            if (!this._safeMode) {
+                                throw e;
+                            }
                         }
-                    } catch (Exception e) {
-                        TLog.Error("SignalException", e.Message + "\n" + e.StackTrace);
-                        if (!this._safeMode) {
-                            throw e;
-                        }
-                    }
 
-                    if (r.oneshot) {
-                        r.purged = true;
+                        if (r.oneshot) {
+                            r.purged = true;
+                        }
                     }
                 }
-            }
-            this._backend.emitting--;
-            if (this._backend.emitting == 0) {
-                this._backend.ProcessPendings();
-                this._backend.Purge();
+            } finally {
+                this._backend.emitting--;
+                if (this._backend.emitting == 0) {
+                    this._backend.ProcessPendings();
+                    this._backend.Purge();
+                }
             }
         }
     }

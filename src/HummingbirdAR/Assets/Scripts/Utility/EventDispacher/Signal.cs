@@ -81,38 +81,44 @@ namespace DORLABEX.EventDispacher
             if (_backend == null)
                 return;
             _backend.emitting++;
-            var  count = _backend.receiviers != null ? _backend.receiviers.Count : 0;
-            for (var i = 0; i < count; i++)
+            try
             {
-                SignalReceiver<SignalHandler> receiver = _backend.receiviers[i];
-                if (!receiver.purged)
+                var  count = _backend.receiviers != null ? _backend.receiviers.Count : 0;
+                for (var i = 0; i < count; i++)
                 {
-                    try
+                    SignalReceiver<SignalHandler> receiver = _backend.receiviers[i];
+                    if (!receiver.purged)
                     {
-                        receiver.handler();
-                    }
-                    catch (SignalInterruptor)
-                    {
-                        if (_interruptable)
-                            break;
-                    }
-                    catch (Exception ex)
-                    {
-                        TLog.Error("SignalException", ex.Message + "\n" + ex.StackTrace);
-                        if (!_safeMode)
-                            throw ex;
-                    }
-                    if (receiver.oneshot)
-                    {
-                        receiver.purged = true;
+                        try
+                        {
+                            receiver.handler();
+                        }
+                        catch (SignalInterruptor)
+                        {
+                            if (_interruptable)
+                                break;
+                        }
+                        catch (Exception ex)
+                        {
+                            TLog.Error("SignalException", ex.Message + "\n" + ex.StackTrace);
+                            if (!_safeMode)
+                                throw ex;
+                        }
+                        if (receiver.oneshot)
+                        {
+                            receiver.purged = true;
+                        }
                     }
                 }
             }
-            _backend.emitting--;
-            if (_backend.emitting == 0)
+            finally
             {
-                _backend.ProcessPendings();
-                _backend.Purge();
+                _backend.emitting--;
+                if (_backend.emitting == 0)
+                {
+                    _backend.ProcessPendings();
+                    _backend.Purge();
+                }
             }
         }
     }
@@ -194,38 +200,44 @@ namespace DORLABEX.EventDispacher
             if (_backend == null)
                 return;
             _backend.emitting++;
-            var count = _backend.receiviers != null ? _backend.receiviers.Count : 0;
-            for (var i = 0; i < count; i++)
+            try
             {
-                SignalReceiver<SignalHandler<T1>> receiver = _backend.receiviers[i];
-                if (!receiver.purged)
+                var count = _backend.receiviers != null ? _backend.receiviers.Count : 0;
+                for (var i = 0; i < count; i++)
                 {
-                    try
+                    SignalReceiver<SignalHandler<T1>> receiver = _backend.receiviers[i];
+                    if (!receiver.purged)
                     {
-                        receiver.handler.Invoke(arg1);
-                    }
-                    catch (SignalInterruptor)
-                    {
-                        if (_interruptable)
-                            break;
-                    }
-                    catch (Exception ex)
-                    {
-                        TLog.Error("SignalException", ex.Message + "\n" + ex.StackTrace);
-                        if (!_safeMode)
-                            throw ex;
-                    }
-                    if (receiver.oneshot)
-                    {
-                        receiver.purged = true;
+                        try
+                        {
+                            receiver.handler.Invoke(arg1);
+                        }
+                        catch (SignalInterruptor)
+                        {
+                            if (_interruptable)
+                                break;
+                        }
+                        catch (Exception ex)
+                        {
+                            TLog.Error("SignalException", ex.Message + "\n" + ex.StackTrace);
+                            if (!_safeMode)
+                                throw ex;
+                        }
+                        if (receiver.oneshot)
+                        {
+                            receiver.purged = true;
+                        }
                     }
                 }
             }
-            _backend.emitting--;
-            if (_backend.emitting == 0)
+            finally
             {
-                _backend.ProcessPendings();
-                _backend.Purge();
+                _backend.emitting--;
+                if (_backend.emitting == 0)
+                {
+                    _backend.ProcessPendings();
+                    _backend.Purge();
+                }
             }
         }
     }
