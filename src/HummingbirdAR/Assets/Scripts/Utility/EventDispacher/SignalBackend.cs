@@ -232,7 +232,7 @@ namespace DORLABEX.EventDispacher
                 var index = Locate(pendings, handler, null);
                 if (index >= 0)
                 {
-                    pendings.RemoveAt(index);
+                    pendings.RemoveAll(item => item.handler == handler);
 
                     if (pendings.Count == 0)
                     {
