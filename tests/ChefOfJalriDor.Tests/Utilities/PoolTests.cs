@@ -30,6 +30,11 @@ namespace ChefOfJalriDor.Tests.Utilities
             Assert.Equal(new Vector3(1, 2, 3), again.transform.position);
             Assert.NotSame(again, MonoPool.Allocate(prefab));
 
+            // 复用的物体挂到新的父节点下
+            var other = new GameObject("Other").transform;
+            MonoPool.Push(again);
+            Assert.Same(other, MonoPool.Allocate(prefab, other).transform.parent);
+
             // 不是从池里分配的物体被销毁
             var stranger = new GameObject("Stranger");
             MonoPool.Push(stranger);

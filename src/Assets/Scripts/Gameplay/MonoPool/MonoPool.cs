@@ -26,6 +26,7 @@ public static class MonoPool
             if (dict[name].Count > 0)
             {
                 var temp = dict[name].Pop();
+                temp.transform.SetParent(father, false);
                 temp.gameObject.SetActive(true);
                 return temp;
             }
