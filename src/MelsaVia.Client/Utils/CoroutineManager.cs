@@ -6,6 +6,7 @@ using UnityEngine;
 class CoroutineMonoBehaviour : MonoBehaviour
 {
     readonly List<IEnumerator> frameList = new List<IEnumerator>();
+    readonly Stack<IEnumerator> outerWorks = new Stack<IEnumerator>();
     IEnumerator mCurrentWork;
 
     public IEnumerator Do(IEnumerator ienumerator)
@@ -24,6 +25,7 @@ class CoroutineMonoBehaviour : MonoBehaviour
             if (index == 0)
             {
                 mCurrentWork = null;
+                outerWorks.Clear();
             }
             frameList.RemoveAt(index);
         }
@@ -48,6 +50,12 @@ class CoroutineMonoBehaviour : MonoBehaviour
 
         if (!mCurrentWork.MoveNext())
         {
+            if (outerWorks.Count > 0)
+            {
+                // 嵌套的协同结束，回到外层继续
+                mCurrentWork = outerWorks.Pop();
+                return;
+            }
             mCurrentWork = null;
             frameList.RemoveAt(0);
             return;
@@ -55,6 +63,7 @@ class CoroutineMonoBehaviour : MonoBehaviour
 
         if (mCurrentWork.Current is IEnumerator)
         {
+            outerWorks.Push(mCurrentWork);
             mCurrentWork = mCurrentWork.Current as IEnumerator;
         }
     }
@@ -83,7 +92,7 @@ public static class CoroutineManager
             {
                 key = "routine";
             }
-            coroutines.Add(key, _behaviour.StartCoroutine(routine));
+            coroutines[key] = _behaviour.StartCoroutine(routine);
         }
     }
 

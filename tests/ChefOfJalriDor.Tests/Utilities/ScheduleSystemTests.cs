@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using DORLABEX.Util;
 using UnityEngine;
@@ -68,6 +69,24 @@ namespace ChefOfJalriDor.Tests.Utilities
             {
                 Scheduler.globalTimeScale = 1f;
             }
+        }
+
+        [Fact]
+        public void CoroutineManagerGoesBackToOuterWork()
+        {
+            Host.Reset();
+            var steps = new List<string>();
+            IEnumerator Inner() { steps.Add("inner"); yield return null; }
+            IEnumerator Outer() { steps.Add("outer"); yield return Inner(); steps.Add("outer again"); }
+            IEnumerator Once() { steps.Add("once"); yield break; }
+            CoroutineManager.DoFrame(Outer());
+            Host.Run(0.2f);
+            Assert.Equal(new[] { "outer", "inner", "outer again" }, steps);
+
+            CoroutineManager.DoCoroutine(Once(), null);
+            Host.Frame();
+            CoroutineManager.DoCoroutine(Once(), null);
+            Assert.Equal(new[] { "once", "once" }, steps.GetRange(3, 2));
         }
     }
 }
