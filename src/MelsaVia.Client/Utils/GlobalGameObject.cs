@@ -18,6 +18,7 @@ public class GlobalGameObject : MonoBehaviour
         if (globalGameObjects.ContainsKey(Name))
         {
             Debug.LogWarningFormat("Duplicate Global Object Name: {0}", Name);
+            return;
         }
 
         globalGameObjects.Add(Name, this);
@@ -61,6 +62,10 @@ public class GlobalGameObject : MonoBehaviour
 
     void OnDestroy()
     {
-        globalGameObjects.Remove(Name);
+        GlobalGameObject registered;
+        if (globalGameObjects.TryGetValue(Name, out registered) && registered == this)
+        {
+            globalGameObjects.Remove(Name);
+        }
     }
 }

@@ -43,6 +43,17 @@ namespace ChefOfJalriDor.Tests.Utilities
         }
 
         [Fact]
+        public void GlobalObjectKeepsTheFirstOfAName()
+        {
+            Host.Reset();
+            var first = new GameObject("Hud", typeof(GlobalGameObject));
+            var second = new GameObject("Hud", typeof(GlobalGameObject));
+            Object.Destroy(second);
+            Host.Frame();
+            Assert.Same(first, GlobalGameObject.FindByName("Hud"));
+        }
+
+        [Fact]
         public void ObjectPoolReusesAfterAFrame()
         {
             Host.Reset();
