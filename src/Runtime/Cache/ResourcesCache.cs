@@ -61,7 +61,10 @@ namespace DORLABEX.Cache
                     if (assetToUnload == iter.Current.Value)
                     {
                         _cache.Remove(iter.Current.Key);
-                        Resources.UnloadAsset(assetToUnload);
+                        if (!(assetToUnload is GameObject || assetToUnload is Component))
+                        {
+                            Resources.UnloadAsset(assetToUnload);
+                        }
                         break;
                     }
                 }
@@ -74,7 +77,10 @@ namespace DORLABEX.Cache
                 {
                     if (_cache.TryGetValue(key, out var res))
                     {
-                        Resources.UnloadAsset(res);
+                        if (!(res is GameObject || res is Component))
+                        {
+                            Resources.UnloadAsset(res);
+                        }
                         _cache.Remove(key);
                     }
                 }
@@ -86,7 +92,11 @@ namespace DORLABEX.Cache
                 {
                     foreach (var item in _cache.Values)
                     {
-                        Resources.UnloadAsset(item);
+                        // GameObject 与组件不能用 UnloadAsset 卸载，只从缓存中去掉
+                        if (!(item is GameObject || item is Component))
+                        {
+                            Resources.UnloadAsset(item);
+                        }
                     }
                     _cache.Clear();
                 }
