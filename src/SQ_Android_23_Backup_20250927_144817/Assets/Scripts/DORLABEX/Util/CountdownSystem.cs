@@ -157,11 +157,11 @@ namespace DORLABEX.Util {
 				var cd = _countdowns[i];
 				var ent = cd._entity;
 
-				if (ent._paused) {
+				if (ent._paused && !ent._killed) {
 					continue;
 				}
 
-				if (ent._started) {
+				if (ent._started && !ent._killed) {
 					if (ent._clockMode) {
 						ent._elapsed += delta;
 					} else {
