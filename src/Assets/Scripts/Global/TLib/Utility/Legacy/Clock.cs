@@ -96,6 +96,9 @@ namespace DORLABEX.Util
             
             // 执行注册的午夜闹钟
             onCrossDays(TimeUtil.Now());
+
+            // 排下一次跨天闹钟
+            StartCrossDayAlarm();
         }
         
         public void Initialize()
