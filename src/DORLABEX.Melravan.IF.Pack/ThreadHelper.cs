@@ -18,6 +18,8 @@ namespace DORLABEX.Threading
 		private static void OnUnityStartup()
 		{
 			_mainThread = Thread.CurrentThread;
+			_runner = new GameObject("<<ThreadHelper>>").AddComponent<Runner>();
+			UnityEngine.Object.DontDestroyOnLoad(_runner.gameObject);
 		}
 
 		public static void QueueOnMainThread(Action action)
