@@ -54,7 +54,7 @@ namespace DORLABEX.Advertisement
 
         public RewardVideoLoadResult(string err)
         {
-            this.code = CODE_SUCCESS;
+            this.code = CODE_FAILURE;
             this.err = err;
         }
 
@@ -86,7 +86,7 @@ namespace DORLABEX.Advertisement
 
         public RewardVideoShowResult(string err)
         {
-            this.code = CODE_SUCCESS;
+            this.code = CODE_FAILURE;
             this.err = err;
         }
 
