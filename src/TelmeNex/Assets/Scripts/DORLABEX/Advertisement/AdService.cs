@@ -155,8 +155,11 @@ namespace DORLABEX.Advertisement
                 return;
             }
 
-            // 重建播放器列表
-            _adPlayers = new List<IAdPlayerAdapter>(2);
+            // 保留 Initialize 之前注册的播放器
+            if (_adPlayers == null)
+            {
+                _adPlayers = new List<IAdPlayerAdapter>(2);
+            }
 
             // 创建默认的广告播放器，如果选定播放器失败的情况下使用
             if (_adPlayers.Count == 0)
