@@ -19,7 +19,7 @@ namespace DORLABEX.Advertisement
 
 		protected virtual void Start()
 		{
-			if (AdService.current.isInitialized)
+			if (autoloadRewardVideoOnAwake && AdService.current.isInitialized)
 			{
 				LoadRewardVideo();
 			}
@@ -36,17 +36,26 @@ namespace DORLABEX.Advertisement
 
 		private void HandleRewardVideoLoadFailed(IAdPlayerAdapter player, ArgLoadAd argLoad, AdPlayerError playerError)
 		{
-			LoadRewardVideo();
+			if (reloadRewardVideoOnLoadFailure)
+			{
+				Invoke(nameof(LoadRewardVideo), reloadRewardVideoInterval);
+			}
 		}
 
 		private void HandleRewardVideoClosed(bool rewardVerify, ArgShowAd argShow, ArgLoadAd argLoad)
 		{
-			LoadRewardVideo();
+			if (autoloadRewardVideoOnClosed)
+			{
+				LoadRewardVideo();
+			}
 		}
 
 		private void HandlePlayerInitSucess(IAdPlayerAdapter player)
 		{
-			LoadRewardVideo();
+			if (autoloadRewardVideoOnAwake)
+			{
+				LoadRewardVideo();
+			}
 		}
 
 		private void LoadRewardVideo()

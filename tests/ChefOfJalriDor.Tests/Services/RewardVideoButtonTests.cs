@@ -1,6 +1,10 @@
+using System.Threading;
+using System.Threading.Tasks;
 using ByteDance.Union;
 using ChefOfJalriDor.UI;
 using DORLABEX.Advertisement;
+using DORLABEX.EventDispacher;
+using DORLABEX.Threading;
 using DORLABEX.View;
 using JalriDor.Games;
 using UnityEngine;
@@ -32,6 +36,37 @@ namespace ChefOfJalriDor.Tests.Services
             Assert.Equal(2f, GlobalParameter.GoldGetFactor);
             Assert.Matches("^剩余时间：04:(59|58)$", panel.refTp_TimeLeft.text);
             Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void AFailedLoadIsTriedAgainAfterTheControllersInterval()
+        {
+            GameLaunch.NewGame();
+            int loads = 0;
+            SignalHandler<IAdPlayerAdapter, ArgLoadAd> counted = (player, argLoad) => loads++;
+            AdService.current.onRewardVideoStartLoad.Add(counted);
+
+            // 播放器报告加载失败（如没有网络）：AdController 过 reloadRewardVideoInterval（3.2 秒）再加载
+            AdService.current.HandleRewardVideoLoadFailed(null, new ArgLoadRewardVideo(), new AdPlayerError(-1, "no network"));
+            Host.Run(3f);
+            Assert.Equal(0, loads);
+            Host.Run(0.5f);
+            AdService.current.onRewardVideoStartLoad.Remove(counted);
+            Assert.Equal(1, loads);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void SdkCallbacksFromItsOwnThreadRunOnTheMainThread()
+        {
+            Host.Reset();
+            Host.RunStartupMethods(typeof(ThreadHelper).Assembly);
+
+            // SDK 在自己的线程回调，主线程此前没有排过任何操作
+            Thread ranOn = null;
+            Task.Run(() => ThreadHelper.QueueOnMainThread(() => ranOn = Thread.CurrentThread)).Wait();
+            Host.Frame();
+            Assert.Same(Thread.CurrentThread, ranOn);
         }
     }
 }
