@@ -90,6 +90,9 @@ namespace DORLABEX.MelravanAdapter
 			}
 			catch (Exception e)
 			{
+				time = new ByteDance.Union.PrivacyTime(2020, 06, 17);
+				privacyTimeEnd = new ByteDance.Union.PrivacyTime(2020, 12, 31);
+				Debug.LogException(e);
 			}
 			
 			var appName = LayeredConfig.Instance.Get("dl.ohy.appName");
