@@ -9,11 +9,9 @@ namespace ChefOfJalriDor.Tests.Guide
 {
     public class CheatConsoleTests
     {
-        [Fact]
-        public void EditingAControlSetsItsBoundValue()
+        static RectTransform NewPanel(List<string> errors)
         {
             Host.Reset();
-            var errors = new List<string>();
             Host.onLog += (type, message) =>
             {
                 if (type == LogType.Exception || type == LogType.Error)
@@ -22,6 +20,14 @@ namespace ChefOfJalriDor.Tests.Guide
             var canvas = new GameObject("Canvas", typeof(Canvas));
             var panel = new GameObject("CheatPanel", typeof(RectTransform)).GetComponent<RectTransform>();
             panel.SetParent(canvas.transform, false);
+            return panel;
+        }
+
+        [Fact]
+        public void EditingAControlSetsItsBoundValue()
+        {
+            var errors = new List<string>();
+            var panel = NewPanel(errors);
 
             // README 的例子：控件改动即写回所绑定的值
             string nick = "";
@@ -41,6 +47,23 @@ namespace ChefOfJalriDor.Tests.Guide
             Assert.Equal("阿海", nick);
             Assert.Equal(0.5f, speed);
             Assert.True(god);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void AControlWhoseOnlyListenerWasRemovedStillTakesInput()
+        {
+            var errors = new List<string>();
+            var panel = NewPanel(errors);
+            string nick = "";
+            OnValueChange<string> onNick = v => nick = v;
+            CheatConsole.OpenConsole(b => b.TextView("Nick", "昵称").OnValueChange(onNick), panel);
+            Host.Frame();
+
+            var input = panel.Find("Nick/Header/=Input");
+            input.GetComponent<CCValueCtrl>().RemoveValueChangeListener(onNick);
+            input.GetComponent<InputField>().text = "阿海";
+            Assert.Equal("", nick);
             Assert.Empty(errors);
         }
     }

@@ -163,7 +163,7 @@ namespace DORLABEX.Cheating
             switch(valueType)
             {
                 case CCValueType.vtStr:
-                    vcStr(value);
+                    vcStr?.Invoke(value);
                     break;
                     
                 case CCValueType.vtInt32:
@@ -171,13 +171,13 @@ namespace DORLABEX.Cheating
                     int int32val;
                     if(int.TryParse(value, out int32val))
                     {
-                        vcInt32(int32val);
+                        vcInt32?.Invoke(int32val);
                     }
                     else
                     {
                         float temp;
                         if (float.TryParse(value, out temp))
-                            vcInt32((int) temp);
+                            vcInt32?.Invoke((int) temp);
                     }
 
                     break;
@@ -188,13 +188,13 @@ namespace DORLABEX.Cheating
                     long int64val;
                     if (long.TryParse(value, out int64val))
                     {
-                        vcInt64(int64val);
+                        vcInt64?.Invoke(int64val);
                     }
                     else
                     {
                         float temp;
                         if (float.TryParse(value, out temp))
-                            vcInt64((long) temp);
+                            vcInt64?.Invoke((long) temp);
                     }
 
                     break;
@@ -205,7 +205,7 @@ namespace DORLABEX.Cheating
                     float floatval;
                     if (float.TryParse(value, out floatval))
                     {
-                        vcFloat(floatval);
+                        vcFloat?.Invoke(floatval);
                     }
                         
                         break;
@@ -218,23 +218,23 @@ namespace DORLABEX.Cheating
             switch (valueType)
             {
                 case CCValueType.vtInt32:
-                    vcInt32(value);
+                    vcInt32?.Invoke(value);
                     break;
 
                 case CCValueType.vtInt64:
-                    vcInt64(value);                    
+                    vcInt64?.Invoke(value);                    
                     break;
 
                 case CCValueType.vtUint64:
-                    vcUint64((ulong) value);
+                    vcUint64?.Invoke((ulong) value);
                     break;
 
                 case CCValueType.vtStr:
-                    vcStr(value.ToString());
+                    vcStr?.Invoke(value.ToString());
                     break;
 
                 case CCValueType.vtBoolean:
-                    vcBool(0 != value);
+                    vcBool?.Invoke(0 != value);
                     break;
             }
         }
@@ -254,23 +254,23 @@ namespace DORLABEX.Cheating
             switch (valueType)
             {
                 case CCValueType.vtBoolean:
-                    vcBool(value);
+                    vcBool?.Invoke(value);
                     break;
 
                     case CCValueType.vtStr:
-                    vcStr(value.ToString());
+                    vcStr?.Invoke(value.ToString());
                     break;
 
                     case CCValueType.vtInt32:
-                    vcInt32(value ? 1 : 0);
+                    vcInt32?.Invoke(value ? 1 : 0);
                     break;
 
                     case CCValueType.vtInt64:
-                    vcInt64(value ? 1 : 0);
+                    vcInt64?.Invoke(value ? 1 : 0);
                     break;
 
                     case CCValueType.vtFloat:
-                    vcFloat(value ? 1.0f : 0.0f);
+                    vcFloat?.Invoke(value ? 1.0f : 0.0f);
                     break;
             }
         }
@@ -280,19 +280,19 @@ namespace DORLABEX.Cheating
             switch (valueType)
             {
                 case CCValueType.vtFloat:
-                    vcFloat(value);
+                    vcFloat?.Invoke(value);
                     break;
                 case CCValueType.vtBoolean:
-                    vcBool(value != 0);
+                    vcBool?.Invoke(value != 0);
                     break;
                 case CCValueType.vtStr:
-                    vcStr(value.ToString());
+                    vcStr?.Invoke(value.ToString());
                     break;
                 case CCValueType.vtInt32:
-                    vcInt32((int) value);
+                    vcInt32?.Invoke((int) value);
                     break;
                 case CCValueType.vtInt64:
-                    vcInt64((long) value);
+                    vcInt64?.Invoke((long) value);
                     break;
             }
         }
@@ -302,10 +302,10 @@ namespace DORLABEX.Cheating
             switch (valueType)
             {
                 case CCValueType.vtStr:
-                    vcStr(value.ToString());
+                    vcStr?.Invoke(value.ToString());
                     break;
                     case CCValueType.vtVec3:
-                        vcVec3(value);
+                        vcVec3?.Invoke(value);
                         break;
             }
         }
@@ -315,10 +315,10 @@ namespace DORLABEX.Cheating
             switch (valueType)
             {
                 case CCValueType.vtStr:
-                    vcStr(value.ToString());
+                    vcStr?.Invoke(value.ToString());
                     break;
                     case CCValueType.vtColor:
-                        vcColor(value);
+                        vcColor?.Invoke(value);
                         break;
             }
         }
@@ -332,30 +332,30 @@ namespace DORLABEX.Cheating
                 switch(valueType)
                 {
                     case CCValueType.vtStr:
-                        vcStr(value.ToString());
+                        vcStr?.Invoke(value.ToString());
                         break;
                     case CCValueType.vtInt32:
                         {
                             var intVal = System.Convert.ToInt32(value);
-                            vcInt32(intVal);
+                            vcInt32?.Invoke(intVal);
                         }
                         break;
                     case CCValueType.vtInt64:
                         {
                             var intVal = System.Convert.ToInt32(value);
-                            vcInt64(intVal);
+                            vcInt64?.Invoke(intVal);
                         }
                         break;
                         case CCValueType.vtFloat:
                         {
                             var intVal = System.Convert.ToInt32(value);
-                            vcFloat(intVal);
+                            vcFloat?.Invoke(intVal);
                         }
                         break;
 
                     case CCValueType.vtRawObject:
                         {
-                            vcRawObject(value);
+                            vcRawObject?.Invoke(value);
                              break;
                         }
                 }
@@ -365,16 +365,16 @@ namespace DORLABEX.Cheating
                 switch (valueType)
                 {
                     case CCValueType.vtStr:
-                        vcStr(value.ToString());
+                        vcStr?.Invoke(value.ToString());
                         break;
                     case CCValueType.vtFloat:
-                        vcFloat((float) value);
+                        vcFloat?.Invoke((float) value);
                         break;
                     case CCValueType.vtInt32:
-                        vcInt32((int) value);
+                        vcInt32?.Invoke((int) value);
                         break;
                     case CCValueType.vtRawObject:
-                        vcRawObject(value);
+                        vcRawObject?.Invoke(value);
                         break;
 
                 }
