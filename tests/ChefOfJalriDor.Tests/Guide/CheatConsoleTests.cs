@@ -51,6 +51,28 @@ namespace ChefOfJalriDor.Tests.Guide
         }
 
         [Fact]
+        public void DraggingAColourChannelSetsThePreviewAndTheSubmittedColour()
+        {
+            var errors = new List<string>();
+            var panel = NewPanel(errors);
+            Color tint = default, submitted = default;
+            CheatConsole.OpenConsole(b =>
+            {
+                b.ColorView("Tint", "颜色").OnValueChange<Color>(c => tint = c).OnValueSubmit<Color>(c => submitted = c);
+            }, panel);
+            Host.Frame();
+
+            panel.Find("Tint/RValues/=RSlider").GetComponent<Slider>().value = 0.5f;
+            panel.Find("Tint/AValues/=ASlider").GetComponent<Slider>().value = 1f;
+            Assert.True(UITap.Tap(panel.Find("Tint/Header/=SubmitButton").gameObject));
+            var expected = new Color(0.5f, 0f, 0f, 1f);
+            Assert.Equal(expected, panel.Find("Tint/Header/=ColorPreview").GetComponent<Image>().color);
+            Assert.Equal(expected, tint);
+            Assert.Equal(expected, submitted);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void AControlWhoseOnlyListenerWasRemovedStillTakesInput()
         {
             var errors = new List<string>();

@@ -34,7 +34,16 @@ namespace DORLABEX.Cheating.UI
 
         private void OnColorComponentChange(char cc, float value)
         {
-            preview.color = valueCtrl.Get<Color>();
+            var color = valueCtrl.Get<Color>();
+            switch (cc)
+            {
+                case 'R': color.r = value; break;
+                case 'G': color.g = value; break;
+                case 'B': color.b = value; break;
+                case 'A': color.a = value; break;
+            }
+            valueCtrl.Set(color);
+            preview.color = color;
         }
 
         public void SetColor(Color newColor)
