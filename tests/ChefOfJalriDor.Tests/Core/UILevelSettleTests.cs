@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DORLABEX.UI;
 using DORLABEX.View;
 using UnityEngine;
@@ -46,6 +47,21 @@ namespace ChefOfJalriDor.Tests.Core
             Assert.True(SiblingIndex(toastLayer) > SiblingIndex(commonLayer));
             Assert.Equal(ViewScriptBase.State.Opened, toast.viewState);
             Assert.Equal(ViewScriptBase.State.Opened, common.viewState);
+        }
+
+        [Fact]
+        public void DirectorTellsOpenViewsBeforeAnyOtherCall()
+        {
+            Host.Reset();
+            var director = new GameObject("UIDirector").AddComponent<UIDirector>();
+            PresetView<CommonTestView>(director);
+            Host.Frame();
+
+            Assert.False(director.IsHaveOpenView(nameof(ToastTestView)));
+            Assert.False(new GameObject("UIDirector2").AddComponent<UIDirector>().IsHaveOpenView(new Dictionary<string, bool>()));
+            director.OpenView(nameof(CommonTestView), null, true);
+            Host.Frame();
+            Assert.True(director.IsHaveOpenView(nameof(ToastTestView)));
         }
     }
 }

@@ -117,6 +117,8 @@ namespace DORLABEX.UI
 
         public bool IsHaveOpenView(string ignoreViewName)
         {
+            LazyInitPresetViews();
+
             bool isOpen = false;
 
             for (var i = _viewsInScene.Count - 1; i >= 0; i--)
@@ -153,6 +155,8 @@ namespace DORLABEX.UI
         /// <returns></returns>
         public bool IsHaveOpenView(Dictionary<string, bool> ignoreViewNames)
         {
+            LazyInitPresetViews();
+
             bool isOpen = false;
 
             for (var i = _viewsInScene.Count - 1; i >= 0; i--)
