@@ -1,3 +1,5 @@
+using DORLABEX.Demo;
+using DORLABEX.View;
 using JalriDor.UIs;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -45,6 +47,33 @@ namespace ChefOfJalriDor.Tests.Tweens
             Assert.True(action.transform.localScale.x > 1.05f);
             Host.Run(0.3f);
             Assert.Equal(Vector3.one, action.transform.localScale);
+        }
+
+        public class AnimTestView : ViewScriptBase { }
+
+        static AnimTestView MakeView(ViewScriptBase.StartBehaviour start)
+        {
+            var canvas = new GameObject("Canvas", typeof(Canvas));
+            var view = new GameObject(nameof(AnimTestView), typeof(RectTransform)).AddComponent<AnimTestView>();
+            view.transform.SetParent(canvas.transform, false);
+            new GameObject("Content", typeof(RectTransform)).transform.SetParent(view.transform, false);
+            view.gameObject.AddComponent<ViewOpenAnimGeneral>();
+            view.startBehaviour = start;
+            Host.Frame();
+            return view;
+        }
+
+        [Fact]
+        public void ViewStartingOpenPlaysItsOpenAnimation()
+        {
+            Host.Reset();
+            var view = MakeView(ViewScriptBase.StartBehaviour.Open);
+            Host.Run(0.3f);
+            Assert.Equal(ViewScriptBase.State.Opening, view.viewState);
+            Assert.NotEqual(Vector3.one, view.container.localScale);
+            Host.Run(1f);
+            Assert.Equal(ViewScriptBase.State.Opened, view.viewState);
+            Assert.Equal(Vector3.one, view.container.localScale);
         }
     }
 }

@@ -642,7 +642,7 @@ namespace DORLABEX.View
                     }
 
                     _viewState = State.Opening;
-                    _viewOpenBehaviour = StartCoroutine(ViewOpenBehaviour(null, true));
+                    _viewOpenBehaviour = StartCoroutine(ViewOpenBehaviour(null, startBehaviour == StartBehaviour.OpenInstant));
                 }
             }
         }
