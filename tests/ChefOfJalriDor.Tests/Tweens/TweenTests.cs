@@ -75,5 +75,20 @@ namespace ChefOfJalriDor.Tests.Tweens
             Assert.Equal(ViewScriptBase.State.Opened, view.viewState);
             Assert.Equal(Vector3.one, view.container.localScale);
         }
+
+        [Fact]
+        public void OpenAnimationCutShortThenPlayedAgainEndsUpright()
+        {
+            Host.Reset();
+            var view = MakeView(ViewScriptBase.StartBehaviour.Close);
+            view.Open(null, false);
+            Host.Run(0.3f);
+            view.Close(null, true);
+            Host.Frame();
+            view.Open(null, false);
+            Host.Run(1f);
+            Assert.Equal(ViewScriptBase.State.Opened, view.viewState);
+            Assert.True(Quaternion.identity == view.container.localRotation);
+        }
     }
 }

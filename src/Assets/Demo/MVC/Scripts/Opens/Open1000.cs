@@ -19,6 +19,7 @@ namespace DORLABEX.Demo
             if (toUIView && toUIView.container)
             {
                 toUIView.container.transform.localPosition = Vector3.zero;
+                toUIView.container.transform.localRotation = Quaternion.identity;
                 toUIView.container.transform.localScale = Vector3.one;
                 if (toUIView.container.TryGetComponent<CanvasGroup>(out var toGroup))
                 {
