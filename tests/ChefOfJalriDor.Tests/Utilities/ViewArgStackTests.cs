@@ -15,7 +15,7 @@ namespace ChefOfJalriDor.Tests.Utilities
 
             Assert.True(ViewArgStack.Pop("UIShop", out int top));
             Assert.Equal(2, top);
-            Assert.True(ViewArgStack.Peek("UIShop", 0));
+            Assert.True(ViewArgStack.Peek("UIShop", 0, out int _));
             ViewArgStack.Clear("UIShop");
             Assert.False(ViewArgStack.Pop("UIShop", out int _));
             Assert.Equal(new[] { "bag" }, ViewArgStack.PopAll<string>("UIBag"));

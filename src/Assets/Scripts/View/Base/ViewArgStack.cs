@@ -20,9 +20,15 @@ namespace DORLABEX.View
             }
         }
 
-        public static bool Peek<T>(string viewName, T fallback)
+        public static bool Peek<T>(string viewName, T fallback, out T result)
         {
-            return ArgStack<T>.Instance.StackMap.TryGetValue(viewName, out var stack) && stack.Count > 0;
+            if (ArgStack<T>.Instance.StackMap.TryGetValue(viewName, out var stack) && stack.Count > 0)
+            {
+                result = stack.Peek();
+                return true;
+            }
+            result = fallback;
+            return false;
         }
 
         public static bool Pop<T>(string viewName, out T result)
