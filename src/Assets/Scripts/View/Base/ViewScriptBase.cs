@@ -418,13 +418,13 @@ namespace DORLABEX.View
             switch (initialPosition)
             {
                 case InitialPosition.TopLeft:
-                    container.anchoredPosition = new Vector2(-1000, 0);
+                    container.anchoredPosition = new Vector2(-1000, 1000);
                     break;
                 case InitialPosition.TopCenter:
-                    container.anchoredPosition = new Vector2(0, -1000);
+                    container.anchoredPosition = new Vector2(0, 1000);
                     break;
                 case InitialPosition.TopRight:
-                    container.anchoredPosition = new Vector2(1000, -1000);
+                    container.anchoredPosition = new Vector2(1000, 1000);
                     break;
                 case InitialPosition.MiddleLeft:
                     container.anchoredPosition = new Vector2(-1000, 0);
