@@ -365,11 +365,12 @@ namespace DORLABEX.UI
 
         void LazyInitStateMap()
         {
-            if(null == _stateMap)
+            if(null != _stateMap)
             {
-                _stateMap = new Dictionary<string, UIButtonState>();
-
+                return;
             }
+
+            _stateMap = new Dictionary<string, UIButtonState>();
 
             var states = GetComponents<UIButtonState>();
             if (null != states)
