@@ -94,7 +94,10 @@ namespace JalriDor.UIs
                     if (isDown)
                     {
                         if (_button.interactable)
+                        {
+                            transform.DOKill();
                             transform.DOScale(myScale, 0f);
+                        }
                     }
                 }
             }
