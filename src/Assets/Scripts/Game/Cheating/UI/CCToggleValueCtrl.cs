@@ -4,6 +4,7 @@ using UnityEngine.UI;
 namespace DORLABEX.Cheating {
     public partial class CCToggleValueCtrl : CCValueCtrl {
         public Toggle target;
+        private bool _started;
 
         private void Awake() {
             if (null == target) {
@@ -12,6 +13,7 @@ namespace DORLABEX.Cheating {
         }
 
         private void Start() {
+            _started = true;
             if (null == target) {
                 target = GetComponent<Toggle>();
             }
@@ -22,7 +24,7 @@ namespace DORLABEX.Cheating {
         public void SetTarget(Toggle target) {
             if (null != target && target != this.target) {
                 this.target = target;
-                target.onValueChanged.AddListener(OnValueChange);
+                if (_started) target.onValueChanged.AddListener(OnValueChange);
             }
         }
 
