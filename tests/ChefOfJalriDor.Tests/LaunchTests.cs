@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using ChefOfJalriDor.UI;
+using DORLABEX.UI;
 using JalriDor.Controllers;
 using JalriDor.DataTemplates;
 using JalriDor.Games;
@@ -105,6 +106,34 @@ namespace ChefOfJalriDor.Tests
             GameLaunch.Relaunch();
             Assert.Equal(1, UserController.Instance.info.restaurantLv);
             Assert.True(UserController.Instance.info.chip == 0);
+        }
+
+        [Fact]
+        public void MuteSetBeforeTheFirstSoundsHolds()
+        {
+            // 静音在音乐和音效第一次播放之前就定下了
+            GameLaunch.NewGame(() => AudioController.Instance.SetAllMute(true));
+            var music = AudioController.Instance.transform.Find("BgMusicPlayer(Clone)").GetComponent<AudioSource>();
+            Assert.True(music.isPlaying);
+            Assert.True(music.mute);
+            AudioController.Instance.PlayEffectSound(UIKitSettings.defaultSetting.catchSeafoodWrong);
+            Assert.True(AudioController.Instance.transform.Find("EffectSoundPlayer(Clone)").GetComponent<AudioSource>().mute);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void ReloadingTheSceneLoadsTheActiveOne()
+        {
+            GameLaunch.NewGame();
+            string unloading = null, loaded = null;
+            bool called = false;
+            GameController.Instance.OnSceneLoad.Add(name => unloading = name);
+            GameController.Instance.OnSceneLoadOver.Add(name => loaded = name);
+            GameController.Instance.LoadScene(() => called = true);
+            Host.Frame();
+            Assert.True(called);
+            Assert.Equal("Main", unloading);
+            Assert.Equal("Main", loaded);
         }
     }
 }
