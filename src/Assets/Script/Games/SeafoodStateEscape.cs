@@ -70,7 +70,7 @@ namespace JalriDor.Games
                 else
                     moveSpeed = 0f;
             }
-            direction += acceleration;
+            direction = usedObject.transform.forward + acceleration;
             usedObject.Move(direction, moveSpeed);
             duration -= Time.deltaTime;
             if (duration <= 0)
