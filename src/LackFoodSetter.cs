@@ -28,6 +28,7 @@ public class LackFoodSetter : MonoBehaviour
                     }
                     else
                     {
+                        this.target = null;
                         onFinish?.Invoke();
                     }
                 }));

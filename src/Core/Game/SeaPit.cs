@@ -78,7 +78,7 @@ namespace JalriDor.Games
             GameController.Instance.OpenPanel<UILackFoodListInfoPanel>(null, false, UILevelSettle.UILevel.Common);
             GameController.Instance.QuickSettle.Add(OnDebug_Settle, 1000); // 快速结算，形成示意结算
             shallowTime = generalSet.standardDrivingTime;
-            CreateData(conf);
+            CreateData(this.conf);
             for (int i = 0; i < showTargetCount; i++)
             {
                 SeafoodInfo info = null;

@@ -139,6 +139,63 @@ namespace ChefOfJalriDor.Tests.CatchSea
         }
 
         [Fact]
+        public void AWinThatRaisesTheRecipeLevelCountsOnToTheNextLevel()
+        {
+            GameLaunch.NewGame();
+            var recipe = UserController.Instance.GetCookbookById(1);
+            UserController.Instance.AddCookbookExp(recipe, 60);
+            GameDirector.Instance.ToCatchSea(recipe);
+            Arrive();
+            GameController.Instance.QuickSettle.Emit(true);
+            GameLaunch.RunUntil(() => GameLaunch.Panel<UIStudyCookBookWinPanel>() != null, 3f);
+            var win = GameLaunch.Panel<UIStudyCookBookWinPanel>();
+
+            // 120 帧的手机上：60 + 剩余 30 秒 = 90，奖励 20 升到二星；经验条走满 100 后向三星的 250 走
+            Host.Run(10f, 1f / 120f);
+            Assert.Equal(2, UserController.Instance.GetCookbookById(1).lv);
+            Assert.EndsWith("/250", win.refTp_ExpProgress.text);
+            Assert.InRange(win.refExpSlider.value, 0.43f, 0.45f);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void TheSeaPitFallsBackToTheFirstRecipeAndItsSurfacePointsFindTheStone()
+        {
+            GameLaunch.NewGame();
+            // 没给菜谱的海坑用 1 号菜谱（三文鱼刺身）
+            var pit = Object.Instantiate(Resources.Load<SeaPit>("Prefabs/CatchSeaLevels/CatchSea_1"));
+            pit.Initialize(null);
+            Assert.Equal(1, pit.conf.id);
+            Assert.Equal(new[] { 1, 1, 10 }, pit.currentTargetSeafoods.Select(s => s.conf.id));
+
+            // 石头下面挂着出生点：仍能取到它表面上的点
+            var stone = Target.GetTargetsByType(TargetType.Stone).Single();
+            Assert.True(stone.transform.childCount > 0);
+            Assert.Same(stone.transform, Target.RandomGetSurfacePoint(TargetType.Stone).transform);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
+        public void AFoodSlotEmptiedAndRefilledShowsTheFoodAgain()
+        {
+            var pit = ToBeach();
+            var setter = GameLaunch.Panel<UILackFoodListInfoPanel>().refFishNameRoot.GetComponentsInChildren<LackFoodSetter>()[2];
+            var kelp = pit.currentTargetSeafoods[2];
+            // 这一格抓完、没有下一个：收起；之后又轮到同一只海带：再亮出来
+            GameController.Instance.onGameTargets.Emit(2, null, null);
+            Host.Run(1f);
+            Assert.Equal(0f, setter.m_foodName.transform.parent.localScale.x);
+
+            bool shown = false;
+            GameController.Instance.onGameTargets.Emit(2, kelp, () => shown = true);
+            Host.Run(1f);
+            Assert.True(shown);
+            Assert.Equal("海带", setter.m_foodName.text);
+            Assert.Equal(1f, setter.m_foodName.transform.parent.localScale.x);
+            Assert.Empty(GameLaunch.exceptions);
+        }
+
+        [Fact]
         public void AWrongTapThroughTheSeaCostsTimeAndShowsTheFaultIcon()
         {
             var pit = ToBeach();

@@ -71,7 +71,7 @@ namespace JalriDor.Games
             List<Target> targets = null;
             int childCount = 0;
             //如果子物体过多，会导致多次重试，直到抓取到子物体少的为止
-            while (targets==null)
+            while ((targets == null || targets.Count <= 0) && Target.targets.Exists(t => t.type == targetType))
             {
            targets= Target.targets.FindAll(t => t.type == targetType && t.transform.childCount <= childCount);
                 childCount++;

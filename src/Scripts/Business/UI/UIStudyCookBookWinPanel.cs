@@ -255,23 +255,24 @@ namespace ChefOfJalriDor.UI {
 			refTp_ExpProgress.text = exp.ToString() + "/" + nextExpNeed.ToString();
 			yield return new WaitForSeconds(delay);
 			for (int i = 0; i <= upTime; i++) {
+				int step = i;
 				DOTween.To(() => {
 					return exp;
 				}, (x) => {
 					refTp_ExpProgress.text = exp.ToString() + "/" + nextExpNeed.ToString();     //先赋值再改变，否则最后一次会跳变
 					exp = x;
 				}, i == upTime ? finalExp : nextExpNeed, tweenTime).onComplete = () => {
-					if (i != upTime) {
-						nextExpNeed = _currentSettle.beforeConf.GetNextExpNeed(beforeLv + (i + 1));
+					if (step != upTime) {
+						nextExpNeed = _currentSettle.beforeConf.GetNextExpNeed(beforeLv + (step + 1));
 					}
 				};
 				var endFill = i == upTime ? finalFill : 1f;
 				refExpSlider.DOValue(endFill, tweenTime).SetEase(Ease.Linear).onComplete = () => {
-					if (i < upTime) {
+					if (step < upTime) {
 						SetStarLevelTween(refNextStarLevel, ++_currentSettle.currentLevel);
 						MBSingleton<AudioController>.Instance.PlayEffectSound(UIKitSettings.defaultSetting.cookbookAddStar);
 					}
-					if (i < upTime - (_currentMenuInfo.IsMaxLevel ? 1 : 0)) {
+					if (step < upTime - (_currentMenuInfo.IsMaxLevel ? 1 : 0)) {
 						refExpSlider.value = 0;
 					}
 				};
