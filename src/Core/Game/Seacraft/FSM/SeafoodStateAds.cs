@@ -20,9 +20,9 @@ namespace JalriDor.Games
         #region Public Functions
         public void Enter(Seafood usedObject)
         {
-            if (followPoint == null)
+            // 没有可吸附的石头时留在原地
+            if (followPoint == null && (hit = GetCanAdsStone()).transform != null)
             {
-                hit = GetCanAdsStone();
                 adsRock = hit.transform.GetComponent<ActivityRock>();
                 if (adsRock != null)
                 {
@@ -51,6 +51,10 @@ namespace JalriDor.Games
 
         public void Update(Seafood usedObject)
         {
+            if (followPoint == null)
+            {
+                return;
+            }
             usedObject.transform.position = followPoint.position;
             usedObject.transform.rotation = followPoint.rotation;
         }
@@ -60,7 +64,7 @@ namespace JalriDor.Games
             canAdsTargets.Clear();
             List<Target> poses = Target.GetTargetsByType(TargetType.Stone);
             int targetCount = 0;
-            while (canAdsTargets.Count <= 0)
+            while (canAdsTargets.Count <= 0 && poses.Exists(t => t.TryGetComponent(out ActivityRock r) && r.isCanAds))
             {
                 for (int i = 0; i < poses.Count; i++)
                 {
@@ -77,7 +81,7 @@ namespace JalriDor.Games
                 }
                 targetCount += 1;
             }
-            return canAdsTargets.RandomPick().GetRandomSurfacePoint();
+            return canAdsTargets.Count > 0 ? canAdsTargets.RandomPick().GetRandomSurfacePoint() : default;
         }
         #endregion
     }
