@@ -299,7 +299,7 @@ namespace JalriDor.Games
                 if((dest - transform.position).normalized != Vector3.zero)
                 transform.forward = Vector3.Slerp(transform.forward, (dest - transform.position).normalized, steerAcceleration * Time.deltaTime);
 
-                transform.position = Vector3.Slerp(transform.position, dest, MoveToSpeed(dest, transform.position) * Time.deltaTime);
+                transform.position = Vector3.Lerp(transform.position, dest, MoveToSpeed(dest, transform.position) * Time.deltaTime);
             }
         }
 

@@ -31,6 +31,7 @@ public class FloatingFault : UIFollow3D
         if (isTweening)
         {
             tween?.Kill();
+            icon.DOKill();
         }
         icon.DOFade(1, 0f);
         icon.transform.localPosition=Vector3.zero;
@@ -52,20 +53,20 @@ public class FloatingFault : UIFollow3D
         yield return new WaitForSeconds(delayTime);
         isTweening = true;
         icon.DOFade(0, 0.3f);
-        icon.transform.DOLocalMoveY(icon.transform.localPosition.y + moveOffset.y, 0.3f).onComplete = () =>
+        tween = icon.transform.DOLocalMoveY(icon.transform.localPosition.y + moveOffset.y, 0.3f).OnComplete(() =>
         {
             isTweening = false;
             Shutdown();
-        };
+        });
     }
     void TweenStart()
     {
         isTweening = true;
         icon.DOFade(0, 0.3f);
-        icon.transform.DOLocalMoveY(icon.transform.localPosition.y + moveOffset.y, 0.3f).onComplete = () =>
+        tween = icon.transform.DOLocalMoveY(icon.transform.localPosition.y + moveOffset.y, 0.3f).OnComplete(() =>
         {
             isTweening = false;
             Shutdown();
-        };
+        });
     }
 }
