@@ -69,5 +69,31 @@ namespace ChefOfJalriDor.Tests
             Assert.True(panel.refTp_CantBuy.gameObject.activeSelf);
             Assert.Empty(GameLaunch.exceptions);
         }
+
+        [Fact]
+        public void AChefAtTheTopLevelShowsTheOptimalStateAndCannotLevelUp()
+        {
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
+            var user = UserController.Instance;
+            var chef = Chef.chefs.Find(c => c.cookbookType == recipe.cookbookType);
+            while (!user.IsChefMaxLevel(recipe.cookbookType))
+            {
+                user.AddChip(user.GetChefInfo(recipe.cookbookType).chefUpPrice);
+                user.AddChefLv(recipe.cookbookType);
+            }
+
+            Host.Touch(Camera.main.WorldToScreenPoint(chef.transform.position));
+            Host.Frame();
+            Host.Frame();
+            var panel = GameLaunch.Panel<UINpcUpgradePanel>();
+            Assert.Equal("升级厨师", panel.refTp_UpgradeLabel.text);
+            Assert.Equal("当前已达最优状态", panel.refTp_NextMakeTime.text);
+            Assert.Equal("Max", panel.refTp_UpgradeCost.text);
+            Assert.False(panel.refBtn_LevelUp.button.interactable);
+            // 金币变动后仍是满级：按钮不可点
+            user.AddChip(100);
+            Assert.False(panel.refBtn_LevelUp.button.interactable);
+            Assert.Empty(GameLaunch.exceptions);
+        }
     }
 }

@@ -282,7 +282,7 @@ namespace ChefOfJalriDor.UI
                 var currentReduceTime = _userCtrl.GetChefCookTime(_currentChefInfo.cookAbility, menu.difficulty);
                 makeTime = currentReduceTime;
                 evaluation = evaluationTable.GetMakeTimeEvaluation(currentReduceTime).evaluation;
-                var nextReduceTime = 0f;
+                var nextReduceTime = currentReduceTime;
                 if (!CheckIsMaxLevel())
                     nextReduceTime = _userCtrl.GetChefCookTime(_userCtrl.GetChefInfo(_currentChefInfo.cookbookType, _currentChefInfo.level + 1).cookAbility, menu.difficulty);
                 totalReduceTime = currentReduceTime - nextReduceTime;
@@ -299,7 +299,7 @@ namespace ChefOfJalriDor.UI
                     _userCtrl.GetSeaCatcherReadyTime(_currentFisherManInfo.fishingAbility,menu.difficulty);
                 makeTime = currentReduceTime;
                 evaluation = evaluationTable.GetMakeTimeEvaluation(currentReduceTime).evaluation;
-                var nextReduceTime = 0f;
+                var nextReduceTime = currentReduceTime;
                 if (!CheckIsMaxLevel())
                     nextReduceTime = _userCtrl.GetSeaCatcherReadyTime(_userCtrl
                         .GetSeaCatcherInfo(_currentFisherManInfo.cookbookType, _currentFisherManInfo.level + 1)
@@ -361,7 +361,8 @@ namespace ChefOfJalriDor.UI
 
         private void OnGoldCountChanged(TemplateUserInfo info)
         {
-            SetUpgradeBtnState(IsCanUpgrade());
+            if (!CheckIsMaxLevel())
+                SetUpgradeBtnState(IsCanUpgrade());
         }
 
         private void SetUpgradeBtnState(bool state)

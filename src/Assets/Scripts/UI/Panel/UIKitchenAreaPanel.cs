@@ -305,7 +305,7 @@ namespace ChefOfJalriDor.UI
             desInfo = evaluationTable.GetMakeTimeEvaluation(_currentTime);
             levelDesc = desInfo.evaluation;
 
-            float _nextTime = 0f;
+            float _nextTime = _currentTime;
             if (!CheckNPCIsMaxLevel())
             {
                 _nextTime = _userCtrl.GetChefCookTime(_userCtrl.GetChefInfo(_foodType, _currentChefInfo.level + 1).cookAbility, _currentMenuInfo.difficulty);
@@ -356,7 +356,7 @@ namespace ChefOfJalriDor.UI
             desInfo = evaluationTable.GetMakeTimeEvaluation(_currentTime);
             levelDesc = desInfo.evaluation;
 
-            float _nextTime = 0f;
+            float _nextTime = _currentTime;
             if (!CheckNPCIsMaxLevel(false))
             {
                 _nextTime = _userCtrl.GetSeaCatcherReadyTime(_userCtrl.GetSeaCatcherInfo(_foodType, _currentFisherManInfo.level + 1).fishingAbility, _currentMenuInfo.difficulty);
