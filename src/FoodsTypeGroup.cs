@@ -28,6 +28,10 @@ public class FoodsTypeGroup : MonoBehaviour
 
     public void Refresh()
     {
+        foreach (var item in _itemList)
+        {
+            Destroy(item.gameObject);
+        }
         _itemList.Clear();
         for (int i = 0; i < infos.Count; i++)
         {

@@ -129,6 +129,10 @@ namespace ChefOfJalriDor.Tests.Panels
             var seafood = handBook.refContent_Food.GetComponentsInChildren<FoodsInfoItem>();
             Assert.Single(seafood, s => s.m_foodsName.text == "三文鱼" && s.m_Desc.text == "喜欢冷水，常常成群游动。");
             Assert.Equal(seafood.Length - 1, seafood.Count(s => s.m_foodsName.text == "未发现"));
+            // 再刷新一组：每种海鲜仍只列一次
+            handBook.refContent_Food.GetComponentsInChildren<FoodsTypeGroup>()[0].Refresh();
+            Host.Frame();
+            Assert.Equal(seafood.Length, handBook.refContent_Food.GetComponentsInChildren<FoodsInfoItem>().Length);
             Tap(handBook.refBtn_MenuView);
             var item = handBook.GetNewItem();
             Assert.Equal("研究", item.m_ConfirmBtn.GetComponentInChildren<TextMeshProUGUI>().text);
