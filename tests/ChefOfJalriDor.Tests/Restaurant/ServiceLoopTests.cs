@@ -68,7 +68,7 @@ namespace ChefOfJalriDor.Tests
         [Fact]
         public void WithoutAutoTakeTheOrderIsPlacedByTappingTheBubble()
         {
-            GameLaunch.NewGameWithRecipeOnSale();
+            var recipe = GameLaunch.NewGameWithRecipeOnSale();
             GameLaunch.RunUntil(() => Customers().Length == 1, 1f);
             var customer = Customers()[0];
             float arrived = Time.time;
@@ -86,6 +86,17 @@ namespace ChefOfJalriDor.Tests
             Assert.True(UITap.Tap(customer.GetFloatingTipsCookIcon().buttonIcon.gameObject));
             Assert.True(customer.GetIsWaitCook());
             Assert.Null(customer.GetFloatingTipsCookIcon());
+
+            // 菜单卡片上的“新订单”提示：淡出后，下一单再次亮出
+            var tips = FoodItem.AllFoodItemList.Find(f => f.m_CustomCookType == recipe.cookbookType).m_OrderAddTips;
+            Assert.True(tips.gameObject.activeSelf);
+            Host.Run(2f);
+            Assert.False(tips.gameObject.activeSelf);
+            var second = Customers()[1];
+            GameLaunch.RunUntil(second.GetIsOrderCook, 10f);
+            Assert.True(UITap.Tap(second.GetFloatingTipsCookIcon().buttonIcon.gameObject));
+            Assert.True(tips.gameObject.activeSelf);
+            Assert.Equal(1f, tips.alpha);
             Assert.Empty(GameLaunch.exceptions);
         }
     }

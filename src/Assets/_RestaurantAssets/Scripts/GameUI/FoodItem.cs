@@ -140,6 +140,7 @@ public class FoodItem : MonoBehaviour
             if (orderCount<count)
             {
                 m_OrderAddTips.gameObject.SetActive(true);
+                m_OrderAddTips.alpha = 1f;
             }
             orderCount = count;
             DOVirtual.DelayedCall(1, () =>
