@@ -83,7 +83,7 @@ namespace JalriDor.Games
             paper.transform.position = startPosition;
             paper.transform.rotation = Random.rotationUniform;
             var endPosition = Vector3.zero;
-            endPosition.y += (orderPapers[cookbookType].Count - 1) * paper.transform.localScale.y
+            endPosition.y += orderPapers[cookbookType].Count * paper.transform.localScale.y
                 + paper.transform.localScale.y * 0.5f;
             var sequence = DOTween.Sequence();
             sequence

@@ -396,6 +396,7 @@ namespace JalriDor.Games
 
             this.spawmer.restaurant.orderSpawmer.RemovePaperFromList(this.cookbookType);
             TipsBar_UpdateOrderCount(this.orders.Count);
+            busyFX.SetActive(orders.Count >= 3);
 
             return true;
         }

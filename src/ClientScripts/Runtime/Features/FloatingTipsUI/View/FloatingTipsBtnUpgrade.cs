@@ -56,6 +56,7 @@ namespace JalriDor.UIs
       gameObject.transform.position = schedule.outWindowPosition;
       uIButtonProxy.button.onClick.RemoveListener(OnButton_Upgrade);
       UserController.Instance?.onUserInfoUpdate.Remove(CheckIsCanBuy);
+      tmpPrice.color = _originColor;
     }
     #endregion
 
@@ -75,6 +76,7 @@ namespace JalriDor.UIs
       info.onBinding?.Invoke(this);
       tmpPrice.text = info.cost.ToString();
       tmpLevel.text = $"Lv.{info.lv}";
+      CheckIsCanBuy(UserController.Instance.info);
       gameObject.SetActive(true);
     }
 
