@@ -244,10 +244,10 @@ namespace DORLABEX.Advertisement
                 rt.anchoredPosition = new Vector2(-40, -40);
             }
                 
-            var btnTitle2 = closeButton.GetComponentInChildren<Text>();
-            btnTitle2.resizeTextForBestFit = true;
-            btnTitle2.alignment = TextAnchor.MiddleCenter;
-            btnTitle2.text      = "X";
+            var btnCloseTitle = closeButton.GetComponentInChildren<Text>();
+            btnCloseTitle.resizeTextForBestFit = true;
+            btnCloseTitle.alignment = TextAnchor.MiddleCenter;
+            btnCloseTitle.text      = "X";
 
             Button btnClose = closeButton.GetComponent<Button>();
             btnClose.onClick.AddListener(() =>

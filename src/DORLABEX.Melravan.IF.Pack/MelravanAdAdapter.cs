@@ -39,9 +39,9 @@ namespace DORLABEX.MelravanAdapter
 			get { return _initialCriteria; }
 			set
 			{
-				var val = _initialCriteria;
+				var oldCriteria = _initialCriteria;
 				_initialCriteria = value;
-				if (val != _initialCriteria && _initialCriteria == 0)
+				if (oldCriteria != _initialCriteria && _initialCriteria == 0)
 				{
 					AdService.current.HandleAdPlayerInitSucess(this);
 				}
