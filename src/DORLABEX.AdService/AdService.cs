@@ -164,8 +164,7 @@ namespace DORLABEX.Advertisement
             // 创建默认的广告播放器，如果选定播放器失败的情况下使用
             if (_adPlayers.Count == 0)
             {
-                MelravanAdAdapter player = new MelravanAdAdapter();
-                _adPlayers.Add(player);
+                _adPlayers.Add(new MelravanAdAdapter());
             }
 
             if (_adPlayers.Count == 0)
