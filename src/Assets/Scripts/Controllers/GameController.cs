@@ -481,11 +481,11 @@ namespace JalriDor.Controllers
         {
         }
 
-        private void OnApplicationPause(bool ison)
+        private void OnApplicationPause(bool pauseStatus)
         {
             GlobalEvent.OnApplicationPauseEvent.Emit();
             ExtentionFun.CLog("OnApplicationPause");
-            if (ison)
+            if (pauseStatus)
             {
                 SaveToLocal();
             }

@@ -441,8 +441,8 @@ namespace JalriDor.Controllers
         /// <returns></returns>
         public bool CheckIsOnsale(MenuInfo menuInfo)
         {
-            var tmpInfo = GetOnsaleMenuInfo(menuInfo.cookbookType);
-            return tmpInfo != null && tmpInfo.id == menuInfo.id;
+            var onsaleInfo = GetOnsaleMenuInfo(menuInfo.cookbookType);
+            return onsaleInfo != null && onsaleInfo.id == menuInfo.id;
         }
 
         public bool TryUpdateHighScore(int menuId, float score)
@@ -566,8 +566,8 @@ namespace JalriDor.Controllers
 
         public FisherManLevelInfo GetSeaCatcherInfo(CookbookType cookbookType)
         {
-            int chefLv = GetSeaCatcherLv(cookbookType);
-            return GetSeaCatcherInfo(cookbookType, chefLv);
+            int seaCatcherLv = GetSeaCatcherLv(cookbookType);
+            return GetSeaCatcherInfo(cookbookType, seaCatcherLv);
         }
 
         public FisherManLevelInfo GetSeaCatcherInfo(CookbookType cookbookType, int seaCatcherLv)

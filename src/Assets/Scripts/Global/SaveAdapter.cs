@@ -31,21 +31,21 @@ namespace DORLABEX.Saving
 			_suppressTypeError = suppressTypeError;
 			
 			ES3.EncryptionType encryptionType = ES3.EncryptionType.AES;
-			ES3Settings encryption = new ES3Settings(path, encryptionType, password);
-			encryption.prettyPrint = false;
+			ES3Settings settings = new ES3Settings(path, encryptionType, password);
+			settings.prettyPrint = false;
 			
 			try
 			{
-				_esFile = new ES3File(encryption);
+				_esFile = new ES3File(settings);
 			}
 			catch
 			{
 				Debug.LogWarningFormat("Load sav failed.");
 				
 				// 文件加载出现异常，直接删了重建
-				ES3.DeleteFile(encryption);
+				ES3.DeleteFile(settings);
 				
-				_esFile = new ES3File(encryption);
+				_esFile = new ES3File(settings);
 			}
 		}
 

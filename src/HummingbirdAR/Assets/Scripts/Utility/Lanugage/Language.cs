@@ -16,9 +16,9 @@ namespace DORLABEX.Lan
             if(term != null)
             {
                 string.Intern(term);
-                if(I2.Loc.LocalizationManager.TryGetTranslation(term.Trim(), out string o, true, 0, true, false, null, null))
+                if(I2.Loc.LocalizationManager.TryGetTranslation(term.Trim(), out string translation, true, 0, true, false, null, null))
                 {
-                    return o;
+                    return translation;
                 }
             } 
             return FALLBACK;
