@@ -266,8 +266,7 @@ namespace JalriDor.Controllers
         /// <returns></returns>
         public bool GetOnSaleCookbookTypeHaveNew(CookbookType cookbookType)
         {
-            List<MenuInfo> menuInfos = new List<MenuInfo>();
-            menuInfos = GetCookbooksByStatusAndType(cookbookType, CookbookStatus.AlreadyLearned);
+            List<MenuInfo> menuInfos = GetCookbooksByStatusAndType(cookbookType, CookbookStatus.AlreadyLearned);
             for (int i = 0; i < menuInfos.Count; i++)
             {
                 if (menuInfos[i].isNew)
@@ -416,7 +415,7 @@ namespace JalriDor.Controllers
             {
                 value.exp += addExp;
                 //判断是否是已经拥有的菜谱，如果是，变换成已经学习的菜谱
-                if (value.status == CookbookStatus.AlreadyOwned || (int)value.status == 0)
+                if (value.status == CookbookStatus.AlreadyOwned || value.status == CookbookStatus.None)
                 {
                     SetCookbookStatus(addMenuInfo.id, CookbookStatus.AlreadyLearned);
                 }
@@ -504,7 +503,7 @@ namespace JalriDor.Controllers
             float diff = cookAbility - cookDifficulty;
             float diffTime = diff * generalSetInfo.levelTimeDifference;//每一马力时间差
             float cookTime = generalSetInfo.standardCookingTime - diffTime;
-            return Mathf.Clamp(cookTime, generalSetInfo.minCookingTime, generalSetInfo.maxCookingTime); ;
+            return Mathf.Clamp(cookTime, generalSetInfo.minCookingTime, generalSetInfo.maxCookingTime);
         }
 
         /// <summary>
