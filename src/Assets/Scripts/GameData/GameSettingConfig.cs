@@ -19,7 +19,7 @@ public class GameSettingConfig : ScriptableObject
 
 
     public string m_ABCTestKey = "ganhaitest";      //ABC测试 查询Key
-    public string m_ABCTestDefaultValue = "melsaviaA";    //ABC测试 默认值
+    public string m_ABCTestDefaultValue = "ganhaiA";    //ABC测试 默认值
 
     public string m_DebugPwd = "<debug-password>";  //调试密码
 }
