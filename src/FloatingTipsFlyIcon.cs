@@ -60,7 +60,7 @@ public class FloatingTipsFlyIcon : MonoBehaviour
         var count = _currentInfo.IconCount;//个数
         //阵列延申方向（圆），等分360度
 
-        float setTotalOffset = Mathf.PI * 2 / (float)count;//等分角度
+        float setTotalOffset = Mathf.PI * 2 / count;//等分角度
         icon.gameObject.SetActive(false);
         float timeBuff = 0f;
         for (var i = 0; i < count; i++)

@@ -14,8 +14,7 @@ public class FocusDispatch : MonoBehaviour
         {
             if (_vt == null)
             {
-                PostVolume.sharedProfile.TryGet<Vignette>(out var _vt);
-                this._vt = _vt;
+                PostVolume.sharedProfile.TryGet<Vignette>(out _vt);
             }
             return _vt;
         }

@@ -229,7 +229,7 @@ namespace JalriDor.NewPlayerGuides
 
             string des = this.guideDescTable.GetInfoById(2).decs;
 
-            des = string.Format(des, ((TMPro.TMP_Text)handBookItem.m_foodName).text.ColorFormat(GameDirector.Instance.restaurant.foodNameColor));
+            des = string.Format(des, handBookItem.m_foodName.text.ColorFormat(GameDirector.Instance.restaurant.foodNameColor));
 
             this.guideWindowPanel.ShowMaskTipsFinger(handBookItem.m_ConfirmBtn, 100F, 50F, des, () =>
             {

@@ -117,7 +117,7 @@ namespace ChefOfJalriDor.UI
             }
             else
             {
-                targetPos = (float)1 / (float)_menuGroupList.Count * (float)(cookBookTypeIndex - 1);
+                targetPos = 1f / _menuGroupList.Count * (cookBookTypeIndex - 1);
                 if (cookBookTypeIndex == 3)
                 {
                     if (specializeChangeAmount > 1)

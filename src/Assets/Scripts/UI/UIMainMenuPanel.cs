@@ -551,7 +551,7 @@ namespace ChefOfJalriDor.UI
         /// </summary>
         private void OnHandBookBtnClick()
         {
-            var panel = MBSingleton<GameDirector>.Instance.OpenPanel<UIFoodHandBookPanel>(null, false, UILevelSettle.UILevel.Common);
+            MBSingleton<GameDirector>.Instance.OpenPanel<UIFoodHandBookPanel>(null, false, UILevelSettle.UILevel.Common);
         }
 
         /// <summary>
@@ -559,7 +559,7 @@ namespace ChefOfJalriDor.UI
         /// </summary>
         private void OnDoubleGoldBtnClick()
         {
-            var panel = MBSingleton<GameDirector>.Instance.OpenPanel<UIDoubleGoldPanel>(null, false, UILevelSettle.UILevel.Common);
+            MBSingleton<GameDirector>.Instance.OpenPanel<UIDoubleGoldPanel>(null, false, UILevelSettle.UILevel.Common);
         }
 
         /// <summary>
@@ -567,7 +567,7 @@ namespace ChefOfJalriDor.UI
         /// </summary>
         private void OnDoubleExpBtnClick()
         {
-            var panel = MBSingleton<GameDirector>.Instance.OpenPanel<UIDoubleEXPPanel>(null, false, UILevelSettle.UILevel.Common);
+            MBSingleton<GameDirector>.Instance.OpenPanel<UIDoubleEXPPanel>(null, false, UILevelSettle.UILevel.Common);
         }
 
         /// <summary>
@@ -575,7 +575,7 @@ namespace ChefOfJalriDor.UI
         /// </summary>
         private void OnAdsBuffBtnClick()
         {
-            var panel = MBSingleton<GameDirector>.Instance.OpenPanel<UIRewardAdsBuffPanel>(null, false, UILevelSettle.UILevel.Common);
+            MBSingleton<GameDirector>.Instance.OpenPanel<UIRewardAdsBuffPanel>(null, false, UILevelSettle.UILevel.Common);
         }
 
         /// <summary>
@@ -583,7 +583,7 @@ namespace ChefOfJalriDor.UI
         /// </summary>
         private void OnOrderBuffBtnClick()
         {
-            var panel = MBSingleton<GameDirector>.Instance.OpenPanel<UIRewardOrderBuffPanel>(null, false, UILevelSettle.UILevel.Common);
+            MBSingleton<GameDirector>.Instance.OpenPanel<UIRewardOrderBuffPanel>(null, false, UILevelSettle.UILevel.Common);
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace ChefOfJalriDor.UI
         /// </summary>
         private void OnNPCHardWorkBuffBtnClick()
         {
-            var panel = MBSingleton<GameDirector>.Instance.OpenPanel<UIRewardCookBuffPanel>(null, false, UILevelSettle.UILevel.Common);
+            MBSingleton<GameDirector>.Instance.OpenPanel<UIRewardCookBuffPanel>(null, false, UILevelSettle.UILevel.Common);
         }
 
         private void OnActiveDoubleGold()

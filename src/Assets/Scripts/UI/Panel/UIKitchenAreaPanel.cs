@@ -178,7 +178,7 @@ namespace ChefOfJalriDor.UI
             int _typeOrder = (int)_foodType;
             for (int i = 0; i < refImage_KitchenArea.childCount; i++)
             {
-                refImage_KitchenArea.GetChild(i).gameObject.gameObject.SetActive(_typeOrder == i);
+                refImage_KitchenArea.GetChild(i).gameObject.SetActive(_typeOrder == i);
             }
         }
 
