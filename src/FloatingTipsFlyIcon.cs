@@ -65,30 +65,30 @@ public class FloatingTipsFlyIcon : MonoBehaviour
         float timeBuff = 0f;
         for (var i = 0; i < count; i++)
         {
-            var cos = setTotalOffset * i + Random.Range(0, 0.4f) * setTotalOffset;//延伸的那个点
+            var angle = setTotalOffset * i + Random.Range(0, 0.4f) * setTotalOffset;//延伸的那个点
             var randomOffsetTemp = Vector3.zero;
 
             float offset = Random.Range(1.1f, 1.5f);
-            randomOffsetTemp.x = Mathf.Cos(cos) * offset;
-            randomOffsetTemp.y = Mathf.Sin(cos) * offset;
+            randomOffsetTemp.x = Mathf.Cos(angle) * offset;
+            randomOffsetTemp.y = Mathf.Sin(angle) * offset;
 
             var icon = MonoPool.Allocate(this.icon.gameObject, transform);
-            RectTransform bloomText = icon.transform as RectTransform;
+            RectTransform iconRect = icon.transform as RectTransform;
             icon.gameObject.SetActive(true);
             if (isWorldPos)
             {
-                bloomText.position = this.startPos;
+                iconRect.position = this.startPos;
             }
             else
             {
-                bloomText.anchoredPosition = this.startPos;
+                iconRect.anchoredPosition = this.startPos;
             }
 
             var effect = DOTween.Sequence();
-            var endPos = bloomText.position + randomOffsetTemp;//开始落下的坐标
-            var dis1 = Vector3.Distance(bloomText.position, endPos);
+            var endPos = iconRect.position + randomOffsetTemp;//开始落下的坐标
+            var dis1 = Vector3.Distance(iconRect.position, endPos);
             var time1 = dis1 / 3;
-            effect.Append(bloomText.DOMove(endPos, time1).SetEase(Ease.OutBack));
+            effect.Append(iconRect.DOMove(endPos, time1).SetEase(Ease.OutBack));
             effect.PrependInterval(Random.Range(0.2f, 0.3f));
 
             
@@ -96,14 +96,14 @@ public class FloatingTipsFlyIcon : MonoBehaviour
             //自动移动到目标点
 
             //转换目标点的坐标到主canvas上的坐标
-            var height = Vector3.Distance(_currentTarget.position, endPos);//目标点到icon的距离
+            var dis2 = Vector3.Distance(_currentTarget.position, endPos);//目标点到icon的距离
 
             Vector3 screenTargetPos =
                   viewMainCanvas.worldCamera.WorldToScreenPoint(_currentTarget.position);
 
             var targetPosInCanvas = DLUtils.ScreenToUGUIPoint(viewMainCanvas, screenTargetPos);
-            var time2 = height / 15;
-            effect.Append(bloomText.DOMove(
+            var time2 = dis2 / 15;
+            effect.Append(iconRect.DOMove(
                 targetPosInCanvas
                            , time2).SetEase(Ease.OutExpo));
 

@@ -24,8 +24,8 @@ public class FocusDispatch : MonoBehaviour
 
     public void SetFocusArea(Transform target, float size = 5, float smooth = 0.1f)
     {
-        var viePortPos = (UnityEngine.Vector2)Camera.main.WorldToScreenPoint(target.position);
-        var normalPos = new Vector2(viePortPos.x / Screen.width, viePortPos.y / Screen.height);
+        var screenPos = (UnityEngine.Vector2)Camera.main.WorldToScreenPoint(target.position);
+        var normalPos = new Vector2(screenPos.x / Screen.width, screenPos.y / Screen.height);
 
         VT.active = true;
 

@@ -32,11 +32,11 @@ public class MenuTypeGroup : MonoBehaviour
         infos = MBSingleton<UserController>.Instance.GetCookbooksByType(currentType);
         m_ItemTemplate.transform.SetParent(m_TemplateRoot);
         m_Title.text = MenuInfo.GetFoodPlace(currentType) + "菜系";
-        var s = MBSingleton<UserController>.Instance.GetOnsaleMenuInfo(currentType);
+        var onSaleMenu = MBSingleton<UserController>.Instance.GetOnsaleMenuInfo(currentType);
         if (infos.Count > 0)
         {
-            if (s != null)
-                _currentOnSaleMenuId = s.id;
+            if (onSaleMenu != null)
+                _currentOnSaleMenuId = onSaleMenu.id;
 
             Refresh();
         }

@@ -85,9 +85,9 @@ public class PanelConfig : ScriptableObject
             TimeSpan span;
             DateTime nowtime = TimeUtil.UtcNow();
 
-            DateTime a = System.Convert.ToDateTime(UserController.Instance.info.logoutTime);
+            DateTime logoutTime = System.Convert.ToDateTime(UserController.Instance.info.logoutTime);
 
-            span = nowtime - a;
+            span = nowtime - logoutTime;
             UserController.Instance.info.offlineTotalTime = span.TotalHours;
 
             return span;

@@ -118,17 +118,17 @@ namespace JalriDor.NewPlayerGuides
             this.guideWindowPanel = GameDirector.Instance.OpenPanel<ChefOfJalriDor.UI.UINewPlayerGuideWindowPanel>(null, false, UILevelSettle.UILevel.Toast);
             this.guideWindowPanel.Initialize();
 
-            ChefOfJalriDor.UI.UIKitchenAreaPanel upgradePointBtn = null;
-            while (upgradePointBtn == null)
+            ChefOfJalriDor.UI.UIKitchenAreaPanel kitchenAreaPanel = null;
+            while (kitchenAreaPanel == null)
             {
-                upgradePointBtn = GameDirector.Instance.FindOpenPanel<ChefOfJalriDor.UI.UIKitchenAreaPanel>();
+                kitchenAreaPanel = GameDirector.Instance.FindOpenPanel<ChefOfJalriDor.UI.UIKitchenAreaPanel>();
                 yield return null;
             }
-            upgradePointBtn.closeOnClickOverlay = false;
+            kitchenAreaPanel.closeOnClickOverlay = false;
 
             yield return new WaitForSeconds(1.1f);
 
-            this.guideWindowPanel.ShowRectMask(upgradePointBtn.refGuideUpgradePoint.transform, 480f, 420f);
+            this.guideWindowPanel.ShowRectMask(kitchenAreaPanel.refGuideUpgradePoint.transform, 480f, 420f);
             this.guideWindowPanel.ShowContinueButton(() =>
             {
                 this.guideWindowPanel.Hide();
@@ -136,7 +136,7 @@ namespace JalriDor.NewPlayerGuides
 
                 guide.SetGuideFinish(TutorialsProgress.OpenUpgradeChefAndSeaCatcher);
 
-                upgradePointBtn.closeOnClickOverlay = true;
+                kitchenAreaPanel.closeOnClickOverlay = true;
 
                 director.Analytics(GuideDirector.AnalyticsId.Id15);
             });
@@ -514,7 +514,7 @@ namespace JalriDor.NewPlayerGuides
                 return false;
             }
 
-            IEnumerator RestaurantGuideCollectGoldCoin()
+            IEnumerator RestaurantGuideUnlockTable()
             {
                 this.guideWindowPanel = GameDirector.Instance.OpenPanel<ChefOfJalriDor.UI.UINewPlayerGuideWindowPanel>(null, false, UILevelSettle.UILevel.Toast);
                 this.guideWindowPanel.Initialize();
@@ -532,7 +532,7 @@ namespace JalriDor.NewPlayerGuides
                 });
             }
 
-            director.StartCoroutine(RestaurantGuideCollectGoldCoin());
+            director.StartCoroutine(RestaurantGuideUnlockTable());
 
             return true;
         }

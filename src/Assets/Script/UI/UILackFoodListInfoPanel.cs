@@ -210,12 +210,12 @@ namespace ChefOfJalriDor.UI
 
         void GetTimeScaleShow()
         {
-            float s = UserController.Instance.GetTargetMenuHighScore(_currentMenu.id);
-            float proportion = 1f / 60f * s;
+            float highScore = UserController.Instance.GetTargetMenuHighScore(_currentMenu.id);
+            float proportion = 1f / 60f * highScore;
             float length = proportion * refImg_CountDown.rect.width;
-            refTimeScale.gameObject.SetActive(s > 0);
+            refTimeScale.gameObject.SetActive(highScore > 0);
             refTimeScale.anchoredPosition = new Vector2(length, 0);
-            refBestScore.text = "最佳:" + s.ToString("0");
+            refBestScore.text = "最佳:" + highScore.ToString("0");
 
             // 调整历史高分UI
             if (proportion >= 0.95f)

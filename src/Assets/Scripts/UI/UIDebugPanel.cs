@@ -86,10 +86,10 @@ namespace ChefOfJalriDor.UI
             RefreshDeviceInfo();
             RefreshABTestInfo();
             AddEvent();
-            var droppableComponents = this.GetComponentsInChildren<UIButtonProxy>();
-            foreach (var droppableComponent in droppableComponents)
+            var buttonProxies = this.GetComponentsInChildren<UIButtonProxy>();
+            foreach (var buttonProxy in buttonProxies)
             {
-                droppableComponent.alwaysActivate = true;
+                buttonProxy.alwaysActivate = true;
             }
         }
 

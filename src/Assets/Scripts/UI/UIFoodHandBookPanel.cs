@@ -142,18 +142,18 @@ namespace ChefOfJalriDor.UI
 
             for (var i = 0; i < menuTypeArr.Length; i++)
             {
-                var tmpBeginItem = Instantiate(refMenuTypeGroup, refContent_Menu).GetComponent<MenuTypeGroup>();
-                tmpBeginItem.Init((CookbookType)menuTypeArr.GetValue(i));
-                this._menuGroupList.Add(tmpBeginItem);
+                var menuGroup = Instantiate(refMenuTypeGroup, refContent_Menu).GetComponent<MenuTypeGroup>();
+                menuGroup.Init((CookbookType)menuTypeArr.GetValue(i));
+                this._menuGroupList.Add(menuGroup);
             }
 
             refFoodsTypeGroup.SetParent(refTemplate);
 
             for(var i = 0; i < foodsTypeArr.Length; i++)
             {
-                var tmpItem = Instantiate(refFoodsTypeGroup, refContent_Food).GetComponent<FoodsTypeGroup>();
-                tmpItem.Init((SeafoodType)foodsTypeArr.GetValue(i));
-                this._foodsGroupList.Add(tmpItem);
+                var foodsGroup = Instantiate(refFoodsTypeGroup, refContent_Food).GetComponent<FoodsTypeGroup>();
+                foodsGroup.Init((SeafoodType)foodsTypeArr.GetValue(i));
+                this._foodsGroupList.Add(foodsGroup);
             }
         }
 

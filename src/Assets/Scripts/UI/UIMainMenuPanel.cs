@@ -296,7 +296,7 @@ namespace ChefOfJalriDor.UI
             var isActiveAutoTakeBuff = userController.GetTargetLockState("AutoTakeOrderBuff");
             var isActiveOtherBuff = userController.GetTargetLockState("OtherBuff");
 
-            var lockFXPrefab = MBSingleton<DataManager>.Instance.m_PanelConfig.m_UIMainMenuConf;
+            var mainMenuConf = MBSingleton<DataManager>.Instance.m_PanelConfig.m_UIMainMenuConf;
             
             if (cookBookCount > 0)
             {
@@ -304,7 +304,7 @@ namespace ChefOfJalriDor.UI
 
                 if (isActiveAutoTakeBuff == false)
                 {
-                    MonoPool.Allocate(lockFXPrefab.FX_UnlockIcon, refBtn_OrderBuff.transform)
+                    MonoPool.Allocate(mainMenuConf.FX_UnlockIcon, refBtn_OrderBuff.transform)
                                 .Push(2);
                     userController.SetTargetLockState("AutoTakeOrderBuff", true);
                 }
@@ -317,8 +317,8 @@ namespace ChefOfJalriDor.UI
 
                 if (isActiveOtherBuff == false)
                 {
-                    var fx1 = MonoPool.Allocate(lockFXPrefab.FX_UnlockIcon, refBtn_AdsBuff.transform);
-                    var fx2 = MonoPool.Allocate(lockFXPrefab.FX_UnlockIcon, refBtn_NPCHardWorkBuff.transform);
+                    var fx1 = MonoPool.Allocate(mainMenuConf.FX_UnlockIcon, refBtn_AdsBuff.transform);
+                    var fx2 = MonoPool.Allocate(mainMenuConf.FX_UnlockIcon, refBtn_NPCHardWorkBuff.transform);
                     fx1.Push(2);
                     fx2.Push(2);
                     userController.SetTargetLockState("OtherBuff", true);
@@ -496,12 +496,12 @@ namespace ChefOfJalriDor.UI
         public void onRefreshNewMenuOrderList(List<MenuInfo> menuInfos)
         {
             Transform container = refNewMenuContainer.transform;
-            NewMenuIconItem tempIconItem;
-            if (!refItemContainer.TryGetComponent<NewMenuIconItem>(out tempIconItem))
+            NewMenuIconItem iconTemplate;
+            if (!refItemContainer.TryGetComponent<NewMenuIconItem>(out iconTemplate))
             {
-                tempIconItem = refItemContainer.gameObject.AddComponent<NewMenuIconItem>();
+                iconTemplate = refItemContainer.gameObject.AddComponent<NewMenuIconItem>();
             }
-            NewMenuIconItem itemContainer;
+            NewMenuIconItem iconItem;
 
             for (int i = 0; i < container.childCount; i++)
             {
@@ -513,19 +513,19 @@ namespace ChefOfJalriDor.UI
             {
                 if (i < container.childCount)
                 {
-                    if(container.GetChild(i).TryGetComponent<NewMenuIconItem>(out itemContainer))
+                    if(container.GetChild(i).TryGetComponent<NewMenuIconItem>(out iconItem))
                     {}
                     else
                     {
-                        itemContainer=container.GetChild(i).gameObject.AddComponent<NewMenuIconItem>();
+                        iconItem=container.GetChild(i).gameObject.AddComponent<NewMenuIconItem>();
                     }
                 }
                 else
                 {
-                    itemContainer = GameObject.Instantiate(tempIconItem, container);
+                    iconItem = GameObject.Instantiate(iconTemplate, container);
                 }
 
-                itemContainer.Initialize(menuInfos[i]);
+                iconItem.Initialize(menuInfos[i]);
             }
         }
 

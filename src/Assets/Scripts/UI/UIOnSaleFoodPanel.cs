@@ -170,9 +170,9 @@ namespace ChefOfJalriDor.UI
         {
             _currentMenuInfo = menuInfo;
 
-            var _expaddd = menuInfo.exp;
+            var _currentExp = menuInfo.exp;
 
-            _expaddd =Mathf.Min(_expaddd,menuInfo.qualityExpNeed5);
+            _currentExp =Mathf.Min(_currentExp,menuInfo.qualityExpNeed5);
             refImg_FoodIcon.sprite = menuInfo.recipeIconSprite;
             refTp_FoodName.text = menuInfo.recipeName;
 
@@ -185,9 +185,9 @@ namespace ChefOfJalriDor.UI
             refTp_NextPrice.text = "+" + ((_nextPrice >= 0) ? _nextPrice : 0).ToString();
 
             refTp_Hard.text = "难度：" + menuInfo.difficultyShow;
-            refTp_FoodProficiency.text = (_expaddd) + "/" + menuInfo.NextStarLevelExpNeed;
+            refTp_FoodProficiency.text = (_currentExp) + "/" + menuInfo.NextStarLevelExpNeed;
 
-            refImg_ProgressFill.GetComponent<SlicedFilledImage>().fillAmount = 1f / menuInfo.NextStarLevelExpNeed * _expaddd;
+            refImg_ProgressFill.GetComponent<SlicedFilledImage>().fillAmount = 1f / menuInfo.NextStarLevelExpNeed * _currentExp;
             menuInfo.SetStarLevel(refStarLevelRoot, menuInfo.lv);
 
 
@@ -219,9 +219,9 @@ namespace ChefOfJalriDor.UI
 
             if (!_canStudy)
             {
-                var spru = refBtn_StudyCookBook.button.spriteState;
-                spru.disabledSprite = _config.Btn_State[0];
-                refBtn_StudyCookBook.button.spriteState = spru;
+                var spriteState = refBtn_StudyCookBook.button.spriteState;
+                spriteState.disabledSprite = _config.Btn_State[0];
+                refBtn_StudyCookBook.button.spriteState = spriteState;
             }
         }
         private void CheckIsMax()

@@ -40,8 +40,8 @@ namespace JalriDor.UIs
                     else
                     {
                         isActive = false;
-                        var em = transform.DOShakePosition(0.3f, new Vector3(10f, 0, 0), 10);
-                        em.onComplete = () =>
+                        var shake = transform.DOShakePosition(0.3f, new Vector3(10f, 0, 0), 10);
+                        shake.onComplete = () =>
                         {
                             isActive = true;
                         };
