@@ -128,7 +128,7 @@ namespace DORLABEX.Cheating {
 						.AddComponent( out CCCopyOnDblclicks dblclick ),
 					InputField( "=Input" ).FlexibleWidth(1f).PreferredHeight(sizePresets.primaryTitle.y).InputFieldLineType(UnityEngine.UI.InputField.LineType.MultiLineSubmit)
 						.InputFieldFontSize( textSkins.secondary.fontSize )
-						.AddComponent(out CCSimpleCopyable valColp)
+						.AddComponent(out CCSimpleCopyable valCopyable)
 						.GetOrAddComponent(out CCTextValueCtrl valueCtrl),
 					Button( "=SubmitButton", "OK" ).PreferredWidth(sizePresets.submitButton.x).MinHeight(sizePresets.primaryTitle.y)
 						.TextSkin( textSkins.primary, false )
@@ -141,7 +141,7 @@ namespace DORLABEX.Cheating {
 				.Spacing(baseSpacing).Padding(basePadding);
 
 			viewCtrl.valueCtrl = valueCtrl;
-			dblclick.copyTarget = valColp;
+			dblclick.copyTarget = valCopyable;
 			return view;
 		}
 		public CCUINode MultlineTextView(string name, string title = null) {
@@ -154,7 +154,7 @@ namespace DORLABEX.Cheating {
 				).Rename("Header").Spacing(baseSpacing).ChildForceExpand(false),
 				InputField( "=Input" ).PreferredHeight(sizePresets.primaryTitle.y * 2.6f).TextAlignAll().InputFieldLineType(UnityEngine.UI.InputField.LineType.MultiLineNewline )
 					.InputFieldFontSize(textSkins.secondary.fontSize)
-					.AddComponent(out CCSimpleCopyable valColp)
+					.AddComponent(out CCSimpleCopyable valCopyable)
 					.GetOrAddComponent(out CCTextValueCtrl valueCtrl),
 				Text( "=Status", "双击标题复制值" ).TextSkin(textSkins.trivial)
 			).Rename(name ?? "MultlineTextView")
@@ -163,7 +163,7 @@ namespace DORLABEX.Cheating {
 				.Padding(basePadding).Spacing(baseSpacing);
 
 			viewCtrl.valueCtrl = valueCtrl;
-			dblclick.copyTarget = valColp;
+			dblclick.copyTarget = valCopyable;
 			return view;
 		}
 
@@ -174,7 +174,7 @@ namespace DORLABEX.Cheating {
 						.AddComponent( out CCCopyOnDblclicks dblclick ),
 					Slider("=SliderInput").GetComponent<Slider>(out var slider).GetOrAddComponent( out CCSliderRangeBind sliderRange )
 						.FlexibleWidth(1f).PreferredHeight(sizePresets.primaryTitle.y)
-						.AddComponent(out CCSimpleCopyable valColp)
+						.AddComponent(out CCSimpleCopyable valCopyable)
 						.GetOrAddComponent(out CCSliderValueCtrl valueCtrl),
 					Button( "=ShowRangeButton", "?" ).PreferredSize(sizePresets.submitButton)
 						.TextSkin( textSkins.primary, false ),
@@ -197,7 +197,7 @@ namespace DORLABEX.Cheating {
 				.BackgroundImage(colorPresets.background);
 
 			viewCtrl.valueCtrl = valueCtrl;
-			dblclick.copyTarget = valColp;
+			dblclick.copyTarget = valCopyable;
 			sliderRange.slider = slider;
 			sliderRange.minValueInput = valueMinInput;
 			sliderRange.maxValueInput = valueMaxInput;
@@ -210,7 +210,7 @@ namespace DORLABEX.Cheating {
 					Text( "=Title", title ).PreferredSize(sizePresets.primaryTitle).TextSkin(textSkins.primary)
 						.AddComponent( out CCCopyOnDblclicks dblclick ),
 					Dropdown( "=DropdownInput", options ).FlexibleWidth( 1f ).PreferredHeight( sizePresets.primaryTitle.y )
-						.AddComponent( out CCSimpleCopyable valColp )
+						.AddComponent( out CCSimpleCopyable valCopyable )
 						.GetOrAddComponent( out CCDropdownValueCtrl dropdownCtrl )
 						.GetComponent<Dropdown>( out var dropDown )
 				).Rename("Header"),
@@ -227,7 +227,7 @@ namespace DORLABEX.Cheating {
 			dropDown.itemText.fontSize = textSkins.primary.fontSize;
 			dropDown.captionText.fontSize = textSkins.primary.fontSize;
 			
-			dblclick.copyTarget = valColp;
+			dblclick.copyTarget = valCopyable;
 			viewCtrl.valueCtrl = dropdownCtrl;
 			return view;
 		}
@@ -238,7 +238,7 @@ namespace DORLABEX.Cheating {
 					Text( "=Title", title ).PreferredSize(sizePresets.primaryTitle).TextSkin(textSkins.primary)
 						.AddComponent( out CCCopyOnDblclicks dblclick ),
 					EnumDropdown< T >( "=DropdownInput" ).FlexibleWidth( 1f ).PreferredHeight( sizePresets.primaryTitle.y )
-						.AddComponent( out CCSimpleCopyable valColp )
+						.AddComponent( out CCSimpleCopyable valCopyable )
 						.GetOrAddComponent( out CCDropdownValueCtrl dropdownCtrl )
 						.GetComponent<Dropdown>( out var dropDown )
 				).Rename("Header"),
@@ -255,7 +255,7 @@ namespace DORLABEX.Cheating {
 			dropDown.itemText.fontSize = textSkins.primary.fontSize;
 			dropDown.captionText.fontSize = textSkins.primary.fontSize;
 			viewCtrl.valueCtrl = dropdownCtrl;
-			dblclick.copyTarget = valColp;
+			dblclick.copyTarget = valCopyable;
 			return view;
 		}
 
@@ -265,7 +265,7 @@ namespace DORLABEX.Cheating {
 					Text( "=Title", title ).FlexibleWidth(1f).PreferredHeight(sizePresets.primaryTitle.y).TextSkin(textSkins.primary)
 						.AddComponent( out CCCopyOnDblclicks dblclick),
 					Toggle( "=ToggleInput" ).PreferredSize(sizePresets.primaryTitle.y, sizePresets.primaryTitle.y)
-						.AddComponent( out CCSimpleCopyable valColp )
+						.AddComponent( out CCSimpleCopyable valCopyable )
 						.GetOrAddComponent( out CCToggleValueCtrl valueCtrl )
 				).Rename("Header").Spacing(baseSpacing).ChildForceExpand(false),
 				Text( "=Status", null ).TextSkin( textSkins.trivial )
@@ -275,7 +275,7 @@ namespace DORLABEX.Cheating {
 				.Spacing(baseSpacing).Padding(basePadding);
 
 			viewCtrl.valueCtrl = valueCtrl;
-			dblclick.copyTarget = valColp;
+			dblclick.copyTarget = valCopyable;
 			return view;
 		}
 
@@ -334,12 +334,12 @@ namespace DORLABEX.Cheating {
 				.GetOrAddComponent( out CCVector3ViewController viewCtrl )
 				.BackgroundImage(colorPresets.background)
 				.Spacing(baseSpacing).Padding(basePadding)
-				.AddComponent<CCVector3Copyable>(out var valColp)
+				.AddComponent<CCVector3Copyable>(out var valCopyable)
 				.AddComponent( out CCVec3ValueCtrl valueCtrl );
-			valColp.xComponent = view.rt.GetChildComponent<CCSimpleCopyable>("XRow/=XSlider");
-			valColp.yComponent = view.rt.GetChildComponent<CCSimpleCopyable>("YRow/=YSlider");
-			valColp.zComponent = view.rt.GetChildComponent<CCSimpleCopyable>("ZRow/=ZSlider");
-			dblclick.copyTarget = valColp;
+			valCopyable.xComponent = view.rt.GetChildComponent<CCSimpleCopyable>("XRow/=XSlider");
+			valCopyable.yComponent = view.rt.GetChildComponent<CCSimpleCopyable>("YRow/=YSlider");
+			valCopyable.zComponent = view.rt.GetChildComponent<CCSimpleCopyable>("ZRow/=ZSlider");
+			dblclick.copyTarget = valCopyable;
 			valueCtrl.xValCtrl = view.rt.GetChildComponent<CCSliderValueCtrl>("XRow/=XSlider");
 			valueCtrl.yValCtrl = view.rt.GetChildComponent<CCSliderValueCtrl>("YRow/=YSlider");
 			valueCtrl.zValCtrl = view.rt.GetChildComponent<CCSliderValueCtrl>("ZRow/=ZSlider");
@@ -352,7 +352,7 @@ namespace DORLABEX.Cheating {
 				HorizontalLayout(
 					Text( "=Title", title ).FlexibleWidth(1f).PreferredHeight(sizePresets.primaryTitle.y).TextSkin(textSkins.primary)
 						.AddComponent( out CCCopyOnDblclicks dblclick )
-						.AddComponent( out CCColorCopyable valColp ),
+						.AddComponent( out CCColorCopyable valCopyable ),
 					Image( "=ColorPreview" ).Color( Color.red ).PreferredSize(sizePresets.submitButton),
 					Button( "=SubmitButton", "OK" ).PreferredSize(sizePresets.submitButton)
 						.TextSkin( textSkins.primary, false )
@@ -388,11 +388,11 @@ namespace DORLABEX.Cheating {
 			valCtrl.gValCtrl = view.rt.GetChildComponent<CCSliderValueCtrl>("GValues/=GSlider");
 			valCtrl.bValCtrl = view.rt.GetChildComponent<CCSliderValueCtrl>("BValues/=BSlider");
 			valCtrl.aValCtrl = view.rt.GetChildComponent<CCSliderValueCtrl>("AValues/=ASlider");
-			valColp.rComponent = view.rt.GetChildComponent<CCSimpleCopyable>("RValues/=RSlider");
-			valColp.gComponent = view.rt.GetChildComponent<CCSimpleCopyable>("GValues/=GSlider");
-			valColp.bComponent = view.rt.GetChildComponent<CCSimpleCopyable>("BValues/=BSlider");
-			valColp.aComponent = view.rt.GetChildComponent<CCSimpleCopyable>("AValues/=ASlider");
-			dblclick.copyTarget = valColp;
+			valCopyable.rComponent = view.rt.GetChildComponent<CCSimpleCopyable>("RValues/=RSlider");
+			valCopyable.gComponent = view.rt.GetChildComponent<CCSimpleCopyable>("GValues/=GSlider");
+			valCopyable.bComponent = view.rt.GetChildComponent<CCSimpleCopyable>("BValues/=BSlider");
+			valCopyable.aComponent = view.rt.GetChildComponent<CCSimpleCopyable>("AValues/=ASlider");
+			dblclick.copyTarget = valCopyable;
 			return view;
 		}
 
@@ -403,7 +403,7 @@ namespace DORLABEX.Cheating {
 						.TextAlign(TextAnchor.MiddleLeft).TextSkin(textSkins.primary)
 						.AddComponent( out CCCopyOnDblclicks dblclick ),
 					InputField("=HiddenInput" ).GetOrAddComponent(out CCTextValueCtrl valueCtrl)
-						.AddComponent( out CCSimpleCopyable valColp ).SetActive(false),
+						.AddComponent( out CCSimpleCopyable valCopyable ).SetActive(false),
 					Button("=BtnShowDelta", "?").PreferredSize(sizePresets.submitButton).TextSkin(textSkins.primary, false),
 					Button("=BtnDecrease", "-").PreferredSize(sizePresets.submitButton).TextSkin(textSkins.primary, false),
 					Button("=BtnIncrease", "+").PreferredSize(sizePresets.submitButton).TextSkin(textSkins.primary, false)
@@ -425,7 +425,7 @@ namespace DORLABEX.Cheating {
 				.Spacing(baseSpacing).Padding(basePadding);
 
 			viewCtrl.valueCtrl = valueCtrl;
-			dblclick.copyTarget = valColp;
+			dblclick.copyTarget = valCopyable;
 			return view;
 		}
 		
@@ -469,16 +469,16 @@ namespace DORLABEX.Cheating {
 			return VerticalLayout_( items.ToArray() ); 
 		}
 		protected CCUINode VerticalLayout_( params CCUINode[] targets ) {
-			var hLayout = Container("VerticalLayout");
-			var hLayoutRt = hLayout.rt;
+			var vLayout = Container("VerticalLayout");
+			var vLayoutRt = vLayout.rt;
 			if (enableLayoutGroups) {
-				var hLayoutGroup = hLayoutRt.gameObject.GetComponent<VerticalLayoutGroup>();
-				if ( null == hLayoutGroup ) hLayoutGroup = hLayoutRt.gameObject.AddComponent<VerticalLayoutGroup>();
+				var vLayoutGroup = vLayoutRt.gameObject.GetComponent<VerticalLayoutGroup>();
+				if ( null == vLayoutGroup ) vLayoutGroup = vLayoutRt.gameObject.AddComponent<VerticalLayoutGroup>();
 			}
 			foreach ( var target in targets ) {
-				target.rt.SetParent( hLayoutRt, false );
+				target.rt.SetParent( vLayoutRt, false );
 			}
-			return hLayout;
+			return vLayout;
 		}
 
 		public CCUINode GridLayout( params object[] targets ) {
@@ -495,16 +495,16 @@ namespace DORLABEX.Cheating {
 			return GridLayout_( items.ToArray() ); 
 		}
 		protected CCUINode GridLayout_( params CCUINode[] targets ) {
-			var hLayout = Container("GridLayout");
-			var hLayoutRt = hLayout.rt;
+			var gridLayout = Container("GridLayout");
+			var gridLayoutRt = gridLayout.rt;
 			if (enableLayoutGroups) {
-				var hLayoutGroup = hLayoutRt.gameObject.GetComponent<GridLayoutGroup>();
-				if ( null == hLayoutGroup ) hLayoutGroup = hLayoutRt.gameObject.AddComponent<GridLayoutGroup>();
+				var gridLayoutGroup = gridLayoutRt.gameObject.GetComponent<GridLayoutGroup>();
+				if ( null == gridLayoutGroup ) gridLayoutGroup = gridLayoutRt.gameObject.AddComponent<GridLayoutGroup>();
 			}
 			foreach ( var target in targets ) {
-				target.rt.SetParent( hLayoutRt, false );
+				target.rt.SetParent( gridLayoutRt, false );
 			}
-			return hLayout;
+			return gridLayout;
 		}
 
 		public CCUINode Button(string name, string title = null) {
