@@ -72,11 +72,11 @@ namespace DORLABEX.Cheating
             CCUINode[] output = new CCUINode[origin * num];
             Array.Copy(source, output, origin);
 
-            for (var candi = 1; candi < num; ++candi)
+            for (var copy = 1; copy < num; ++copy)
             {
                 for (var i = 0; i < origin; ++i)
                 {
-                    output[candi * origin + i] = source[i].Dump();
+                    output[copy * origin + i] = source[i].Dump();
                 }
             }
             return output;
