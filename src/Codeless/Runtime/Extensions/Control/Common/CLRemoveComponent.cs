@@ -19,11 +19,7 @@ namespace DORLABEX.Codeless.Control
                     var comp = controlTarget.GetComponent(type);
                     if (null != comp)
                     {
-                        var obj = comp as Object;
-                        if (null != obj)
-                        {
-                            Destroy(obj);
-                        }
+                        Destroy(comp);
                     }
                 }
             }
