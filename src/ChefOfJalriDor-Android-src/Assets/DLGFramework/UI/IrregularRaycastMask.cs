@@ -20,7 +20,7 @@ namespace DORLABEX.UI
 
             Vector2 local;
 
-            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, sp, eventCamera, out local);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(trans, sp, eventCamera, out local);
 
             Vector2 localUV = new Vector2((local.x + trans.pivot.x * trans.rect.width) / trans.rect.width,
                                         (local.y + trans.pivot.y * trans.rect.height) / trans.rect.height);
