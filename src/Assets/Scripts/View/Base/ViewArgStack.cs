@@ -62,7 +62,7 @@ namespace DORLABEX.View
 
         public static void Clear(string viewName)
         {
-            var stacks = StackApi.log;
+            var stacks = StackApi.instances;
             for (var i = stacks.Count - 1; i >= 0; --i)
             {
                 stacks[i].Remove(viewName);
@@ -71,7 +71,7 @@ namespace DORLABEX.View
 
         public static void Reset()
         {
-            var stacks = StackApi.log;
+            var stacks = StackApi.instances;
             for (var i = stacks.Count - 1; i >= 0; --i)
             {
                 stacks[i].Clear();
@@ -84,11 +84,11 @@ namespace DORLABEX.View
 
         private class StackApi
         {
-            public static readonly List<StackApi> log;
+            public static readonly List<StackApi> instances;
 
             static StackApi()
             {
-                log = new List<StackApi>();
+                instances = new List<StackApi>();
             }
 
             public virtual void Remove(string name)
@@ -119,7 +119,7 @@ namespace DORLABEX.View
             private ArgStack()
             {
                 StackMap = new Dictionary<string, Stack<T>>();
-                log.Add(this);
+                instances.Add(this);
             }
 
             public override void Remove(string name)

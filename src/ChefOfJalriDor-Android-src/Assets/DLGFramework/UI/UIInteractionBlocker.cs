@@ -86,10 +86,10 @@ namespace DORLABEX.UI
 
         public static void Activate()
         {
-            int _active = activeLevel;
+            int previousLevel = activeLevel;
             ++activeLevel;
 
-            if (0 == _active)
+            if (0 == previousLevel)
             {
                 if (null == _instance)
                 {
@@ -105,12 +105,12 @@ namespace DORLABEX.UI
 
         public static void Deactivate()
         {
-            int _active = activeLevel;
+            int previousLevel = activeLevel;
             --activeLevel;
             if (activeLevel < 0)
                 activeLevel = 0;
 
-            if (0 != _active && 0 == activeLevel && null != _instance)
+            if (0 != previousLevel && 0 == activeLevel && null != _instance)
             {
                 _instance.gameObject.SetActive(false);
             }
