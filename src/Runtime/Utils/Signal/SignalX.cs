@@ -6,7 +6,7 @@ namespace DORLABEX.EventDispacher
     {
         static Dictionary<TEvt, Signal> implicitSignals;
 
-        public static void Add(TEvt eventType, SignalHandler handler, int priority=1000, bool oneshot=false)
+        public static void Add(TEvt eventType, SignalHandler handler, int priority=SignalSetting.DEFAULT_PRIORITY, bool oneshot=false)
         {
             Signal signal = null;
             if (implicitSignals == null || !implicitSignals.TryGetValue(eventType, out signal)) {
@@ -48,7 +48,7 @@ namespace DORLABEX.EventDispacher
     {
         static Dictionary<TEvt, Signal<T>> implicitSignals;
 
-        public static void Add(TEvt eventType, SignalHandler<T> handler, int priority = 1000, bool oneshot = false)
+        public static void Add(TEvt eventType, SignalHandler<T> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             Signal<T> signal = null;
             if (implicitSignals == null || !implicitSignals.TryGetValue(eventType, out signal)) {
@@ -90,7 +90,7 @@ namespace DORLABEX.EventDispacher
     {
         static Dictionary<TEvt, Signal<T1, T2>> implicitSignals;
 
-        public static void Add(TEvt eventType, SignalHandler<T1, T2> handler, int priority = 1000, bool oneshot = false)
+        public static void Add(TEvt eventType, SignalHandler<T1, T2> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             Signal<T1, T2> signal = null;
             if (implicitSignals == null || !implicitSignals.TryGetValue(eventType, out signal)) {
@@ -132,7 +132,7 @@ namespace DORLABEX.EventDispacher
     {
         static Dictionary<TEvt, Signal<T1, T2, T3>> implicitSignals;
 
-        public static void Add(TEvt eventType, SignalHandler<T1, T2, T3> handler, int priority = 1000, bool oneshot = false)
+        public static void Add(TEvt eventType, SignalHandler<T1, T2, T3> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             Signal<T1, T2, T3> signal = null;
             if (implicitSignals == null || !implicitSignals.TryGetValue(eventType, out signal)) {
@@ -174,7 +174,7 @@ namespace DORLABEX.EventDispacher
     {
         static Dictionary<TEvt, Signal<T1, T2, T3, T4>> implicitSignals;
 
-        public static void Add(TEvt eventType, SignalHandler<T1, T2, T3, T4> handler, int priority = 1000, bool oneshot = false)
+        public static void Add(TEvt eventType, SignalHandler<T1, T2, T3, T4> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             Signal<T1, T2, T3, T4> signal = null;
             if (implicitSignals == null || !implicitSignals.TryGetValue(eventType, out signal)) {

@@ -8,7 +8,7 @@ namespace DORLABEX.EventDispacher
     {
         private Signal _signal;
 
-        public void Add(SignalHandler handler, int priority = 1000, bool oneshot = false)
+        public void Add(SignalHandler handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             if (_signal == null)
             {
@@ -49,7 +49,7 @@ namespace DORLABEX.EventDispacher
     {
         private Signal<T1> _signal;
 
-        public void Add(SignalHandler<T1> handler, int priority = 1000, bool oneshot = false)
+        public void Add(SignalHandler<T1> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             if (_signal == null)
             {
@@ -90,7 +90,7 @@ namespace DORLABEX.EventDispacher
     {
         private Signal<T1, T2> _signal;
 
-        public void Add(SignalHandler<T1, T2> handler, int priority = 1000, bool oneshot = false)
+        public void Add(SignalHandler<T1, T2> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             if (_signal == null)
             {
@@ -131,7 +131,7 @@ namespace DORLABEX.EventDispacher
     {
         private Signal<T1, T2, T3> _signal;
 
-        public void Add(SignalHandler<T1, T2, T3> handler, int priority = 1000, bool oneshot = false)
+        public void Add(SignalHandler<T1, T2, T3> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             if (_signal == null)
             {
@@ -172,7 +172,7 @@ namespace DORLABEX.EventDispacher
     {
         private Signal<T1, T2, T3, T4> _signal;
 
-        public void Add(SignalHandler<T1, T2, T3, T4> handler, int priority = 1000, bool oneshot = false)
+        public void Add(SignalHandler<T1, T2, T3, T4> handler, int priority = SignalSetting.DEFAULT_PRIORITY, bool oneshot = false)
         {
             if (_signal == null)
             {

@@ -30,7 +30,7 @@ namespace DORLABEX.EventDispacher
         /// <default = 1000>
         /// <default = false>
         /// </summary>
-        public void Add(SignalHandler handler, object context = null, int priority = 1000, Boolean oneshot = false)
+        public void Add(SignalHandler handler, object context = null, int priority = SignalSetting.DEFAULT_PRIORITY, Boolean oneshot = false)
         {
             if (_backend == null)
             {
@@ -150,7 +150,7 @@ namespace DORLABEX.EventDispacher
         /// <default = 1000>
         /// <default = false>
         /// </summary>
-        public void Add(SignalHandler<T1> handler, object context = null, int priority = 1000, Boolean oneshot = false)
+        public void Add(SignalHandler<T1> handler, object context = null, int priority = SignalSetting.DEFAULT_PRIORITY, Boolean oneshot = false)
         {
             if (_backend == null)
             {
