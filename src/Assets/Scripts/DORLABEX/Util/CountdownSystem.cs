@@ -57,31 +57,31 @@ namespace DORLABEX.Util {
 
 		internal static void StartNew(Countdown newCd) {
 			if (!_shuttingDown) {
-				var cd = Instance;
-				if (cd != null) {
-					cd.StartNewImpl(newCd);
+				var countdownSystem = Instance;
+				if (countdownSystem != null) {
+					countdownSystem.StartNewImpl(newCd);
 				}
 			}
 		}
 
 		internal static void KillByName(string name) {
-			var cd = Instance;
-			if (cd != null) {
-				cd.KillByNameImpl(name);
+			var countdownSystem = Instance;
+			if (countdownSystem != null) {
+				countdownSystem.KillByNameImpl(name);
 			}
 		}
 
 		void StartNewImpl(Countdown newCd) {
-            var done = _pendings.Find((cdItem) => cdItem._entity._name == newCd.name);
-			if (done != null) {
+            var existing = _pendings.Find((cdItem) => cdItem._entity._name == newCd.name);
+			if (existing != null) {
 				TLog.Error(TAG, "Countdown exists in pending list [" + newCd.name + "]");
 				return;
 			}
 
-			done = _countdowns.Find((cdItem) => {
+			existing = _countdowns.Find((cdItem) => {
 				return cdItem._entity._name == newCd.name && !cdItem.killed;
 			});
-			if (done != null) {
+			if (existing != null) {
 				TLog.Error(TAG, "Countdown already activated [" + newCd.name + "]");
 				return;
 			}

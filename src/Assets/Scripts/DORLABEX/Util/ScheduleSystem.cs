@@ -141,16 +141,16 @@ namespace DORLABEX.Util {
 				return;
 			}
 
-			var done = _pendings.Find((schedItem) => schedItem._sched._name == scheduler.name);
-			if (done != null) {
+			var existing = _pendings.Find((schedItem) => schedItem._sched._name == scheduler.name);
+			if (existing != null) {
 				TLog.Error(TAG, "Scheduler already in pending list [" + scheduler.name + "]");
 				return;
 			}
 
-			done = _scheds.Find((schedItem) => {
+			existing = _scheds.Find((schedItem) => {
 				return schedItem._sched._name == scheduler.name && !schedItem.killed;
 			});
-			if (done != null) {
+			if (existing != null) {
 				TLog.Error(TAG, "Scheduler already activated [" + scheduler.name + "]");
 				TLog.Error(TAG, "");
 				return;
