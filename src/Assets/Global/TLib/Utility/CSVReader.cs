@@ -174,9 +174,9 @@ namespace DORLABEX.Util
                         opts = null;
                     }
 
-                    if (fields.TryGetValue(field, out var test))
+                    if (fields.TryGetValue(field, out var fieldInfo))
                     {
-                        test.SetValue(obj, ParseValue(rawValue, test.FieldType, opts));
+                        fieldInfo.SetValue(obj, ParseValue(rawValue, fieldInfo.FieldType, opts));
                     }
                     else if (properties.TryGetValue(field, out var prop))
                     {
@@ -266,12 +266,12 @@ namespace DORLABEX.Util
                         opts = null;
                     }
 
-                    if (fields.TryGetValue(field, out var test))
+                    if (fields.TryGetValue(field, out var fieldInfo))
                     {
-                        test.SetValue(obj, ParseValue(rawValue, test.FieldType, opts));
+                        fieldInfo.SetValue(obj, ParseValue(rawValue, fieldInfo.FieldType, opts));
                         if (keyword.Equals(field))
                         {
-                            var key = test.GetValue(obj);
+                            var key = fieldInfo.GetValue(obj);
                             try
                             {
                                 maps.Add((K)key, (T)obj);
@@ -609,13 +609,13 @@ namespace DORLABEX.Util
                 if (enumList == null)
                     return null;
 
-                var listType = Array.CreateInstance(elementType, enumList.Length);
+                var array = Array.CreateInstance(elementType, enumList.Length);
                 var cnt = enumList.Length;
                 for (int i = 0; i < cnt; i++)
                 {
-                    listType.SetValue(Convert.ChangeType(enumList[i], elementType), i);
+                    array.SetValue(Convert.ChangeType(enumList[i], elementType), i);
                 }
-                return listType;
+                return array;
             }
             return null;
         }
