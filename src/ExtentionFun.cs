@@ -123,21 +123,21 @@ public static class ExtentionFun
 
     public static float GetAnimatorClipLength(this Animator animator, string clipName)
     {
-        float sceneLenght = 0;
+        float clipLength = 0;
         if (animator == null)
         {
-            return sceneLenght;
+            return clipLength;
         }
         var list = animator.runtimeAnimatorController.animationClips;
         for (int i = 0; i < list.Length; i++)
         {
             if (list[i].name == clipName)
             {
-                sceneLenght = list[i].length;
+                clipLength = list[i].length;
                 break;
             }
         }
-        return sceneLenght;
+        return clipLength;
     }
 
 
@@ -198,11 +198,11 @@ public static class ExtentionFun
     /// </summary>
     private static string ColorToHex(Color color)
     {
-        int a = Mathf.RoundToInt(color.r * 255);
-        int b = Mathf.RoundToInt(color.g * 255);
-        int c = Mathf.RoundToInt(color.b * 255);
-        int d = Mathf.RoundToInt(color.a * 255);
-        return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", a, b, c, d);
+        int r = Mathf.RoundToInt(color.r * 255);
+        int g = Mathf.RoundToInt(color.g * 255);
+        int b = Mathf.RoundToInt(color.b * 255);
+        int a = Mathf.RoundToInt(color.a * 255);
+        return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", r, g, b, a);
     }
     private static string TAG = "CLOG";
     #endregion

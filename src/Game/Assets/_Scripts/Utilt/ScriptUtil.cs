@@ -404,8 +404,8 @@ namespace DORLABEX.Util
 
         public static void TouchAll<T>(this T[] arr, Action<T> func)
         {
-            var src = arr != null?arr.Length : 0;
-            for (var index = 0; index < src; ++index)
+            var count = arr != null?arr.Length : 0;
+            for (var index = 0; index < count; ++index)
             {
                 func(arr[index]);
             }

@@ -17,8 +17,8 @@ namespace DORLABEX.Util
                 s = s.Trim();
                 if(string.Empty != s)
                 {
-                    var liwc = s.ToLower();
-                    if ("false" == liwc || "no" == liwc)
+                    var lower = s.ToLower();
+                    if ("false" == lower || "no" == lower)
                     {
                         return false;
                     }
