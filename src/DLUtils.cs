@@ -331,8 +331,8 @@ public class DLUtils
     /// <param name="layer">层索引 默认在0-31（7可以是自定义层）</param>
     public static void ChangeLayer(Transform target, int layer)
     {
-        Transform[] tags = target.GetComponentsInChildren<Transform>();
-        foreach (var t in tags)
+        Transform[] children = target.GetComponentsInChildren<Transform>();
+        foreach (var t in children)
         {
             t.gameObject.layer = layer;
         }

@@ -11,7 +11,7 @@ public class SeaTouch : TouchRayReceiver
     float subTime = -1;
     FloatingLabel.FloatingLabelConf conf;
 
-    private GameObject temp;
+    private GameObject hitPoint;
 
     private GameObject currentTarget;
     private RaycastHit _raycast;
@@ -20,7 +20,7 @@ public class SeaTouch : TouchRayReceiver
     {
         subTime = DORLABEX.Util.MBSingleton<JalriDor.Managers.DataManager>.Instance.m_TableMgr.m_GeneralSetTable.infos[0].lostTime;
         conf = new FloatingLabel.FloatingLabelConf(Color.red, "<sprite name=\"1f60d\">-" + subTime.ToString(), 30, 0);
-        temp = MonoPool.tempHit;
+        hitPoint = MonoPool.tempHit;
 
         GlobalEvent.OnTouchSeaEffect.Add(ShowTouchEffect, 1000);
     }
@@ -34,8 +34,8 @@ public class SeaTouch : TouchRayReceiver
     {
         "11111111".CLog();
         _raycast = hit;
-        temp.transform.position = hit.point;
-        currentTarget = temp;
+        hitPoint.transform.position = hit.point;
+        currentTarget = hitPoint;
         ShowTouchEffect();
     }
 
@@ -45,8 +45,8 @@ public class SeaTouch : TouchRayReceiver
 
         DORLABEX.Util.MBSingleton<AudioController>.Instance.PlayEffectSound(UIKitSettings.defaultSetting.clickWaterSurface);
 
-        GameObject o = MonoPool.Allocate(m_waterFx, currentTarget.transform.position + m_offset, Quaternion.identity);
-        o.transform.forward = _raycast.normal;
-        o.Push(1);
+        GameObject waterFx = MonoPool.Allocate(m_waterFx, currentTarget.transform.position + m_offset, Quaternion.identity);
+        waterFx.transform.forward = _raycast.normal;
+        waterFx.Push(1);
     }
 }

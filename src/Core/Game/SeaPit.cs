@@ -245,16 +245,16 @@ namespace JalriDor.Games
 
         public bool CheckFinish()
         {
-            bool flag = true;
+            bool isFinish = true;
             for (int i = 0; i < currentTargetSeafoods.Count; i++)
             {
                 if (currentTargetSeafoods[i] != null)
                 {
-                    flag = false;
+                    isFinish = false;
                     break;
                 }
             }
-            return flag;
+            return isFinish;
         }
 
         public bool CheckFinished()

@@ -234,8 +234,8 @@ namespace JalriDor.Games
             //记录自身现在的位置，用于判定后续添加是否安全
             hidePosition = transform.position;
 
-            Target T = hit.transform.GetComponent<Target>();
-            if (T != null && T.type == TargetType.Stone && hit.transform != actionTransform)
+            Target hitTarget = hit.transform.GetComponent<Target>();
+            if (hitTarget != null && hitTarget.type == TargetType.Stone && hit.transform != actionTransform)
             {
                 //有一定概率的可以藏起来
                 if (Formula.PercentRateRandom(conf.findStoneRate))
@@ -251,7 +251,7 @@ namespace JalriDor.Games
                 }
             }
             //如果没有石头，则判定其他物种。其他物种有-海藻，海星，海蛞蝓，海龟
-            if (T != null && T.type == TargetType.Plant && hit.transform != actionTransform)
+            if (hitTarget != null && hitTarget.type == TargetType.Plant && hit.transform != actionTransform)
             {
                 //有一定概率的可以藏起来
                 if (Formula.PercentRateRandom(conf.findPlantRate))

@@ -93,7 +93,7 @@ namespace JalriDor.Games
         /// <returns></returns>
         public static TResult GetNearestTarget<TResult>(Vector3  targetPoint, TargetType targetType)
         {
-            float sqlDis = float.PositiveInfinity;
+            float minSqrDis = float.PositiveInfinity;
             float curDis = 0;
             int index = -1;
             for (int i = 0; i < targets.Count; i++)
@@ -102,10 +102,10 @@ namespace JalriDor.Games
                 if (targets[i].type == targetType)
                 {
                     curDis = (targets[i].transform.position - targetPoint).sqrMagnitude;
-                    if (curDis < sqlDis)
+                    if (curDis < minSqrDis)
                     {
                         index = i;
-                        sqlDis = curDis;
+                        minSqrDis = curDis;
                     }
                 }
             }

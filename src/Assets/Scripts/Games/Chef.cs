@@ -112,13 +112,13 @@ namespace JalriDor.Games
         private void CheckCanUpgrade()
         {
             var menuInfo=UserController.Instance.GetOnsaleMenuInfo(cookbookType);
-            var duringtime = 99f;
+            var cookTime = 99f;
             if (isUnlock&&menuInfo != null)
             {
-                 duringtime= UserController.Instance.GetChefCookTime(conf.cookAbility, menuInfo.difficulty);
+                 cookTime= UserController.Instance.GetChefCookTime(conf.cookAbility, menuInfo.difficulty);
             }
-            ExtentionFun.CLog(cookbookType.ToString() + "Chef制作时间" + duringtime.ToString());
-            if (conf.chefUpPrice > (HugeNum)0 && UserController.Instance.CanConsumeChips(conf.chefUpPrice,false)&&isUnlock&&duringtime>=2f)
+            ExtentionFun.CLog(cookbookType.ToString() + "Chef制作时间" + cookTime.ToString());
+            if (conf.chefUpPrice > (HugeNum)0 && UserController.Instance.CanConsumeChips(conf.chefUpPrice,false)&&isUnlock&&cookTime>=2f)
             {
                 canUpgradeFx.gameObject.SetActive(true);
             }
@@ -194,14 +194,14 @@ namespace JalriDor.Games
 
         private void RefreshOrdersAtChangeOnsale(MenuInfo menuInfo)
         {
-            var tmpArray=orders.ToArray();
+            var oldOrders=orders.ToArray();
             orders.Clear();
-            for (var i = 0; i < tmpArray.Length; i++){
-                tmpArray[i].cookbookId = menuInfo.id;
-                orders.Enqueue(tmpArray[i]);
+            for (var i = 0; i < oldOrders.Length; i++){
+                oldOrders[i].cookbookId = menuInfo.id;
+                orders.Enqueue(oldOrders[i]);
             }
             cookbookConfs.Clear();
-            for (var i = 0; i < tmpArray.Length; i++)
+            for (var i = 0; i < oldOrders.Length; i++)
             {
                 cookbookConfs.Enqueue(menuInfo);
             }

@@ -37,42 +37,42 @@ namespace JalriDor.Managers
 
         public AdBuffPointInfo GetAdPointData(AdPointType type)
         {
-            AdBuffPointInfo table = null;
+            AdBuffPointInfo info = null;
             for (int i = 0; i < adBuffPointInfos.Length; i++)
             {
                 if (adBuffPointInfos[i].AdType == type)
                 {
-                    table = adBuffPointInfos[i];
+                    info = adBuffPointInfos[i];
                     break;
                 }
             }
-            return table;
+            return info;
         }
         public BuffInfo GetBuffData(int id)
         {
-            BuffInfo table = null;
+            BuffInfo info = null;
             for (int i = 0; i < buffInfos.Length; i++)
             {
                 if (buffInfos[i].buffId == id)
                 {
-                    table = buffInfos[i].Clone();
+                    info = buffInfos[i].Clone();
                     break;
                 }
             }
-            return table;
+            return info;
         }
         public BuffInfo GetBuffData(BuffType type)
         {
-            BuffInfo table = null;
+            BuffInfo info = null;
             for (int i = 0; i < buffInfos.Length; i++)
             {
                 if (buffInfos[i].BuffType == type)
                 {
-                    table = buffInfos[i].Clone();
+                    info = buffInfos[i].Clone();
                     break;
                 }
             }
-            return table;
+            return info;
         }
 
     }

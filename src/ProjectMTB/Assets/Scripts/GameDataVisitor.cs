@@ -72,10 +72,10 @@ namespace FishIdle
 
             public void GetData()
             {
-                object _getData;
-                if (_api.TryGet<object>(TargetDataKey.ToString(), out _getData))
+                object data;
+                if (_api.TryGet<object>(TargetDataKey.ToString(), out data))
                 {
-                    SetTypeData(_getData);
+                    SetTypeData(data);
                     _boxInfo = TargetDataKey.ToString() + "加载到数据";
                 }
                 else

@@ -94,11 +94,11 @@ namespace JalriDor.Games
 
         public void DrawGizmoDisk(Transform t, float radius)
         {
-            Matrix4x4 tmp = Gizmos.matrix;
+            Matrix4x4 prevMatrix = Gizmos.matrix;
             Gizmos.color = new Color(0.2f, 0.2f, 0.2f, 0.5f);
             Gizmos.matrix = Matrix4x4.TRS(t.position, t.rotation, new Vector3(1f, GIZMO_DISK_THICKNESS, 1f));
             Gizmos.DrawSphere(Vector3.zero, radius);
-            Gizmos.matrix = tmp;
+            Gizmos.matrix = prevMatrix;
         }
 
         public void DrawWireDisk(Vector3 position, float radius, Color color)

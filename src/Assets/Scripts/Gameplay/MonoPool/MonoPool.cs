@@ -50,9 +50,9 @@ public static class MonoPool
 
     public static T Allocate<T>(GameObject prefab, Transform father = null)
     {
-        if (Allocate(prefab, father).TryGetComponent<T>(out T T_obj))
+        if (Allocate(prefab, father).TryGetComponent<T>(out T component))
         {
-            return T_obj;
+            return component;
         }
         return default(T);
     }
@@ -68,9 +68,9 @@ public static class MonoPool
 
     public static T Allocate<T>(GameObject prefab, Vector3 position, Quaternion quaternion)
     {
-        if (Allocate(prefab, position, quaternion).TryGetComponent<T>(out T T_obj))
+        if (Allocate(prefab, position, quaternion).TryGetComponent<T>(out T component))
         {
-            return T_obj;
+            return component;
         }
         return default(T);
     }

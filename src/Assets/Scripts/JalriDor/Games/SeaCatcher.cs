@@ -332,14 +332,14 @@ namespace JalriDor.Games
                 return false;
             }
 
-            RestaurantOrder temp = orders.Dequeue();
-            MenuInfo tempMenu = cookbookConfs.Dequeue();
-            if (temp.status == OrderStatus.PlaceSuccess)
+            RestaurantOrder order = orders.Dequeue();
+            MenuInfo menuInfo = cookbookConfs.Dequeue();
+            if (order.status == OrderStatus.PlaceSuccess)
             {
-                temp.status = OrderStatus.SeafoodReadySuccess;
+                order.status = OrderStatus.SeafoodReadySuccess;
             }
             TipsBar_UpdateOrderCount(this.orders.Count);
-            GameController.Instance.onGameSeafoodReadyComplate.Emit(temp, tempMenu);
+            GameController.Instance.onGameSeafoodReadyComplate.Emit(order, menuInfo);
             spawmer.restaurant.orderSpawmer.RemovePaperFromList(cookbookType);
             busyFX.SetActive(orders.Count >= 3);
 
@@ -369,14 +369,14 @@ namespace JalriDor.Games
                 return false;
             }
 
-            RestaurantOrder[] temp = orders.ToArray();
+            RestaurantOrder[] oldOrders = orders.ToArray();
             orders.Clear();
             int removeOrderIndex = 0;
-            for (int i = 0; i < temp.Length; i++)
+            for (int i = 0; i < oldOrders.Length; i++)
             {
-                if (temp[i].orderId != order.orderId)
+                if (oldOrders[i].orderId != order.orderId)
                 {
-                    orders.Enqueue(temp[i]);
+                    orders.Enqueue(oldOrders[i]);
                 }
                 else
                 {
@@ -384,13 +384,13 @@ namespace JalriDor.Games
                 }
             }
 
-            MenuInfo[] temp1 = cookbookConfs.ToArray();
+            MenuInfo[] oldCookbookConfs = cookbookConfs.ToArray();
             cookbookConfs.Clear();
-            for (int i = 0; i < temp1.Length; i++)
+            for (int i = 0; i < oldCookbookConfs.Length; i++)
             {
                 if (i != removeOrderIndex)
                 {
-                    this.cookbookConfs.Enqueue(temp1[i]);
+                    this.cookbookConfs.Enqueue(oldCookbookConfs[i]);
                 }
             }
 
