@@ -47,7 +47,7 @@ namespace JalriDor.Games
         /// <summary>
         /// 解除状态锁定
         /// </summary>
-        public void UnlockLockToSate()
+        public void UnlockLockToState()
         {
             isLockState = false;
         }

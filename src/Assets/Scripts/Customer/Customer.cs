@@ -421,7 +421,7 @@ namespace JalriDor.Games
             return eatBar;
         }
 
-        public void ShowEarBar(CookbookType cookbookType, float maxValue)
+        public void ShowEatBar(CookbookType cookbookType, float maxValue)
         {
             eatBarInfo.maxValue = maxValue;
             eatBarInfo.value = maxValue;
@@ -434,7 +434,7 @@ namespace JalriDor.Games
             }
         }
 
-        public void HideEarBar()
+        public void HideEatBar()
         {
             if (eatBar != null)
             {

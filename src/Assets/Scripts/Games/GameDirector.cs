@@ -68,7 +68,7 @@ namespace JalriDor.Games
             onFinish?.Invoke(seaPitPrefab);
         }
 
-        private IEnumerator CoroutineLoadingRestautantPrefab(int id, Action<SeafoodRestaurant> onFinish)
+        private IEnumerator CoroutineLoadingRestaurantPrefab(int id, Action<SeafoodRestaurant> onFinish)
         {
             string path = string.Format(restaurantPrefabPathFormat, id);
             ResourceRequest request = Resources.LoadAsync<SeafoodRestaurant>(path);
@@ -203,7 +203,7 @@ namespace JalriDor.Games
 
         public  void LoadingRestaurantPrefab(Action onFinish = null)
         {
-            StartCoroutine(CoroutineLoadingRestautantPrefab(1, (SeafoodRestaurant restaurantPrefab) =>
+            StartCoroutine(CoroutineLoadingRestaurantPrefab(1, (SeafoodRestaurant restaurantPrefab) =>
             {
                 this.restaurantPrefab = restaurantPrefab;
                 onFinish?.Invoke();
@@ -235,7 +235,7 @@ namespace JalriDor.Games
             }
         }
 
-        public void DestroyRestanrant()
+        public void DestroyRestaurant()
         {
             if (restaurant!=null)
             {

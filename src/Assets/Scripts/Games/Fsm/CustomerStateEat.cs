@@ -25,12 +25,12 @@ namespace JalriDor.Games
 
             eatTime = 0;
             eatLastTime = levelInfo.eatTime;
-            usedObject.ShowEarBar(menuInfo.cookbookType, eatLastTime);
+            usedObject.ShowEatBar(menuInfo.cookbookType, eatLastTime);
         }
 
         public void Exit(Customer usedObject)
         {
-            usedObject.HideEarBar();
+            usedObject.HideEatBar();
         }
 
         public CustomerStateId GetStateId()

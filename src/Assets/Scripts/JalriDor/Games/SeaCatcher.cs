@@ -309,7 +309,7 @@ namespace JalriDor.Games
             CheckIsHaveCookBook();
         }
 
-        public bool TryComplatehFishing()
+        public bool TryComplateFishing()
         {
             if (orders.Count <= 0)
             {

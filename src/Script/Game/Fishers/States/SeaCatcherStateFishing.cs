@@ -38,7 +38,7 @@ namespace JalriDor.Games
                     break;
                 case OrderStatus.CookSuccesss:
                     usedObject.SetFinishAct();
-                    usedObject.TryComplatehFishing();
+                    usedObject.TryComplateFishing();
                     usedObject.stateMachine.ChangeState(SeaCatcherStateId.Moving);
                     break;
                 case OrderStatus.PaySuccess:
@@ -77,7 +77,7 @@ namespace JalriDor.Games
             else if (step == 1)
             {
                 usedObject.SetFinishAct();
-                usedObject.TryComplatehFishing();
+                usedObject.TryComplateFishing();
                 usedObject.spawmer.restaurant.seafoodSpawmer.FishingFlyToTarget(usedObject.cookbookType,usedObject.transform.position,
                     () =>
                     {
