@@ -109,8 +109,7 @@ namespace JalriDor.Games
 
         private MenuInfo RandomCookbookByType(CookbookType cookbookType)
         {
-            var menuInfo = MathUtil.RandomPick(user.GetCookbooksByStatusAndType(cookbookType, CookbookStatus.AlreadyOnSale));
-            return menuInfo;
+            return MathUtil.RandomPick(user.GetCookbooksByStatusAndType(cookbookType, CookbookStatus.AlreadyOnSale));
         }
 
         private MenuInfo GetNewCookbookNotOrdered()

@@ -83,11 +83,11 @@ namespace JalriDor.Games
             Debug.DrawRay(position, rightDirection.normalized * detectDistance, Color.red);
             Debug.DrawRay(position, upDirection.normalized * detectDistance, Color.red);
             Debug.DrawRay(position, downDirection.normalized * detectDistance, Color.red);
-            if (Physics.Raycast(position, direction, out hit, detectDistance, (int)detectLayerMask)
-                || Physics.Raycast(position, leftDirection, out hit, detectDistance, (int)detectLayerMask)
-                || Physics.Raycast(position, rightDirection, out hit, detectDistance, (int)detectLayerMask)
-                || Physics.Raycast(position, upDirection, out hit, detectDistance, (int)detectLayerMask)
-                || Physics.Raycast(position, downDirection, out hit, detectDistance, (int)detectLayerMask))
+            if (Physics.Raycast(position, direction, out hit, detectDistance, detectLayerMask)
+                || Physics.Raycast(position, leftDirection, out hit, detectDistance, detectLayerMask)
+                || Physics.Raycast(position, rightDirection, out hit, detectDistance, detectLayerMask)
+                || Physics.Raycast(position, upDirection, out hit, detectDistance, detectLayerMask)
+                || Physics.Raycast(position, downDirection, out hit, detectDistance, detectLayerMask))
             {
                 return true;
             }
@@ -105,7 +105,7 @@ namespace JalriDor.Games
             rotation = transform.rotation;
 
             Debug.DrawRay(position, direction.normalized * detectDistance, Color.red);
-            if (Physics.Raycast(position, direction, out hit, detectDistance, (int)detectLayerMask))
+            if (Physics.Raycast(position, direction, out hit, detectDistance, detectLayerMask))
             {
                 return true;
             }
@@ -122,7 +122,7 @@ namespace JalriDor.Games
             rotation = transform.rotation;
 
             Debug.DrawRay(pos, forward.normalized * detectDistance, Color.red);
-            if (Physics.Raycast(pos, forward, out hit, detectDistance, (int)detectLayerMask))
+            if (Physics.Raycast(pos, forward, out hit, detectDistance, detectLayerMask))
             {
                 return true;
             }
@@ -140,7 +140,7 @@ namespace JalriDor.Games
             rotation = transform.rotation;
             
             Debug.DrawRay(position, direction.normalized * detectDistance, Color.red);
-            if (Physics.Raycast(position, direction, detectDistance, (int)detectLayerMask))
+            if (Physics.Raycast(position, direction, detectDistance, detectLayerMask))
             {
                 return true;
             }
@@ -158,7 +158,7 @@ namespace JalriDor.Games
             {
                 dir = transform.TransformDirection(sphericalDirections[i]);
                 Debug.DrawRay(position, dir.normalized * detectDistance, Color.red);
-                if (!Physics.Raycast(position, dir, detectDistance, (int)detectLayerMask))
+                if (!Physics.Raycast(position, dir, detectDistance, detectLayerMask))
                 {
                     //检测没有碰撞，那投放这个物体过去，这个物体的前进方向就是这个方向
                     return true;
@@ -174,7 +174,7 @@ namespace JalriDor.Games
         /// <returns></returns>
         public bool DetectPointIsSafe(Vector3 point)
         {
-            return !Physics.Raycast(transform.position, point- transform.position, (point-transform.position).magnitude, (int)safeLayerMask);
+            return !Physics.Raycast(transform.position, point- transform.position, (point-transform.position).magnitude, safeLayerMask);
         }
     }
 }

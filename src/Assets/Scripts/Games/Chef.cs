@@ -118,7 +118,7 @@ namespace JalriDor.Games
                  cookTime= UserController.Instance.GetChefCookTime(conf.cookAbility, menuInfo.difficulty);
             }
             ExtentionFun.CLog(cookbookType.ToString() + "Chef制作时间" + cookTime.ToString());
-            if (conf.chefUpPrice > (HugeNum)0 && UserController.Instance.CanConsumeChips(conf.chefUpPrice,false)&&isUnlock&&cookTime>=2f)
+            if (conf.chefUpPrice > 0 && UserController.Instance.CanConsumeChips(conf.chefUpPrice,false)&&isUnlock&&cookTime>=2f)
             {
                 canUpgradeFx.gameObject.SetActive(true);
             }

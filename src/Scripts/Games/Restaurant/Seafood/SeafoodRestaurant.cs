@@ -111,7 +111,7 @@ namespace JalriDor.Games
         /// </summary>
         public void RefreshIncome(CookbookType cookbookType)
         {
-            incomeContent = MenuInfo.GetFoodPlace(cookbookType) + "收益\n" + $"<sprite name=1f60b>{string.Format("{0}/秒", (MBSingleton<UserController>.Instance.GetOneTeamIncomePerMin(cookbookType) / (HugeNum)60).ToString())}";
+            incomeContent = MenuInfo.GetFoodPlace(cookbookType) + "收益\n" + $"<sprite name=1f60b>{string.Format("{0}/秒", (MBSingleton<UserController>.Instance.GetOneTeamIncomePerMin(cookbookType) / 60).ToString())}";
 
             if (!labelWithBgIncomes.ContainsKey(cookbookType))
             {
