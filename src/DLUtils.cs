@@ -217,7 +217,7 @@ public class DLUtils
     /// <param name="transform">世界物体</param>
     /// <param name="mousePos">鼠标的位置</param>
     /// <returns></returns>
-    public static Vector3 MousePositionInWord(Transform transform, Vector3 mousePos)
+    public static Vector3 MousePositionInWorld(Transform transform, Vector3 mousePos)
     {
         mousePos.z = MainCamera.WorldToScreenPoint(transform.position).z;//深度坐标：求出指定3d目标在屏幕坐标
         return MainCamera.ScreenToWorldPoint(mousePos);

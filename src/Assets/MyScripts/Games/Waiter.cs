@@ -32,7 +32,7 @@ namespace JalriDor.Games
         public Vector3 defaultPosition;
 
         private int speedHash = Animator.StringToHash("speed");
-        private Vector3 destPoition;
+        private Vector3 destPosition;
 
         private void Update()
         {
@@ -75,10 +75,10 @@ namespace JalriDor.Games
                 isBuffing = false;
             }
 
-            if (destPoition != dest)
+            if (destPosition != dest)
             {
                 agent.SetDestination(dest);
-                destPoition = dest;
+                destPosition = dest;
             }
             animator.SetFloat(speedHash, agent.velocity.magnitude);
         }

@@ -93,7 +93,7 @@ namespace JalriDor.Games
         {
             GlobalEvent.SetOnSaleMenu.Remove(OnEvent_SetOnSaleMenu);
         }
-        private Vector3 destPoition;
+        private Vector3 destPosition;
         private void Update()
         {
             stateMachine.Update(Time.deltaTime);
@@ -240,10 +240,10 @@ namespace JalriDor.Games
                 return;
             }
 
-            if (destPoition != dest)
+            if (destPosition != dest)
             {
                 agent.SetDestination(dest);
-                destPoition = dest;
+                destPosition = dest;
             }
 
             animator.SetFloat(speedHash, agent.velocity.magnitude / agent.speed);

@@ -38,7 +38,7 @@ namespace JalriDor.Games
         /// <summary>
         /// 收集半径
         /// </summary>
-        private float sqrcCollectRadius;
+        private float sqrCollectRadius;
 
         /// <summary>
         /// 初始化
@@ -49,7 +49,7 @@ namespace JalriDor.Games
             groundCoins = new List<GolddenCoin>();
             cameraMain = Camera.main;
             cameraUI = GameObject.FindGameObjectWithTag("UICamera").GetComponent<Camera>();
-            sqrcCollectRadius = collectRadius * collectRadius;
+            sqrCollectRadius = collectRadius * collectRadius;
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace JalriDor.Games
         {
             var coins = groundCoins.FindAll((c) =>
             {
-                return (c.transform.position - golddenCoin.transform.position).sqrMagnitude <= sqrcCollectRadius;
+                return (c.transform.position - golddenCoin.transform.position).sqrMagnitude <= sqrCollectRadius;
             });
 
             for (int i = 0; i < coins.Count; i++)

@@ -36,7 +36,7 @@ namespace JalriDor.Games
 
         private int speedHash = Animator.StringToHash("speed");
         private bool isBuffing     = false;
-        private Vector3 destPoition;
+        private Vector3 destPosition;
 
         private void Update()
         {
@@ -77,10 +77,10 @@ namespace JalriDor.Games
                 isBuffing = false;
             }
 
-            if (destPoition != dest)
+            if (destPosition != dest)
             {
                 agent.SetDestination(dest);
-                destPoition = dest;
+                destPosition = dest;
             }
 
             animator.SetFloat(this.speedHash, agent.velocity.magnitude);
