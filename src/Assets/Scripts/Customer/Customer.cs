@@ -93,7 +93,7 @@ namespace JalriDor.Games
         {
             GlobalEvent.SetOnSaleMenu.Remove(OnEvent_SetOnSaleMenu);
         }
-        private Vector3 destPoition;
+        private Vector3 destPosition;
         private void Update()
         {
             stateMachine.Update(Time.deltaTime);
@@ -240,10 +240,10 @@ namespace JalriDor.Games
                 return;
             }
 
-            if (destPoition != dest)
+            if (destPosition != dest)
             {
                 agent.SetDestination(dest);
-                destPoition = dest;
+                destPosition = dest;
             }
 
             animator.SetFloat(speedHash, agent.velocity.magnitude / agent.speed);
@@ -421,7 +421,7 @@ namespace JalriDor.Games
             return eatBar;
         }
 
-        public void ShowEarBar(CookbookType cookbookType, float maxValue)
+        public void ShowEatBar(CookbookType cookbookType, float maxValue)
         {
             eatBarInfo.maxValue = maxValue;
             eatBarInfo.value = maxValue;
@@ -434,7 +434,7 @@ namespace JalriDor.Games
             }
         }
 
-        public void HideEarBar()
+        public void HideEatBar()
         {
             if (eatBar != null)
             {
