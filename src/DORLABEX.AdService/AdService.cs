@@ -12,8 +12,6 @@ namespace DORLABEX.Advertisement
     /// <summary>
     /// 广告系统接口
     /// </summary>
-    // 1. Initialize
-    // 2. 初始化
     public class AdService
     {
         public const string      TAG = "AdService";
